@@ -1,0 +1,8 @@
+/// <summary>
+/// Button hover behavior: grow, or no change.
+/// </summary>
+public enum ButtonOverType
+{
+    EXPAND,
+    NONE,
+}

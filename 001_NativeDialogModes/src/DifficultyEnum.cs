@@ -1,0 +1,10 @@
+/// <summary>
+/// Level difficulty; TUTORIAL is listed along with the difficulty tiers.
+/// </summary>
+public enum DifficultyEnum
+{
+    EASY,
+    MEDIUM,
+    HARD,
+    TUTORIAL,
+}

@@ -1,0 +1,15 @@
+using UnityEngine;
+
+/// <summary>
+/// Host object for the loader's coroutines; DontDestroyOnLoad keeps downloads alive across scene
+/// changes.
+/// </summary>
+public class FriendsImageLoaderHelper : MonoBehaviour
+{
+    // Contrutor
+    private FriendsImageLoaderHelper()
+    {
+        // Para nao ser destruido no Carregamento de cena
+        DontDestroyOnLoad(this);
+    }
+}

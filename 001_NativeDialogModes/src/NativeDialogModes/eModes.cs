@@ -1,0 +1,11 @@
+namespace NativeDialogModes
+{
+    /// <summary>
+    /// Modes for presenting a native dialog.
+    /// </summary>
+    public enum eModes
+    {
+        WEBVIEW_DIALOG_MODE,
+        FAST_APP_SWITCH_SHARE_DIALOG,
+    }
+}

@@ -1,0 +1,9 @@
+/// <summary>
+/// Actions a tutorial can pause for.
+/// </summary>
+public enum TutorialPauseAction
+{
+    JUMP,
+    DASH,
+    HOVER,
+}
