@@ -112,7 +112,7 @@ public class AdColonyManager : MonoBehaviour
 			
 				//show popup
 				PopUpWindow popupAnjinho = new PopUpWindow();
-				popupAnjinho.CreateWindow(Glossary.Get("video4AnjinhoComplete"), 1, GUIEnums.TextAlign.Center);
+				popupAnjinho.CreateWindow(Glossary.Get("video4AnjinhoComplete"), 1, GUIEnums.TextAlign.CENTER);
 				popupAnjinho.AddCloseButton();
 			
 			GA.API.Design.NewEvent("AdColony:Success");

@@ -87,7 +87,7 @@ public class BackgroundCity : BaseBackground
 		MoveArray(layerScenario, modifier *.75f, 0f, scenarioSpacing);	
 	}//end of MoveScenario
 	
-	public void RemoveScenario()
+	public override void RemoveScenario()
 	{		
 		base.RemoveScenario();
 		
@@ -101,7 +101,7 @@ public class BackgroundCity : BaseBackground
 		GUIManager.instance.RemoveContainer(layerScenario[layerScenario.Length-1] as GUIContainer);		//remove container
 	}//end of RemoveScenario
 	
-	public void SetYDiff(float newY)
+	public override void SetYDiff(float newY)
 	{	
 		base.SetYDiff(newY);
 		

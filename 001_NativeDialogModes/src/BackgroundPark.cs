@@ -155,7 +155,7 @@ public class BackgroundPark : BaseBackground
 		hideFences = true;
 	}//end of HideFences
 	
-	public void RemoveScenario()
+	public override void RemoveScenario()
 	{		
 		base.RemoveScenario();
 		
@@ -170,7 +170,7 @@ public class BackgroundPark : BaseBackground
 		}
 	}//end of RemoveScenario
 	
-	public void SetYDiff(float newY)
+	public override void SetYDiff(float newY)
 	{	
 		base.SetYDiff(newY);
 		

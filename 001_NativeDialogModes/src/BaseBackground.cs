@@ -109,7 +109,7 @@ public class BaseBackground
 		return _layer;
 	}//end of AddLayer
 	
-	public void RemoveScenario()
+	public virtual void RemoveScenario()
 	{		
 		if(backgroundLayer != null)
 		{
@@ -152,7 +152,7 @@ public class BaseBackground
 		}
 	}//end of RemoveScenario
 	
-	public void SetYDiff(float newY)
+	public virtual void SetYDiff(float newY)
 	{	
 		if(backgroundLayer != null)
 		{

@@ -32,8 +32,8 @@ public class ButtonOverHelper
 
         if (storedButton != null)
         {
-            pGuiButton.RemoveCallback(GUIEnums.CallbackType.ON_ENDED);
-            pGuiButton.AddCallback(storedButton.storedDelegate, GUIEnums.CallbackType.ON_ENDED, storedButton.callbackParams);
+            pGuiButton.RemoveCallback(GUIEnums.CallbackType.ENDED);
+            pGuiButton.AddCallback(storedButton.storedDelegate, GUIEnums.CallbackType.ENDED, storedButton.callbackParams);
             storedButton.Dispose();
             buttonList.Remove(storedButton);
         }
@@ -44,16 +44,16 @@ public class ButtonOverHelper
 
         // Only ON_ENDED is cleared; ON_BEGAN callbacks from an earlier registration are not
         // removed here.
-        pGuiButton.RemoveCallback(GUIEnums.CallbackType.ON_ENDED);
+        pGuiButton.RemoveCallback(GUIEnums.CallbackType.ENDED);
         switch (pOverType)
         {
             case ButtonOverType.EXPAND:
-                pGuiButton.AddCallback(Expand,GUIEnums.CallbackType.ON_BEGAN);
-                pGuiButton.AddCallback(OnExpandRelease, GUIEnums.CallbackType.ON_ENDED);
+                pGuiButton.AddCallback(Expand,GUIEnums.CallbackType.BEGAN);
+                pGuiButton.AddCallback(OnExpandRelease, GUIEnums.CallbackType.ENDED);
                 break;
 			case ButtonOverType.NONE:
-                pGuiButton.AddCallback(OnSimplePress, GUIEnums.CallbackType.ON_BEGAN);
-                pGuiButton.AddCallback(OnSimpleRelease, GUIEnums.CallbackType.ON_ENDED);
+                pGuiButton.AddCallback(OnSimplePress, GUIEnums.CallbackType.BEGAN);
+                pGuiButton.AddCallback(OnSimpleRelease, GUIEnums.CallbackType.ENDED);
                 break;
         }
 
@@ -81,12 +81,12 @@ public class ButtonOverHelper
 
         if (storedButton != null)
         {
-            pGuiButton.RemoveCallback(GUIEnums.CallbackType.ON_BEGAN);
-            pGuiButton.RemoveCallback(GUIEnums.CallbackType.ON_ENDED);
+            pGuiButton.RemoveCallback(GUIEnums.CallbackType.BEGAN);
+            pGuiButton.RemoveCallback(GUIEnums.CallbackType.ENDED);
 
             // Restores the saved action without its callback params, unlike the restore in
             // AddCallback.
-            pGuiButton.AddCallback(storedButton.storedDelegate, GUIEnums.CallbackType.ON_ENDED);
+            pGuiButton.AddCallback(storedButton.storedDelegate, GUIEnums.CallbackType.ENDED);
 
             buttonList.Remove(storedButton);
         }

@@ -46,7 +46,7 @@ public class BuyCoinsCard
 		btnBuy = GUIManager.instance.AddButton(boxEnum, Glossary.Get("buyCoinsScreen_buy_button"), new GUIValues(0f, Screen.width, 0f, 0f));
 		btnBuy.drawLayer = 3;
 		btnBuy.scale = 0f;
-		btnBuy.AddCallback(BuyCoinsClick, GUIEnums.CallbackType.RELEASED);
+		btnBuy.AddCallback(BuyCoinsClick, GUIEnums.CallbackType.CLICK);
 		if(Application.loadedLevelName == "GameScene")
 		{
 			GUIHelpers.instance.AddClickFeedbackToButton(btnBuy, EnumSounds.BUTTON_CLICK_SMALL);
@@ -101,7 +101,7 @@ public class BuyCoinsCard
 	{
 		// Click handling is detached first so a closing card can no longer start a purchase.
 		GUIHelpers.instance.RemoveClickFeedbackFromButton(btnBuy);
-		btnBuy.RemoveCallback(GUIEnums.CallbackType.RELEASED);
+		btnBuy.RemoveCallback(GUIEnums.CallbackType.CLICK);
 
 		float time = 0.2f;
 		TweenParms scaleParams = new TweenParms();

@@ -1,7 +1,6 @@
 using UnityEngine;
 using Holoville.HOTween;
 using Holoville.HOTween.Plugins;
-using SpriteManagement;
 
 /// <summary>
 /// Modal coin shop with four packs; hides gameplay, custom and tutorial controls until it has fully
@@ -45,9 +44,9 @@ public class BuyCoinsScreen
 
 	public void CreateScreen(OnCoinsChanged changed, bool fromMap)
 	{
-		GUIManager.instance.SetControlGroupState(GUIEnums.GUIControlGroups.GROUP_GAMEPLAY_HUD, false);
-		GUIManager.instance.SetControlGroupState(GUIEnums.GUIControlGroups.GROUP_CUSTOM, false);
-		GUIManager.instance.SetControlGroupState(GUIEnums.GUIControlGroups.GROUP_TUTORIAL, false);
+		GUIManager.instance.SetControlGroupState(GUIEnums.GUIControlGroups.GAME_SCENE_POWER_UP_SCREEN, false);
+		GUIManager.instance.SetControlGroupState(GUIEnums.GUIControlGroups.MAP_SCENE_BASE_INTERFACE, false);
+		GUIManager.instance.SetControlGroupState(GUIEnums.GUIControlGroups.MAP_SCENE_FACEBOOK_INTERFACE, false);
 
 		isOpen = true;
 
@@ -60,7 +59,7 @@ public class BuyCoinsScreen
 		overlay.AddCallback(
 			delegate(GUIButton sender, object parameters)
 			{
-			}, GUIEnums.CallbackType.RELEASED);
+			}, GUIEnums.CallbackType.CLICK);
 
 		container = GUIManager.instance.AddContainer("BuyCoinsScreen",
 		                                             new GUIValues(0, 0, 1, 0));
@@ -105,7 +104,7 @@ public class BuyCoinsScreen
 		btnClose.x = background.x + background.width - btnClose.width * 0.6f;
 		btnClose.y = background.y + background.height * 0.05f - btnClose.height * 0.4f;
 
-		btnClose.AddCallback(CloseClick, GUIEnums.CallbackType.RELEASED);
+		btnClose.AddCallback(CloseClick, GUIEnums.CallbackType.CLICK);
 
 		title = GUIManager.instance.AddText(titleEnum, Glossary.Get("banco"), new GUIValues(0f, Screen.width, 0f, 0f));
 		title.fontScale = GUIHelpers.instance.innerScale;
@@ -115,7 +114,7 @@ public class BuyCoinsScreen
 		// The scroll area is inset from the background's left and top edges and narrower than the
 		// background.
 		cardsScroll = GUIManager.instance.AddScrollObject("BuyCoinsCardsScroll", new GUIValues(0f, background.x + 40f * GUIHelpers.defaultScale, 0, background.y + 94f * GUIHelpers.defaultScale), new GUIValues(0, background.widthTotal - 60f * GUIHelpers.defaultScale, 0, background.y + background.heightTotal * 0.8f), true);
-		cardsScroll.type = ScrollType.BOUNCE_HORIZONTAL;
+		cardsScroll.type = ScrollType.X;
 		cardsScroll.containerLayer = 3;
 
 		cards = new BuyCoinsCard[4];
@@ -195,7 +194,7 @@ public class BuyCoinsScreen
 		}
 		
 		GUIHelpers.instance.RemoveClickFeedbackFromButton(btnClose);
-		btnClose.RemoveCallback(GUIEnums.CallbackType.RELEASED);
+		btnClose.RemoveCallback(GUIEnums.CallbackType.CLICK);
 
 		// The container leaves only after every card's staggered shrink delay, here 0.2 s for four
 		// cards.
@@ -223,9 +222,9 @@ public class BuyCoinsScreen
 		cards = null;
 
 		// Controls come back only after the shop's objects are removed.
-		GUIManager.instance.SetControlGroupState(GUIEnums.GUIControlGroups.GROUP_GAMEPLAY_HUD, true);
-		GUIManager.instance.SetControlGroupState(GUIEnums.GUIControlGroups.GROUP_CUSTOM, true);
-		GUIManager.instance.SetControlGroupState(GUIEnums.GUIControlGroups.GROUP_TUTORIAL, true);
+		GUIManager.instance.SetControlGroupState(GUIEnums.GUIControlGroups.GAME_SCENE_POWER_UP_SCREEN, true);
+		GUIManager.instance.SetControlGroupState(GUIEnums.GUIControlGroups.MAP_SCENE_BASE_INTERFACE, true);
+		GUIManager.instance.SetControlGroupState(GUIEnums.GUIControlGroups.MAP_SCENE_FACEBOOK_INTERFACE, true);
 	}
 	
 	public void UpdateCoinsValue()

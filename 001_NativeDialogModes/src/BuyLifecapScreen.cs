@@ -1,7 +1,6 @@
 using UnityEngine;
 using Holoville.HOTween;
 using Holoville.HOTween.Plugins;
-using SpriteManagement;
 
 /// <summary>
 /// Modal offer to buy a higher life cap; a purchase raises the cap, refills lives and closes the
@@ -30,15 +29,15 @@ public class BuyLifecapScreen
 
 	public void CreateScreen(GUISheetsEnum screenSheet, GUISheetsEnum titleSheet, GUISheetsEnum priceSheet, bool pUseThunderSound)
 	{
-		GUIManager.instance.SetControlGroupState(GUIEnums.GUIControlGroups.GROUP_GAMEPLAY_HUD, false);
-		GUIManager.instance.SetControlGroupState(GUIEnums.GUIControlGroups.GROUP_CUSTOM, false);
+		GUIManager.instance.SetControlGroupState(GUIEnums.GUIControlGroups.GAME_SCENE_POWER_UP_SCREEN, false);
+		GUIManager.instance.SetControlGroupState(GUIEnums.GUIControlGroups.MAP_SCENE_BASE_INTERFACE, false);
 
 		isOpen = true;
 		
 		overlay = GUIManager.instance.AddButton(screenSheet, "black_overlay", new GUIValues(0, 0, 0, 0), new GUIValues(1, 0, 1, 0));
 		overlay.normalState.ShrinkUV(5);
 		// Unlike the coin shop, tapping outside the panel closes it.
-		overlay.AddCallback(CloseClick, GUIEnums.CallbackType.RELEASED);
+		overlay.AddCallback(CloseClick, GUIEnums.CallbackType.CLICK);
 		
 		container = GUIManager.instance.AddContainer("BuyLivesScreen",
 		                                             new GUIValues(0, 0, 1, 0));
@@ -52,7 +51,7 @@ public class BuyLifecapScreen
 		
 		// The background is a button with an empty handler so taps on the panel do not reach the
 		// overlay beneath.
-		background.AddCallback(DoNothingClick, GUIEnums.CallbackType.RELEASED);
+		background.AddCallback(DoNothingClick, GUIEnums.CallbackType.CLICK);
 
 		title = GUIManager.instance.AddText(titleSheet, Glossary.Get("maximo_vidas"), new GUIValues(0f, background.x, 0, background.y + 40f * GUIHelpers.defaultScale), GUIHelpers.instance.innerScale * 1.3f, new GUIValues(0, background.widthTotal, 0, 100f * GUIHelpers.defaultScale), GUIEnums.TextAlign.CENTER);
 		
@@ -65,7 +64,7 @@ public class BuyLifecapScreen
 		// above.
 		btnClose.y = background.y - btnClose.height * 0.4f;
 		
-		btnClose.AddCallback(CloseClick, GUIEnums.CallbackType.RELEASED);
+		btnClose.AddCallback(CloseClick, GUIEnums.CallbackType.CLICK);
 		
 		btnBuy = GUIManager.instance.AddButton(screenSheet, Glossary.Get("buyLivesScreen_buy_button"), new GUIValues(0f, Screen.width, 0, 0));
 		btnBuy.scale = GUIHelpers.instance.innerScale;
@@ -74,7 +73,7 @@ public class BuyLifecapScreen
 		btnBuy.x = background.x + background.width / 2f - btnBuy.width / 2f;
 		btnBuy.y = background.y + 318f * GUIHelpers.defaultScale;
 		
-		btnBuy.AddCallback(BuyClick, GUIEnums.CallbackType.RELEASED);
+		btnBuy.AddCallback(BuyClick, GUIEnums.CallbackType.CLICK);
 
 		if(Application.loadedLevelName == "GameScene")
 		{
@@ -209,17 +208,17 @@ public class BuyLifecapScreen
 		overlay = null;
 
 		if (overlay != null) {
-			overlay.RemoveCallback(GUIEnums.CallbackType.RELEASED);
+			overlay.RemoveCallback(GUIEnums.CallbackType.CLICK);
 		}
 		
 		if (btnClose != null) {
-			btnClose.RemoveCallback(GUIEnums.CallbackType.RELEASED);
+			btnClose.RemoveCallback(GUIEnums.CallbackType.CLICK);
 			GUIHelpers.instance.RemoveClickFeedbackFromButton(btnClose);
 		}
 
 		if(btnBuy != null)
 		{
-			btnBuy.RemoveCallback(GUIEnums.CallbackType.RELEASED);
+			btnBuy.RemoveCallback(GUIEnums.CallbackType.CLICK);
 			GUIHelpers.instance.RemoveClickFeedbackFromButton(btnBuy);
 		}
 
@@ -243,7 +242,7 @@ public class BuyLifecapScreen
 		// Unlike the coin shop, this panel reports closed only after cleanup.
 		isOpen = false;
 
-		GUIManager.instance.SetControlGroupState(GUIEnums.GUIControlGroups.GROUP_GAMEPLAY_HUD, true);
-		GUIManager.instance.SetControlGroupState(GUIEnums.GUIControlGroups.GROUP_CUSTOM, true);
+		GUIManager.instance.SetControlGroupState(GUIEnums.GUIControlGroups.GAME_SCENE_POWER_UP_SCREEN, true);
+		GUIManager.instance.SetControlGroupState(GUIEnums.GUIControlGroups.MAP_SCENE_BASE_INTERFACE, true);
 	}
 }

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using InsaneCallbacks;
 using Holoville.HOTween;
 
 
@@ -36,16 +35,16 @@ public class BuyLivesScreen  {
     {
         if(!this.isOpen)
         {
-            GUIManager.instance.SetControlGroupState(GUIEnums.GUIControlGroups.BuyItems, false);
+            GUIManager.instance.SetControlGroupState(GUIEnums.GUIControlGroups.GAME_SCENE_POWER_UP_SCREEN, false);
 
-			GUIManager.instance.SetControlGroupState(GUIEnums.GUIControlGroups.MapScreens, false);
+			GUIManager.instance.SetControlGroupState(GUIEnums.GUIControlGroups.MAP_SCENE_BASE_INTERFACE, false);
             this.isOpen = true;
 
             // Full-screen overlay that closes the pop-up when tapped outside the box.
             this.overlay = GUIManager.instance.AddButton(
                 screenSheet, "black_overlay",
                 new GUIValues(0, 0, 0, 0), new GUIValues(1, 0, 1, 0) );
-            this.overlay.normalState.ShrinkUV();
+            this.overlay.normalState.ShrinkUV(5);
             this.overlay.AddCallback( this.CloseClick);
             container = GUIManager.instance.AddContainer("BuyLivesScreen", new GUIValues(0,0,1,0) );
 
@@ -195,7 +194,7 @@ public class BuyLivesScreen  {
         if (GameLivesManager.instance.totalLives < GameLivesManager.LIFE_CAP)
         {
             popUpWindow = new PopUpWindow();
-            popUpWindow.CreateWindow(Glossary.Get("carregando"), 1, GUIEnums.TextAlign.Center);
+            popUpWindow.CreateWindow(Glossary.Get("carregando"), 1, GUIEnums.TextAlign.CENTER);
             // IAP events are static, so these handlers are attached per purchase and removed by
             // whichever result arrives first.
             IAPManager.OnPurchaseDone += this.OnBuyComplete;
@@ -207,7 +206,7 @@ public class BuyLivesScreen  {
         else
         {
             popUpWindow = new PopUpWindow();
-            popUpWindow.CreateWindow(Glossary.Get("vidas_no_maximo"), 1, GUIEnums.TextAlign.Center);
+            popUpWindow.CreateWindow(Glossary.Get("vidas_no_maximo"), 1, GUIEnums.TextAlign.CENTER);
             popUpWindow.AddCloseButton();
         }
     }
@@ -220,7 +219,7 @@ public class BuyLivesScreen  {
         this.RemoveIAPCallbacks();
 
         popUpWindow.Destroy();
-        popUpWindow.CreateWindow(Glossary.Get("compra_vida_refil_sucesso"), 1, GUIEnums.TextAlign.Center);
+        popUpWindow.CreateWindow(Glossary.Get("compra_vida_refil_sucesso"), 1, GUIEnums.TextAlign.CENTER);
         popUpWindow.AddCloseButton();
         this.DoBuyLives();
     }
@@ -230,7 +229,7 @@ public class BuyLivesScreen  {
         this.RemoveIAPCallbacks();
 
         popUpWindow.Destroy();
-        popUpWindow.CreateWindow(Glossary.Get("compra_erro"), 1, GUIEnums.TextAlign.Center);
+        popUpWindow.CreateWindow(Glossary.Get("compra_erro"), 1, GUIEnums.TextAlign.CENTER);
         popUpWindow.AddCloseButton();
     }
 
@@ -239,7 +238,7 @@ public class BuyLivesScreen  {
         this.RemoveIAPCallbacks();
 
         popUpWindow.Destroy();
-        popUpWindow.CreateWindow(Glossary.Get("sem_internet"), 1, GUIEnums.TextAlign.Center);
+        popUpWindow.CreateWindow(Glossary.Get("sem_internet"), 1, GUIEnums.TextAlign.CENTER);
         popUpWindow.AddCloseButton();
     }
 
@@ -334,9 +333,9 @@ public class BuyLivesScreen  {
         this.btnClose = null;
         this.btnBuy = null;
         this.isOpen = false;
-        GUIManager.instance.SetControlGroupState(GUIEnums.GUIControlGroups.BuyItems, true);
+        GUIManager.instance.SetControlGroupState(GUIEnums.GUIControlGroups.GAME_SCENE_POWER_UP_SCREEN, true);
 
-		GUIManager.instance.SetControlGroupState(GUIEnums.GUIControlGroups.MapScreens, true);
+		GUIManager.instance.SetControlGroupState(GUIEnums.GUIControlGroups.MAP_SCENE_BASE_INTERFACE, true);
     }
 
 }

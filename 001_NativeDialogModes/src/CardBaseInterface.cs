@@ -1,5 +1,4 @@
 using UnityEngine;
-using BrisaRio;
 using Holoville.HOTween;
 using Holoville.HOTween.Core;
 
@@ -48,8 +47,8 @@ public class CardBaseInterface : IDisposableScreen
 						new GUIValues (0, 0, 0, 0), new GUIValues (0, 119 * GUIHelpers.defaultScale, 0, 116 * GUIHelpers.defaultScale));
 				actionButton.scale = GUIHelpers.instance.innerScale;
 				actionButton.drawLayer = 1;
-				actionButton.controlGroup = GUIEnums.GUIControlGroups.ShopItems;
-				actionButton.AddCallback (InfoClickHandler, GUIEnums.CallbackType.Release);
+				actionButton.controlGroup = GUIEnums.GUIControlGroups.MAP_SCENE_WINDOW_INTERFACE;
+				actionButton.AddCallback (InfoClickHandler, GUIEnums.CallbackType.CLICK);
 				GUIHelpers.instance.AddClickFeedbackToButton (actionButton, EnumSounds.Btn_Flat);
 				
 				string iconName = string.Empty;

@@ -32,7 +32,7 @@ public class CardInfoInterface : IDisposableScreen {
 
 		infoText = GUIManager.instance.AddText (GUISheetsEnum.UpgradesInfoMenuText, text,
 			new GUIValues (0, infoBackground.x + infoBackground.width * 0.05f, 0, infoBackground.y), GUIHelpers.instance.innerScale * 1.2f,
-			new GUIValues (0, infoBackground.width * 0.9f, 0, infoBackground.height), GUIEnums.TextAlign.Center);
+			new GUIValues (0, infoBackground.width * 0.9f, 0, infoBackground.height), GUIEnums.TextAlign.CENTER);
 		infoText.drawLayer = 2;
 		// Vertically centres the measured text inside the box.
 		infoText.y = infoBackground.y + (infoBackground.height - infoText.textHeight) / 2;

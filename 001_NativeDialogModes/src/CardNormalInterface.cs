@@ -38,12 +38,12 @@ public class CardNormalInterface : IDisposableScreen {
 
 		actionButton = GUIManager.instance.AddButton (GUISheetsEnum.UpgradesMenu, Glossary.Get ("upgradeScreen_upgrade_button"),
 			new GUIValues (0, 0, 0, 0), new GUIValues (0, 209f * GUIHelpers.defaultScale, 0, 64 * GUIHelpers.defaultScale));
-		actionButton.controlGroup = GUIEnums.GUIControlGroups.ShopItems;
+		actionButton.controlGroup = GUIEnums.GUIControlGroups.MAP_SCENE_WINDOW_INTERFACE;
 		actionButton.drawLayer = 1;
 		// At the level cap no callback or click sound is attached, the button is greyed, and the
 		// price parts are hidden.
 		if (PlayerPrefsManager.instance.GetUpgradeLevel (powerUp) < PowerUpsLevelValues.LevelCap) {
-			actionButton.AddCallback (UpgradeButtonClick, GUIEnums.CallbackType.Release);
+			actionButton.AddCallback (UpgradeButtonClick, GUIEnums.CallbackType.CLICK);
 			GUIHelpers.instance.AddClickFeedbackToButton (actionButton, EnumSounds.Btn_Default);
 		} else {
 			//grayish-out to show it's cap

@@ -152,10 +152,10 @@ public class CardUpgradeInterface : IDisposableScreen
 		actionButton = GUIManager.instance.AddButton(GUISheetsEnum.Options, Glossary.Get("upgradeScreen_finish_button"), GUIValues.zero, new GUIValues(0f, 145f, 0f, 46f));
 		actionButton.scale = GUIHelpers.defaultScale;
 		actionButton.drawLayer = 1;
-		actionButton.controlGroup = GUIEnums.GUIControlGroups.UpgradeScreen;
+		actionButton.controlGroup = GUIEnums.GUIControlGroups.MAP_SCENE_WINDOW_INTERFACE;
 		GUIHelpers.instance.AddClickFeedbackToButton(actionButton, EnumSounds.ButtonClick);
 		// Clicks are only forwarded; UpgradeCard decides whether the player can pay.
-		actionButton.AddCallback(SpeedUpButtonClickHandler, GUIEnums.CallbackType.OnReleaseAfterClick);
+		actionButton.AddCallback(SpeedUpButtonClickHandler, GUIEnums.CallbackType.CLICK);
 		
 		
 		/* Price Background (based on "Coins box") */

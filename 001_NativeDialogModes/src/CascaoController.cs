@@ -1,8 +1,6 @@
 using UnityEngine;
-using SpriteManagerFramework;
 using Holoville.HOTween;
 using Holoville.HOTween.Core;
-using InsaneCallbacks;
 
 
 public class CascaoController : InsaneMonoBehaviour
@@ -632,7 +630,7 @@ public class CascaoController : InsaneMonoBehaviour
 		canFloat = true;
 		
 		if(!gameStopped && !usingSkate){
-			cascaoAnimation.PlayFall();
+			cascaoAnimation.PlayFall(false);
 		}
 		
 		canJump = false;
@@ -643,7 +641,7 @@ public class CascaoController : InsaneMonoBehaviour
 	{
 		Debug.Log("LostGame");
 		
-		GUIManager.instance.SetControlGroupState(GUIEnums.GUIControlGroups.Online, false);
+		GUIManager.instance.SetControlGroupState(GUIEnums.GUIControlGroups.INGAMEINPUT, false);
 		
 		floating = false;
 		canFloat = false;
@@ -659,7 +657,7 @@ public class CascaoController : InsaneMonoBehaviour
 		GameController.instance.LoseGameSpeed();
 		
 		if(pPlayHit){
-			cascaoAnimation.PlayHit();
+			cascaoAnimation.PlayHit(true);
 		}else{
 			cascaoAnimation.VoltaBateuToLose(null);
 		}
@@ -674,7 +672,7 @@ public class CascaoController : InsaneMonoBehaviour
 		Fall();
 		
 		if(!ChunksController.instance.finishLineCreated){
-			GUIManager.instance.SetControlGroupState(GUIEnums.GUIControlGroups.Online, true);
+			GUIManager.instance.SetControlGroupState(GUIEnums.GUIControlGroups.INGAMEINPUT, true);
 		}
 	}
 		
@@ -691,22 +689,22 @@ public class CascaoController : InsaneMonoBehaviour
 		
 		cascaoAnimation.RotateCascao(0);
 		
-		GUIManager.instance.SetControlGroupState(GUIEnums.GUIControlGroups.Online, false);
+		GUIManager.instance.SetControlGroupState(GUIEnums.GUIControlGroups.INGAMEINPUT, false);
 		
 		cascaoAnimation.PlayWin(WinExitComplete);
 		
 		
 		
 		#region Win Block
-		winBackground = GUIManager.instance.AddSprite(GUISheets.pauseMenu, "stage_completed_background", new GUIValues(0,Screen.width, 0, 0));
+		winBackground = GUIManager.instance.AddSprite(GUISheetsEnum.WindowSheet, "stage_completed_background", new GUIValues(0,Screen.width, 0, 0));
 		winBackground.scale = GUIHelpers.instance.innerScale;
 		winBackground.width = Screen.width;
-		winBackground.ShrinkUV((int)Shrink.bothHorizontal);
+		winBackground.ShrinkUV(5);
 		winBackground.drawLayer = 10;
 		winBackground.y = Screen.height/2 - winBackground.height/2;
 		
 		
-		winText = GUIManager.instance.AddSprite(GUISheets.pauseMenu, "stage_cleared_" + Glossary.selectedLanguage.ToString(), new GUIValues(0,Screen.width, 0, 0));
+		winText = GUIManager.instance.AddSprite(GUISheetsEnum.WindowSheet, "stage_cleared_" + Glossary.selectedLanguage.ToString(), new GUIValues(0,Screen.width, 0, 0));
 		winText.scale = GUIHelpers.instance.innerScale;
 		winText.drawLayer = 11;
 		winText.y = winBackground.y + winBackground.height/2 - winText.height * 0.4f;
@@ -887,7 +885,7 @@ public class CascaoController : InsaneMonoBehaviour
 			if(!cascaoAnimation.IsPlaying("pulando_subindo") && !cascaoAnimation.IsPlaying("pulando_caindo") && !cascaoAnimation.IsPlaying("guardachuva_fechando")  && !cascaoAnimation.IsPlaying("skate_pulo")  && !cascaoAnimation.IsPlaying("skate_caindo_chao") && !floating && !gameStopped){
 				if(jumpSpeed < 0){
 					if(!usingSkate){
-						cascaoAnimation.PlayFall();
+						cascaoAnimation.PlayFall(false);
 					}else{
 						cascaoAnimation.PlaySkateFall();
 					}
@@ -907,7 +905,7 @@ public class CascaoController : InsaneMonoBehaviour
 			if(jumpSpeed > 0 && jumpSpeed + actualGravity*myFixedDeltaTime < 0 && !gameStopped){
 				if(!usingSkate){
 					if(!floating){
-						cascaoAnimation.PlayFall();
+						cascaoAnimation.PlayFall(false);
 						ReleaseJump();
 					}
 				}else{
@@ -963,7 +961,7 @@ public class CascaoController : InsaneMonoBehaviour
 				_collider.center = Vector3.zero;
 				cascaoAnimation.PlayRunning();
 			}else{
-				cascaoAnimation.PlaySkateLoop();
+				cascaoAnimation.PlaySkateLoop(null);
 			}
 		}
 	}
@@ -1015,7 +1013,7 @@ public class CascaoController : InsaneMonoBehaviour
 		
 		// The length is divided by myTimeScale so the dash covers a fixed game time. While
 		// myTimeScale is 0 (after PauseGame), this division gives infinity.
-		HOTween.To(this, 0.8f / myTimeScale, new TweenParms().Prop("counter", 1).OnComplete(TryResetDash).Id("DashCounter"));
+		HOTween.To(this, 0.8f / myTimeScale, new TweenParms().Prop("counter", 1).OnComplete(() => TryResetDash()).Id("DashCounter"));
 		#endregion
 	}
 	
@@ -1038,7 +1036,7 @@ public class CascaoController : InsaneMonoBehaviour
 		HOTween.Kill("DashCounter");
 		// A renewed dash lasts only 0.2 s before the next reset attempt, then the check is
 		// repeated.
-		HOTween.To(this, 0.2f / myTimeScale, new TweenParms().Prop("counter", 1).OnComplete(TryResetDash).Id("DashCounter"));
+		HOTween.To(this, 0.2f / myTimeScale, new TweenParms().Prop("counter", 1).OnComplete(() => TryResetDash()).Id("DashCounter"));
 		
 		updatesSinceResetDash = -1;
 	}
@@ -1056,7 +1054,7 @@ public class CascaoController : InsaneMonoBehaviour
 				_collider.center = Vector3.zero;
 				cascaoAnimation.PlayRunning();
 			}else{
-				cascaoAnimation.PlaySkateLoop();
+				cascaoAnimation.PlaySkateLoop(null);
 			}
 			
 			dashing = false;
@@ -1193,7 +1191,7 @@ public class CascaoController : InsaneMonoBehaviour
 	public void StartZipline()
 	{
 		zipping = true;
-		GUIManager.instance.SetControlGroupState(GUIEnums.GUIControlGroups.Online, false);
+		GUIManager.instance.SetControlGroupState(GUIEnums.GUIControlGroups.INGAMEINPUT, false);
 		
 		jumping = false;
 		cascaoAnimation.PlayZipline();
@@ -1208,7 +1206,7 @@ public class CascaoController : InsaneMonoBehaviour
 	{
 		if(zipping && !gameStopped){
 			zipping = false;
-			GUIManager.instance.SetControlGroupState(GUIEnums.GUIControlGroups.Online, true);
+			GUIManager.instance.SetControlGroupState(GUIEnums.GUIControlGroups.INGAMEINPUT, true);
 
 			floating = false;
 		

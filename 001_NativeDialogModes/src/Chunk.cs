@@ -218,7 +218,7 @@ public class Chunk : InsaneMonoBehaviour
 			// Reset before handing back, so a reused segment does not keep the old extent until it
 			// is initialized again.
 			groupLength = 0;
-			ChunksInstantiator.instance.DestroyChunk(this);
+			ChunksInstantiator.instance.DestroyChunk(this, true);
 		}
 	}
 	

@@ -315,7 +315,7 @@ public class ChunksController : InsaneMonoBehaviour
 
 		// Power-ups are stopped and their controls disabled once the finish line is on screen.
 		PowerUpsController.instance.StopAllPowerUps();
-		GUIManager.instance.SetControlGroupState(GUIEnums.GUIControlGroups.POWER_UPS, false);
+		GUIManager.instance.SetControlGroupState(GUIEnums.GUIControlGroups.INGAMEINPUT, false);
 	}
 
 	private void ShowFinishLine ()

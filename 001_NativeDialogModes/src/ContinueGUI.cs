@@ -58,7 +58,7 @@ public class ContinueGUI
 		btnContinue.drawLayer = 3;
         btnContinue.x = background.x + 70 * GUIHelpers.defaultScale;
         btnContinue.y = background.y + 125 * GUIHelpers.defaultScale;
-        btnContinue.AddCallback(ContinueClick, GUIEnums.CallbackType.END_TOUCH);
+        btnContinue.AddCallback(ContinueClick, GUIEnums.CallbackType.CLICK);
         GUIHelpers.instance.AddClickFeedbackToButton(btnContinue, EnumSounds.SE_MENU_SELECT);
 
         anjinhoCountText = GUIManager.instance.AddText(GUISheetsEnum.SHEET_MENU_2, anjinhoCount.ToString(), new GUIValues(0,background.x+120*GUIHelpers.defaultScale,0,background.y+45*GUIHelpers.defaultScale));
@@ -236,7 +236,7 @@ public class ContinueGUI
     {
         // Callbacks are removed first so a tap during the 0.4 s slide-out cannot trigger a second
         // continue or purchase.
-        btnContinue.RemoveCallback(GUIEnums.CallbackType.END_TOUCH);
+        btnContinue.RemoveCallback(GUIEnums.CallbackType.CLICK);
         GUIHelpers.instance.RemoveClickFeedbackFromButton(btnContinue);
 
         GUIManager.instance.RemoveSprite(overlay);

@@ -1,5 +1,4 @@
 using UnityEngine;
-using InsaneCallbacks;
 using Holoville.HOTween;
 
 /// <summary>

@@ -1,5 +1,4 @@
 using UnityEngine;
-using InsaneCallbacks;
 using Holoville.HOTween;
 using Holoville.HOTween.Core;
 
@@ -85,7 +84,7 @@ public class EndGameGUI
 
         // The end-game buttons stay inactive until the entry animation finishes. AddCoinsComplete
         // turns them back on.
-        GUIManager.instance.SetControlGroupState(GUIEnums.GUIControlGroups.ENDGAME, false);
+        GUIManager.instance.SetControlGroupState(GUIEnums.GUIControlGroups.ENDGAMESCREEN, false);
 
         facebookView = new FacebookTabView();
         facebookView.Initialize(
@@ -276,7 +275,7 @@ public class EndGameGUI
 
         btnMenu = GUIManager.instance.AddButton(GUISheetsEnum.GameOverLayout, "btn_menu", new GUIValues(0, Screen.width, 0, 0));
         btnMenu.drawLayer = 1;
-        btnMenu.controlGroup = GUIEnums.GUIControlGroups.ENDGAME;
+        btnMenu.controlGroup = GUIEnums.GUIControlGroups.ENDGAMESCREEN;
 
         btnMenu.scale = 0.85f * GUIHelpers.instance.innerScale;
         btnMenu.x = win_boxholder.x + win_boxholder.width / 2 - btnMenu.width * 1.5f;
@@ -287,7 +286,7 @@ public class EndGameGUI
 
         btnRetry = GUIManager.instance.AddButton(GUISheetsEnum.GameOverLayout, "btn_recomecar", new GUIValues(0, Screen.width, 0, 0));
         btnRetry.drawLayer = 1;
-        btnRetry.controlGroup = GUIEnums.GUIControlGroups.ENDGAME;
+        btnRetry.controlGroup = GUIEnums.GUIControlGroups.ENDGAMESCREEN;
         btnRetry.scale = 0.85f * GUIHelpers.instance.innerScale;
         btnRetry.x = btnMenu.x + btnMenu.width * 2;
         btnRetry.y = win_boxholder.y + win_boxholder.height + Screen.height * 0.05f;
@@ -316,7 +315,7 @@ public class EndGameGUI
             {
                 btnNext = GUIManager.instance.AddButton(GUISheetsEnum.GameOverLayout, "btn_next", new GUIValues(0, Screen.width, 0, 0));
                 btnNext.drawLayer = 1;
-                btnNext.controlGroup = GUIEnums.GUIControlGroups.ENDGAME;
+                btnNext.controlGroup = GUIEnums.GUIControlGroups.ENDGAMESCREEN;
 
                 btnNext.scale = 0.85f * GUIHelpers.instance.innerScale;
                 btnNext.x = btnRetry.x + btnRetry.width * 1.5f;
@@ -396,7 +395,7 @@ public class EndGameGUI
         RatingScreen ratingScreen = new RatingScreen();
         if(ratingScreen.available && condicao && progress > 0) {
             PlayerPrefsManager.RatingState state = PlayerPrefsManager.instance.GetRatingState();
-            if(state == PlayerPrefsManager.RatingState.UNRATED || state == PlayerPrefsManager.RatingState.REMINDME) {
+            if(state == PlayerPrefsManager.RatingState.NOT_RATED || state == PlayerPrefsManager.RatingState.REMINDME) {
                 WindowInfo.OpenIfPossible(()=>{
                     ratingScreen.Create();
                     ratingScreen.Show();
@@ -421,7 +420,7 @@ public class EndGameGUI
 
     private void AddCoinsComplete()
     {
-        GUIManager.instance.SetControlGroupState(GUIEnums.GUIControlGroups.ENDGAME, true);
+        GUIManager.instance.SetControlGroupState(GUIEnums.GUIControlGroups.ENDGAMESCREEN, true);
         RainController.instance.KillRainTweens();
     }
 

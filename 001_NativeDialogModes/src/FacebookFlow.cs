@@ -39,7 +39,7 @@ public sealed class FacebookFlow {
 			loginCalled = true;
 			// FB.Init must finish before FB.Login; OnLoginInitResponse continues the flow after
 			// init.
-			if(!FB.isInitCalled)
+			if(!FB.IsInitialized)
 			{
 				Debug.Log ("Initializing FB.");
 				FB.Init (OnLoginInitResponse);
@@ -70,7 +70,7 @@ public sealed class FacebookFlow {
 
 	private void OnLoginInitResponse () 
 	{
-		if(FB.isInitCalled)
+		if(FB.IsInitialized)
 		{
 			if (!FB.IsLoggedIn) 
 			{

@@ -36,8 +36,8 @@ public class FacebookFriendsProgressPortrait
         {
             //Create the border
             _facebookFriendsPortraitBorder = GUIManager.instance.AddButton(GUISheetsEnum.PROFILE_UI, "icon", new GUIValues(0f, basePosition.x, 0, basePosition.y));
-            _facebookFriendsPortraitBorder.controlGroup = GUIEnums.GUIControlGroups.FRIENDS_PORTRAIT;
-            _facebookFriendsPortraitBorder.AddCallback(OpenFacebookFriends, GUIEnums.CallbackType.BUTTON_RELEASE);
+            _facebookFriendsPortraitBorder.controlGroup = GUIEnums.GUIControlGroups.MAP_SCENE_BASE_INTERFACE;
+            _facebookFriendsPortraitBorder.AddCallback(OpenFacebookFriends, GUIEnums.CallbackType.CLICK);
             _facebookFriendsPortraitBorder.normalState.SetUV(MapSceneMapProfileImageData.GetTextureUvById("frame"));
             _facebookFriendsPortraitBorder.width = 66 * GUIHelpers.instance.innerScale;
             _facebookFriendsPortraitBorder.height = 64 * GUIHelpers.instance.innerScale;
@@ -99,8 +99,8 @@ public class FacebookFriendsProgressPortrait
         for (int i = 0; i < portraitsBorder.Length; i++)
         {
             _facebookFriendsPortraitBorder = portraitsBorder[i];
-            _facebookFriendsPortraitBorder.RemoveCallback(GUIEnums.CallbackType.BUTTON_RELEASE);
-            _facebookFriendsPortraitBorder.AddCallback(CloseFacebookFriends, GUIEnums.CallbackType.BUTTON_RELEASE);
+            _facebookFriendsPortraitBorder.RemoveCallback(GUIEnums.CallbackType.CLICK);
+            _facebookFriendsPortraitBorder.AddCallback(CloseFacebookFriends, GUIEnums.CallbackType.CLICK);
         }
 
         // Kills any open or close tween still running so two tweens never pull the same cards.
@@ -149,8 +149,8 @@ public class FacebookFriendsProgressPortrait
         for (int i = 0; i < portraitsBorder.Length; i++)
         {
             _facebookFriendsPortraitBorder = portraitsBorder[i];
-            _facebookFriendsPortraitBorder.RemoveCallback(GUIEnums.CallbackType.BUTTON_RELEASE);
-            _facebookFriendsPortraitBorder.AddCallback(OpenFacebookFriends, GUIEnums.CallbackType.BUTTON_RELEASE);
+            _facebookFriendsPortraitBorder.RemoveCallback(GUIEnums.CallbackType.CLICK);
+            _facebookFriendsPortraitBorder.AddCallback(OpenFacebookFriends, GUIEnums.CallbackType.CLICK);
         }
 
         HOTween.Kill("fbFriendsPortraitMap");

@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using System;
-using Insane;
 using Facebook.MiniJSON;
 
 /// <summary>
@@ -230,7 +229,7 @@ public class FacebookTabView
 			GameCoinsManager.instance.AddCoins(2000);
 			
 			PopUpWindow popUp = new PopUpWindow();
-			popUp.CreateWindow(Glossary.Get("conectou_bonus"), 1, GUIEnums.TextAlign.Center);
+			popUp.CreateWindow(Glossary.Get("conectou_bonus"), 1, GUIEnums.TextAlign.CENTER);
 			popUp.AddCloseButton();	
 		}
 		
@@ -274,7 +273,7 @@ public class FacebookTabView
 		if(!shownConnectionWarning) {
 			shownConnectionWarning = true;
 	        PopUpWindow popUp = new PopUpWindow();
-	        popUp.CreateWindow(Glossary.Get("erro_faceparse"), 1, GUIEnums.TextAlign.Center);
+	        popUp.CreateWindow(Glossary.Get("erro_faceparse"), 1, GUIEnums.TextAlign.CENTER);
 	        popUp.AddCloseButton();	
 		}
 		
@@ -313,7 +312,7 @@ public class FacebookTabView
 		// The empty callback swallows clicks so they do not reach controls beneath the panel.
 		facebookRecordBackground.AddCallback(delegate(GUIButton a, System.Object b) {
             //Consumes all click events
-        }, GUIEnums.CallbackType.OnClick);
+        }, GUIEnums.CallbackType.CLICK);
 		
 		facebookTituloHolder = GUIManager.instance.AddButton(facebookLayoutLayer3, "facebook_titulo_holder");
 		// Offset 900 keeps the title above the rows, which take low layers from layerIndex.
@@ -324,17 +323,17 @@ public class FacebookTabView
 		facebookTituloHolder.y = -5*GUIHelpers.defaultScale;
 		facebookTituloHolder.AddCallback(delegate(GUIButton a, System.Object b) {
             //Consumes all click events
-        }, GUIEnums.CallbackType.OnClick);
+        }, GUIEnums.CallbackType.CLICK);
 		
 		title = GUIManager.instance.AddText(facebookFontLayer2, Glossary.Get("recorde_amigos"), GUIValues.zero, 0, new GUIValues(0, facebookTituloHolder.widthTotal, 0, facebookTituloHolder.heightTotal));
 		title.drawLayer = 900 + layerIndex++;
 		title.fontScale = 1.45f * GUIHelpers.defaultScale;
-		title.alignment = GUIEnums.TextAlign.Center;
+		title.alignment = GUIEnums.TextAlign.CENTER;
 		title.x = facebookTituloHolder.xTotal + facebookTituloHolder.widthTotal * 0.5f - title.textWidth * 0.5f;
 		title.y = facebookTituloHolder.yTotal + facebookTituloHolder.heightTotal * 0.5f - title.textHeight * 0.5f - 10 * GUIHelpers.defaultScale;
 		
 		charScrolls = GUIManager.instance.AddScrollObject("friendsScroll", new GUIValues(0, facebookTituloHolder.xTotal + 6 * GUIHelpers.defaultScale, 0, facebookTituloHolder.yTotal + facebookTituloHolder.heightTotal - 6 * GUIHelpers.defaultScale), new GUIValues(0, facebookTituloHolder.widthTotal + 31 * GUIHelpers.defaultScale, 0, Screen.height - (facebookTituloHolder.yTotal + facebookTituloHolder.heightTotal) + 7 * GUIHelpers.defaultScale), false);
-		charScrolls.type = ScrollType.Both;
+		charScrolls.type = ScrollType.ALL;
 		// The scroll stays unlocked only while level is 0.
 		charScrolls.containerLayer = 2;
 		WindowInfo.OnLevelChanged += HandleOnLevelChanged;
@@ -578,8 +577,8 @@ public class FacebookTabView
 			// when clicked.
 			if (userData.highScore == -1) // is invite
 			{
-				userEntry.AddCallback(FacebookClickHandler, GUIEnums.CallbackType.OnClick, userData);
-                userEntry.controlGroup = GUIEnums.GUIControlGroups.OffscreenScroll;
+				userEntry.AddCallback(FacebookClickHandler, GUIEnums.CallbackType.CLICK, userData);
+                userEntry.controlGroup = GUIEnums.GUIControlGroups.MAP_SCENE_FACEBOOK_INTERFACE;
 			}
 			
 			GUISprite gUIUserImage;
@@ -600,7 +599,7 @@ public class FacebookTabView
 			friendNameMaxSize = userEntry.widthTotal - (gUIUserImage.xTotal + gUIUserImage.widthTotal + 8 * GUIHelpers.defaultScale);
 			string fullName = userData.firstName;
 		
-			GUITextObject txtFriendName = GUIManager.instance.AddText(facebookFont, fullName, GUIValues.zero, GUIHelpers.defaultScale, new GUIValues(1, 0, 0, 30 * GUIHelpers.defaultScale), GUIEnums.TextAlign.Left,1,false);
+			GUITextObject txtFriendName = GUIManager.instance.AddText(facebookFont, fullName, GUIValues.zero, GUIHelpers.defaultScale, new GUIValues(1, 0, 0, 30 * GUIHelpers.defaultScale), GUIEnums.TextAlign.LEFT,1,false);
 			
 			txtFriendName.x = gUIUserImage.xTotal + gUIUserImage.widthTotal + 8 * GUIHelpers.defaultScale;
 			txtFriendName.y = gUIUserImage.yTotal;
@@ -700,7 +699,7 @@ public class FacebookTabView
 					scorePosition.y = gUIUserImage.yTotal - scorePosition.heightTotal * 0.5f;
 					charScrolls.AddChild(scorePosition, true);
 	
-			GUITextObject playerIndex = GUIManager.instance.AddText(facebookFont, (index + 1).ToString(), GUIValues.zero, 1.2f * GUIHelpers.defaultScale, new GUIValues(0, 50 * GUIHelpers.defaultScale, 0, 50 * GUIHelpers.defaultScale), GUIEnums.TextAlign.Center, 400);
+			GUITextObject playerIndex = GUIManager.instance.AddText(facebookFont, (index + 1).ToString(), GUIValues.zero, 1.2f * GUIHelpers.defaultScale, new GUIValues(0, 50 * GUIHelpers.defaultScale, 0, 50 * GUIHelpers.defaultScale), GUIEnums.TextAlign.CENTER, 400);
 			playerIndex.x = scorePosition.x - 5 * GUIHelpers.defaultScale;
 			playerIndex.y = scorePosition.y + 8 * GUIHelpers.defaultScale;
 			charScrolls.AddChild(playerIndex);
@@ -722,7 +721,7 @@ public class FacebookTabView
             giftButton.xPercent = 0;
             giftButton.x = userEntry.x + userEntry.widthTotal - giftButton.widthTotal * 0.5f;
             giftButton.y = userEntry.y + userEntry.heightTotal * 0.5f - giftButton.heightTotal * 0.5f;
-            giftButton.AddCallback(SendGiftTo, GUIEnums.CallbackType.OnClick, userData.id);
+            giftButton.AddCallback(SendGiftTo, GUIEnums.CallbackType.CLICK, userData.id);
             giftButton.drawLayer = layerIndex++;
             charScrolls.AddChild(giftButton);
 		}
@@ -741,7 +740,7 @@ public class FacebookTabView
 		pButton = null;
 		
 		sendingGift = new PopUpWindow();
-		sendingGift.CreateWindow(Glossary.Get("enviando_gift"), 1, GUIEnums.TextAlign.Center);
+		sendingGift.CreateWindow(Glossary.Get("enviando_gift"), 1, GUIEnums.TextAlign.CENTER);
     }
 
     void SendGiftsClickHandler(FBResult result = null)
@@ -786,9 +785,9 @@ public class FacebookTabView
         WindowInfo.OpenIfPossible(delegate
         {
             this.popUpWindow = new PopUpWindow();
-            this.popUpWindow.CreateWindow(text, 2, GUIEnums.TextAlign.Center);
+            this.popUpWindow.CreateWindow(text, 2, GUIEnums.TextAlign.CENTER);
             this.popUpWindow.AddCloseButton(null);
-        }, WindowInfo.WindowPriority.WINDOW_JUMP);
+        }, 2);
     }
 
     void CreateDisconnectButton()
@@ -799,10 +798,10 @@ public class FacebookTabView
         disconnectBg.x = 31 * GUIHelpers.defaultScale;
         // Placed just below the last friend row, using the same spacing formula with count rows.
         disconnectBg.y = 30 * GUIHelpers.defaultScale + (((count) * (96 * GUIHelpers.defaultScale)) + ((10 * GUIHelpers.defaultScale) * (count)));
-        disconnectBg.AddCallback(DisconnectClick, GUIEnums.CallbackType.OnClick);
-        disconnectBg.controlGroup = GUIEnums.GUIControlGroups.OffscreenScroll;
+        disconnectBg.AddCallback(DisconnectClick, GUIEnums.CallbackType.CLICK);
+        disconnectBg.controlGroup = GUIEnums.GUIControlGroups.MAP_SCENE_FACEBOOK_INTERFACE;
 
-        var txtDisconnect = GUIManager.instance.AddText(facebookFont, Glossary.Get("desconectar"), GUIValues.zero, 1.2f * GUIHelpers.defaultScale, new GUIValues(0, disconnectBg.widthTotal, 0, disconnectBg.heightTotal), GUIEnums.TextAlign.Center);
+        var txtDisconnect = GUIManager.instance.AddText(facebookFont, Glossary.Get("desconectar"), GUIValues.zero, 1.2f * GUIHelpers.defaultScale, new GUIValues(0, disconnectBg.widthTotal, 0, disconnectBg.heightTotal), GUIEnums.TextAlign.CENTER);
         txtDisconnect.drawLayer = layerIndex++;
         txtDisconnect.x = disconnectBg.xTotal;
         txtDisconnect.y = disconnectBg.yTotal + disconnectBg.heightTotal * 0.5f - txtDisconnect.textHeight * 0.5f - 10*GUIHelpers.defaultScale;
@@ -824,26 +823,26 @@ public class FacebookTabView
             btConnect.x = -(btConnect.widthTotal + 30 * GUIHelpers.defaultScale);
             btConnect.yPercent = 0.5f;
 	        btConnect.y = -btConnect.heightTotal * 0.5f;
-			btConnect.AddCallback(ConnectClick, GUIEnums.CallbackType.OnClick);
-			btConnect.controlGroup = GUIEnums.GUIControlGroups.OffscreenScroll;
+			btConnect.AddCallback(ConnectClick, GUIEnums.CallbackType.CLICK);
+			btConnect.controlGroup = GUIEnums.GUIControlGroups.MAP_SCENE_FACEBOOK_INTERFACE;
 			
 			if(PlayerPrefsManager.instance.HasPlayerConnectedToFacebookBefore()) {
-				connectText = GUIManager.instance.AddText(facebookFont, Glossary.Get("conectar"), GUIValues.zero, 1 * GUIHelpers.defaultScale , new GUIValues(0, btConnect.widthTotal, 0, btConnect.heightTotal), GUIEnums.TextAlign.Center);
+				connectText = GUIManager.instance.AddText(facebookFont, Glossary.Get("conectar"), GUIValues.zero, 1 * GUIHelpers.defaultScale , new GUIValues(0, btConnect.widthTotal, 0, btConnect.heightTotal), GUIEnums.TextAlign.CENTER);
                 connectText.drawLayer = layerIndex++;
 				connectText.x = btConnect.xTotal;
 				connectText.y = btConnect.yTotal + btConnect.heightTotal * 0.5f - connectText.textHeight * 0.5f - 10*GUIHelpers.defaultScale;
 			} else {
-				connectText = GUIManager.instance.AddText(facebookFont, Glossary.Get("conectar"), GUIValues.zero, 1 * GUIHelpers.defaultScale , new GUIValues(0, btConnect.widthTotal, 0, btConnect.heightTotal), GUIEnums.TextAlign.Center);
+				connectText = GUIManager.instance.AddText(facebookFont, Glossary.Get("conectar"), GUIValues.zero, 1 * GUIHelpers.defaultScale , new GUIValues(0, btConnect.widthTotal, 0, btConnect.heightTotal), GUIEnums.TextAlign.CENTER);
 				connectText.drawLayer = layerIndex++;
 				connectText.x = btConnect.xTotal;
 				connectText.y = btConnect.yTotal + 15 * GUIHelpers.defaultScale;
 				
-				connectTextBonus1 = GUIManager.instance.AddText(facebookFont, Glossary.Get("conectar_bonus1"), GUIValues.zero, 1 * GUIHelpers.defaultScale , new GUIValues(0, btConnect.widthTotal, 0, btConnect.heightTotal), GUIEnums.TextAlign.Center);
+				connectTextBonus1 = GUIManager.instance.AddText(facebookFont, Glossary.Get("conectar_bonus1"), GUIValues.zero, 1 * GUIHelpers.defaultScale , new GUIValues(0, btConnect.widthTotal, 0, btConnect.heightTotal), GUIEnums.TextAlign.CENTER);
 				connectTextBonus1.drawLayer = layerIndex++;
 				connectTextBonus1.x = btConnect.xTotal;
 				connectTextBonus1.y = connectText.yTotal + connectText.textHeight + 20 * GUIHelpers.defaultScale;
 				
-				connectTextBonus2 = GUIManager.instance.AddText(facebookFont, Glossary.Get("conectar_bonus2"), GUIValues.zero, 1.25f * GUIHelpers.defaultScale , new GUIValues(0, btConnect.widthTotal, 0, btConnect.heightTotal), GUIEnums.TextAlign.Center);
+				connectTextBonus2 = GUIManager.instance.AddText(facebookFont, Glossary.Get("conectar_bonus2"), GUIValues.zero, 1.25f * GUIHelpers.defaultScale , new GUIValues(0, btConnect.widthTotal, 0, btConnect.heightTotal), GUIEnums.TextAlign.CENTER);
 				connectTextBonus2.drawLayer = layerIndex++;
 				connectTextBonus2.x = btConnect.xTotal;
 				connectTextBonus2.y = connectTextBonus1.yTotal + connectTextBonus1.textHeight + 20 * GUIHelpers.defaultScale;
@@ -893,7 +892,7 @@ public class FacebookTabView
 			loadingText = GUIManager.instance.AddText(facebookFont, message, GUIValues.zero, 0, new GUIValues(0, facebookTituloHolder.widthTotal, 0, facebookTituloHolder.heightTotal));
 			loadingText.drawLayer = layerIndex++;
 			loadingText.fontScale = 1.3f * GUIHelpers.defaultScale;
-			loadingText.alignment = GUIEnums.TextAlign.Center;
+			loadingText.alignment = GUIEnums.TextAlign.CENTER;
 			loadingText.x = facebookRecordBackground.xTotal + facebookRecordBackground.widthTotal * 0.5f - loadingText.textWidth * 0.5f;
 			loadingText.y = facebookRecordBackground.yTotal + facebookRecordBackground.heightTotal * 0.5f - loadingText.textHeight * 0.5f- 10 * GUIHelpers.defaultScale;
 		}
@@ -940,7 +939,7 @@ public class FacebookTabView
 		// Progress is saved locally before any upload. Logout continues whether the upload
 		// succeeds or fails.
 		savingAlert = new PopUpWindow();
-		savingAlert.CreateWindow(Glossary.Get("info_desconectar"), 1, GUIEnums.TextAlign.Center);
+		savingAlert.CreateWindow(Glossary.Get("info_desconectar"), 1, GUIEnums.TextAlign.CENTER);
 
 		PlayerProgressSync.Save();
 

@@ -129,10 +129,10 @@ public class GUIHelpers
     //Adiciona callbacks para que o botão fique maior ao ser pressionado e volte a ficar normal ao ser solto
     public void AddClickFeedbackToButton(GUIButton button, EnumSounds clickSound = EnumSounds.NONE)
     {
-        button.AddCallback(new InsaneCallbacks.GUIButtonCallback( EnlargeGUIButton ), GUIEnums.CallbackType.MOUSE_DOWN, clickSound);
+        button.AddCallback(new InsaneCallbacks.GUIButtonCallback( EnlargeGUIButton ), GUIEnums.CallbackType.BEGAN, clickSound);
 
-        button.AddCallback(new InsaneCallbacks.GUIButtonCallback( ShrinkGUIButton), GUIEnums.CallbackType.MOUSE_UP);
-        button.AddCallback(new InsaneCallbacks.GUIButtonCallback( ShrinkGUIButton ), GUIEnums.CallbackType.MOUSE_EXIT);
+        button.AddCallback(new InsaneCallbacks.GUIButtonCallback( ShrinkGUIButton), GUIEnums.CallbackType.ENDED);
+        button.AddCallback(new InsaneCallbacks.GUIButtonCallback( ShrinkGUIButton ), GUIEnums.CallbackType.CANCELED);
     }
 
     // Versão para vários botões.
@@ -147,9 +147,9 @@ public class GUIHelpers
     {
         // Removes every callback of these types, including ones not added by
         // AddClickFeedbackToButton.
-        button.RemoveCallback(GUIEnums.CallbackType.MOUSE_DOWN);
-        button.RemoveCallback(GUIEnums.CallbackType.MOUSE_UP);
-        button.RemoveCallback(GUIEnums.CallbackType.MOUSE_EXIT);
+        button.RemoveCallback(GUIEnums.CallbackType.BEGAN);
+        button.RemoveCallback(GUIEnums.CallbackType.ENDED);
+        button.RemoveCallback(GUIEnums.CallbackType.CANCELED);
     }
 
 

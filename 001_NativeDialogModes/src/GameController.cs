@@ -95,7 +95,7 @@ public class GameController : InsaneMonoBehaviour
             objectiveScreen = new ObjectiveScreen();
             objectiveScreen.CreateScreen(actualMission, missionValue);
 
-        });
+        }, 1);
         cascao = FindObjectOfType(typeof(CascaoController)) as CascaoController;
         cascao.Init();
         scoreController = GetComponent<ScoreController>();
@@ -236,7 +236,7 @@ public class GameController : InsaneMonoBehaviour
 	public void PauseGame(){
         // Pausing is ignored while the tutorial holds the game paused.
         if(!CascaoController.tutorialPaused){
-    		GUIManager.instance.SetControlGroupState(GUIEnums.GUIControlGroups.IN_GAME_PAUSE_GROUP, false);
+    		GUIManager.instance.SetControlGroupState(GUIEnums.GUIControlGroups.INGAMEINPUT, false);
     	
     		GameMusicController.instance.DecreaseGameMusicVolume();
     	

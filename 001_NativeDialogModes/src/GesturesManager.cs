@@ -42,18 +42,18 @@ public class GesturesManager
 
 		// Create jump button
 		btnJump = GUIManager.instance.AddButton( GUISheetsEnum.WORLD_UI, "casca_correndo_0001", new GUIValues( 0, 0, 0, 0 ), new GUIValues( 0.5f, 0, 1, 0 ), 1 );
-		btnJump.controlGroup = GUIEnums.GUIControlGroups.GAMEPLAY;
-		btnJump.AddCallback( JumpStart, GUIEnums.CallbackType.CONTROL );
+		btnJump.controlGroup = GUIEnums.GUIControlGroups.INGAMEINPUT;
+		btnJump.AddCallback( JumpStart, GUIEnums.CallbackType.BEGAN );
 		btnJump.AddCallback( JumpUpdate, GUIEnums.CallbackType.STATIONARY );
 		btnJump.AddCallback( JumpUpdate, GUIEnums.CallbackType.MOVED );
-		btnJump.AddCallback( JumpEnded, GUIEnums.CallbackType.COMMOM );
+		btnJump.AddCallback( JumpEnded, GUIEnums.CallbackType.ENDED );
 		btnJump.alpha = 0;
 
 		// Create dash button
 		btnDash = GUIManager.instance.AddButton( GUISheetsEnum.WORLD_UI, "casca_correndo_0001", new GUIValues( 0.5f, 0, 0, 0 ), new GUIValues( 0.5f, 0, 1, 0 ), 1 );
-		btnDash.controlGroup = GUIEnums.GUIControlGroups.GAMEPLAY;
-		btnDash.AddCallback( DashStart, GUIEnums.CallbackType.CONTROL );
-		btnDash.AddCallback( DashEnded, GUIEnums.CallbackType.COMMOM );
+		btnDash.controlGroup = GUIEnums.GUIControlGroups.INGAMEINPUT;
+		btnDash.AddCallback( DashStart, GUIEnums.CallbackType.BEGAN );
+		btnDash.AddCallback( DashEnded, GUIEnums.CallbackType.ENDED );
 		btnDash.alpha = 0;
 	}
 	
@@ -133,15 +133,15 @@ public class GesturesManager
 
 	public void Dispose()
 	{
-		btnJump.RemoveCallback( GUIEnums.CallbackType.CONTROL );
+		btnJump.RemoveCallback( GUIEnums.CallbackType.BEGAN );
 		btnJump.RemoveCallback( GUIEnums.CallbackType.MOVED );
 		btnJump.RemoveCallback( GUIEnums.CallbackType.STATIONARY );
-		btnJump.RemoveCallback( GUIEnums.CallbackType.COMMOM );
+		btnJump.RemoveCallback( GUIEnums.CallbackType.ENDED );
 		GUIManager.instance.RemoveButton( btnJump );
 		btnJump = null;
 
-		btnDash.RemoveCallback( GUIEnums.CallbackType.CONTROL );
-		btnDash.RemoveCallback( GUIEnums.CallbackType.COMMOM );
+		btnDash.RemoveCallback( GUIEnums.CallbackType.BEGAN );
+		btnDash.RemoveCallback( GUIEnums.CallbackType.ENDED );
 		GUIManager.instance.RemoveButton( btnDash );
 		btnDash = null;
 
@@ -151,7 +151,7 @@ public class GesturesManager
 	public void CreateAnimationSkipButton()
 	{
 		btnSkipAnimation = GUIManager.instance.AddButton( GUISheetsEnum.WORLD_UI, "casca_correndo_0001", new GUIValues( 0, 0, 0, 0 ), new GUIValues( 1, 0, 1, 0 ) );
-		btnSkipAnimation.AddCallback( SkipAnimationClick, GUIEnums.CallbackType.TAP );
+		btnSkipAnimation.AddCallback( SkipAnimationClick, GUIEnums.CallbackType.CLICK );
 		btnSkipAnimation.alpha = 0;
 	}
 
@@ -159,7 +159,7 @@ public class GesturesManager
 	{
 		if( btnSkipAnimation != null )
 		{
-			btnSkipAnimation.RemoveCallback( GUIEnums.CallbackType.TAP );
+			btnSkipAnimation.RemoveCallback( GUIEnums.CallbackType.CLICK );
 			GUIManager.instance.RemoveButton( btnSkipAnimation );
 			RainController.instance.FinishLose();
 			cascao.cascaoAnimation.HoldLastUmbrellaFrame();
@@ -171,7 +171,7 @@ public class GesturesManager
 	{
 		if( btnSkipAnimation != null )
 		{
-			btnSkipAnimation.RemoveCallback( GUIEnums.CallbackType.TAP );
+			btnSkipAnimation.RemoveCallback( GUIEnums.CallbackType.CLICK );
 			GUIManager.instance.RemoveButton( btnSkipAnimation );
 			btnSkipAnimation = null;
 		}

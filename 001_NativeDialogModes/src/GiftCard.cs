@@ -1,5 +1,6 @@
 using UnityEngine;
 using System;
+using Holoville.HOTween;
 
 /// <summary>
 /// One card in the gifts list. It claims a friend's gift on the backend, grants it, then turns into
@@ -301,7 +302,7 @@ public class GiftCard {
         {
             
             PopUpWindow _window = new PopUpWindow();
-            _window.CreateWindow(Glossary.Get("gift_enviado_error"), 1, GUIEnums.TextAlign.Center);
+            _window.CreateWindow(Glossary.Get("gift_enviado_error"), 1, GUIEnums.TextAlign.CENTER);
             _window.AddCloseButton((GUIButton a, object b) => { _window.Destroy(); });
 
             if(isCreated)

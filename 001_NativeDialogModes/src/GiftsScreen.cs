@@ -1,6 +1,5 @@
 using System.Collections;
 using UnityEngine;
-using InsaneCallbacks;
 using Holoville.HOTween;
 using Facebook.MiniJSON;
 using System.Collections.Generic;
@@ -40,8 +39,8 @@ public class GiftsScreen
 	public void CreateScreen()
 	{
 		// Turn off the camp area
-		GUIManager.instance.SetControlGroupState(GUIEnums.GUIControlGroups.AREA_MAIN, false);
-		GUIManager.instance.SetControlGroupState(GUIEnums.GUIControlGroups.AREA_FRIENDS, false);
+		GUIManager.instance.SetControlGroupState(GUIEnums.GUIControlGroups.MAP_SCENE_BASE_INTERFACE, false);
+		GUIManager.instance.SetControlGroupState(GUIEnums.GUIControlGroups.MAP_SCENE_FACEBOOK_INTERFACE, false);
 		
 		isOpen = true;
 		
@@ -73,29 +72,29 @@ public class GiftsScreen
 		// ADD CLOSE BUTTON
 		btnClose = GUIManager.instance.AddButton(GUISheetsEnum.SCREEN_UNIVERSAL, "close_btn", new GUIValues( 0, Screen.width, 0, 0 ) );
 		btnClose.drawLayer = 2;
-		btnClose.controlGroup = GUIEnums.GUIControlGroups.EXCLUSIVE;
+		btnClose.controlGroup = GUIEnums.GUIControlGroups.MAP_SCENE_WINDOW_INTERFACE;
 		btnClose.scale = GUIHelpers.instance.innerScale;
 		btnClose.x = background.x + background.width - btnClose.width * 0.6f;
 		btnClose.y = background.y + background.height * 0.05f - btnClose.height * 0.4f;
-		btnClose.AddCallback(CloseClick, GUIEnums.CallbackType.RELEASED);
+		btnClose.AddCallback(CloseClick, GUIEnums.CallbackType.CLICK);
 		
 		// ADD GET ALL BUTTON
 		btnGetAll = GUIManager.instance.AddButton(GUISheetsEnum.SCREEN_UNIVERSAL, Glossary.Get("giftsScreen_take_all_button"), new GUIValues( 0, Screen.width, 0, 0 ) );
 		btnGetAll.drawLayer = 5;
-		btnGetAll.controlGroup = GUIEnums.GUIControlGroups.EXCLUSIVE;
+		btnGetAll.controlGroup = GUIEnums.GUIControlGroups.MAP_SCENE_WINDOW_INTERFACE;
 		btnGetAll.scale = GUIHelpers.instance.innerScale;
 		btnGetAll.x = background.x + background.width * 0.1f;
 		btnGetAll.y = background.y + background.height - btnGetAll.height * 0.45f;
-		btnGetAll.AddCallback(GetAllClick, GUIEnums.CallbackType.RELEASED);
+		btnGetAll.AddCallback(GetAllClick, GUIEnums.CallbackType.CLICK);
 		
 		// ADD SEND GIFTS BUTTON
 		btnSendGifts = GUIManager.instance.AddButton(GUISheetsEnum.SCREEN_UNIVERSAL, Glossary.Get("giftsScreen_send_gifts_button"), new GUIValues( 0, Screen.width, 0, 0 ) );
 		btnSendGifts.drawLayer = 5;
-		btnSendGifts.controlGroup = GUIEnums.GUIControlGroups.EXCLUSIVE;
+		btnSendGifts.controlGroup = GUIEnums.GUIControlGroups.MAP_SCENE_WINDOW_INTERFACE;
 		btnSendGifts.scale = GUIHelpers.instance.innerScale;
 		btnSendGifts.x = background.x + background.width * 0.65f;
 		btnSendGifts.y = background.y + background.height - btnSendGifts.height * 0.45f;
-		btnSendGifts.AddCallback(SendGiftsClick, GUIEnums.CallbackType.RELEASED);
+		btnSendGifts.AddCallback(SendGiftsClick, GUIEnums.CallbackType.CLICK);
 		
 		// ADD CLICK FEEDBACK
 		GUIHelpers.instance.AddClickFeedbackToButton(new GUIButton[]{btnClose, btnGetAll, btnSendGifts}, EnumSounds.FX_153);
@@ -105,7 +104,7 @@ public class GiftsScreen
 			new GUIValues( 0, background.x + background.width * 0.05f, 0, background.y + 80 * GUIHelpers.defaultScale ), 
 			new GUIValues( 0, background.x + background.width * 0.86f, 0, background.y + background.height * 0.515f), 
 			true);
-		cardsScroll.type = ScrollType.VERTICAL;
+		cardsScroll.type = ScrollType.Y;
 		cardsScroll.containerLayer = 3;
 		
 		container.AddChild(background);
@@ -166,7 +165,7 @@ public class GiftsScreen
 		else
 		{
 			// ADD NO GIFTS TEXT
-			noGiftsText = GUIManager.instance.AddText(GUISheetsEnum.FONT_DEFAULT_TITLE_ORANGE, Glossary.Get("nenhum_gift"), new GUIValues(0, background.x + 50f * GUIHelpers.defaultScale, 0, background.y + 150f * GUIHelpers.defaultScale), GUIHelpers.defaultScale * 2f, new GUIValues(0, background.widthTotal - 100f * GUIHelpers.defaultScale, 0, background.heightTotal - 100f * GUIHelpers.defaultScale), GUIEnums.TextAlign.CENTERED);
+			noGiftsText = GUIManager.instance.AddText(GUISheetsEnum.FONT_DEFAULT_TITLE_ORANGE, Glossary.Get("nenhum_gift"), new GUIValues(0, background.x + 50f * GUIHelpers.defaultScale, 0, background.y + 150f * GUIHelpers.defaultScale), GUIHelpers.defaultScale * 2f, new GUIValues(0, background.widthTotal - 100f * GUIHelpers.defaultScale, 0, background.heightTotal - 100f * GUIHelpers.defaultScale), GUIEnums.TextAlign.CENTER);
 			container.AddChild(noGiftsText);	
 		}
 		
@@ -187,7 +186,7 @@ public class GiftsScreen
 	
 	private void AddCoinsClick(GUIButton sender, object parameters = null)
 	{
-		mainScene.OpenMoreCoinsScreen(UpdateCoins);
+		mainScene.OpenMoreCoinsScreen(UpdateCoins, true);
 	}
 	
 	private void GetAllClick(GUIButton sender, object parameters = null)
@@ -280,7 +279,7 @@ public class GiftsScreen
 		WindowInfo.OpenIfPossible(()=>
 		                          {
 			popUpWindow = new PopUpWindow();
-			popUpWindow.CreateWindow( text, 2, GUIEnums.TextAlign.CENTERED );
+			popUpWindow.CreateWindow( text, 2, GUIEnums.TextAlign.CENTER );
 			popUpWindow.AddCloseButton();
 		}, 2 );
 	}
@@ -305,9 +304,9 @@ public class GiftsScreen
 		GUIManager.instance.RemoveSprite(overlay);
 		overlay = null;
 		
-		btnClose.RemoveCallback(GUIEnums.CallbackType.RELEASED);
-		btnGetAll.RemoveCallback(GUIEnums.CallbackType.RELEASED);
-		btnSendGifts.RemoveCallback(GUIEnums.CallbackType.RELEASED);
+		btnClose.RemoveCallback(GUIEnums.CallbackType.CLICK);
+		btnGetAll.RemoveCallback(GUIEnums.CallbackType.CLICK);
+		btnSendGifts.RemoveCallback(GUIEnums.CallbackType.CLICK);
 		
 		GUIHelpers.instance.RemoveClickFeedbackFromButton(new GUIButton[]{btnClose, btnGetAll, btnSendGifts});
 		
@@ -357,8 +356,8 @@ public class GiftsScreen
 		isOpen = false;
 		
 		// Release the slide again. Restore the active state of the GUIobjects
-		GUIManager.instance.SetControlGroupState(GUIEnums.GUIControlGroups.AREA_MAIN, true);
-		GUIManager.instance.SetControlGroupState(GUIEnums.GUIControlGroups.AREA_FRIENDS, true);
+		GUIManager.instance.SetControlGroupState(GUIEnums.GUIControlGroups.MAP_SCENE_BASE_INTERFACE, true);
+		GUIManager.instance.SetControlGroupState(GUIEnums.GUIControlGroups.MAP_SCENE_FACEBOOK_INTERFACE, true);
 		
 		MapSceneGiftProfilImageLoader.instance.ResetInfos();
 	}

@@ -31,7 +31,7 @@ public class Headstart : PowerUp
 		GameController.instance.SetGameSpeed(GameController.instance.headStartSpeed);
 		GameController.instance.StartHeadstart();
 		
-		GUIManager.instance.SetControlGroupState(GUIEnums.GUIControlGroups.PAUSE, false);
+		GUIManager.instance.SetControlGroupState(GUIEnums.GUIControlGroups.INGAMEINPUT, false);
 		
 		CreateGUI();
 		ScoreController.instance.StartHeadstartScore();
@@ -76,7 +76,7 @@ public class Headstart : PowerUp
 		GameController.instance.StopHeadstart();
 		
 		RemoveGUI();
-		GUIManager.instance.SetControlGroupState(GUIEnums.GUIControlGroups.PAUSE, true);
+		GUIManager.instance.SetControlGroupState(GUIEnums.GUIControlGroups.INGAMEINPUT, true);
 		headstartSound.Stop(0.5f, EaseType.Linear);
 		
 		GameMusicController.instance.SetMusicPitch(1,0);

@@ -21,10 +21,10 @@ public class InGameGUI
         // Starts one width past the right edge, off-screen, then slides in after a 0.3 s delay.
         pauseBtn.x = Screen.width+pauseBtn.width;
 
-        pauseBtn.AddCallback(PauseGame, GUIEnums.CallbackType.END_TOUCH);
+        pauseBtn.AddCallback(PauseGame, GUIEnums.CallbackType.CLICK);
         // Joining ALL_INGAME lets the group switch enable or disable this button together with the
         // other in-game controls.
-        pauseBtn.controlGroup = GUIEnums.GUIControlGroups.ALL_INGAME;
+        pauseBtn.controlGroup = GUIEnums.GUIControlGroups.INGAMEINPUT;
 
         TweenParms parms = new TweenParms();
         parms.Prop("x", Screen.width - pauseBtn.width * 1.2f);
@@ -48,7 +48,7 @@ public class InGameGUI
 
         // Enabled only after every child GUI has been created, so the whole control group switches
         // on at once.
-        GUIManager.instance.SetControlGroupState(GUIEnums.GUIControlGroups.ALL_INGAME, true);
+        GUIManager.instance.SetControlGroupState(GUIEnums.GUIControlGroups.INGAMEINPUT, true);
     }
 
     private void PauseGame(GUIButton sender, object parameters = null)

@@ -32,7 +32,7 @@ public class LoadingScene : InsaneMonoBehaviour{
         // Random.Range with ints excludes the upper bound, so tips tip1 to tip15 are used.
         string tip = string.Format("tip{0}", Random.Range(1, 16));
         
-		tipsTextField = GUIManager.instance.AddText (GUISheetsEnum.FONT, Glossary.Get(tip), new GUIValues (0, 0, 0.5f, 0), GUIHelpers.defaultScale*2f, new GUIValues (1, 0, 1, 0), GUIEnums.TextAlign.Center);
+		tipsTextField = GUIManager.instance.AddText (GUISheetsEnum.FONT, Glossary.Get(tip), new GUIValues (0, 0, 0.5f, 0), GUIHelpers.defaultScale*2f, new GUIValues (1, 0, 1, 0), GUIEnums.TextAlign.CENTER);
 
         StartCoroutine (LoadNextScene (pSceneToLoad));
 	}

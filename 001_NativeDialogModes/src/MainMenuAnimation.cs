@@ -3,7 +3,6 @@ using Holoville.HOTween;
 using System.Collections;
 using Facebook;
 using Facebook.MiniJSON;
-using InsaneCallbacks;
 using Parse;
 using System;
 using System.Collections.Generic;

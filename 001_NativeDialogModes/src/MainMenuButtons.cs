@@ -64,26 +64,26 @@ public class MainMenuButtons
         // these numbers when it rebuilds the button.
         btnSound.x = Screen.width * 0.05f;
         btnSound.y = Screen.height * 0.13f;
-        btnSound.AddCallback(SoundClick, GUIEnums.CallbackType.BUTTON_RELEASE);
+        btnSound.AddCallback(SoundClick, GUIEnums.CallbackType.CLICK);
 
         btnRestorePurchases = GUIManager.instance.AddButton(GUISheetsEnum.MENU, "restore_purchase", new GUIValues(0, Screen.width, 0, 0));
         btnRestorePurchases.scale = GUIHelpers.instance.innerScale;
         btnRestorePurchases.drawLayer = 3;
-        btnRestorePurchases.controlGroup = GUIEnums.GUIControlGroups.MENU_PRINCIPAL;
+        btnRestorePurchases.controlGroup = GUIEnums.GUIControlGroups.MAINMENUBUTTONS;
         // Keeps 30% of the button's own width as a right margin: a 100-wide button on a 1000-wide
         // screen sits at x = 870.
         btnRestorePurchases.x = Screen.width - btnRestorePurchases.width * 1.3f;
         btnRestorePurchases.y = btnSound.y;
-        btnRestorePurchases.AddCallback(DoRestorePurchases, GUIEnums.CallbackType.BUTTON_RELEASE);
+        btnRestorePurchases.AddCallback(DoRestorePurchases, GUIEnums.CallbackType.CLICK);
 
         //play
         btnPlay = GUIManager.instance.AddButton(GUISheetsEnum.MENU, Glossary.Get("menuScreen_play_button"), new GUIValues(0, Screen.width, 0, 0));
         btnPlay.scale = GUIHelpers.instance.innerScale;
         btnPlay.drawLayer = 3;
-        btnPlay.controlGroup = GUIEnums.GUIControlGroups.MENU_PRINCIPAL;
+        btnPlay.controlGroup = GUIEnums.GUIControlGroups.MAINMENUBUTTONS;
         btnPlay.x = Screen.width / 2 - btnPlay.width / 2;
         btnPlay.y = Screen.height * 0.8f;
-        btnPlay.AddCallback(PlayClick, GUIEnums.CallbackType.BUTTON_RELEASE);
+        btnPlay.AddCallback(PlayClick, GUIEnums.CallbackType.CLICK);
 
         // Play and sound get visual feedback with no click sound; restore gets the small button
         // sound.
@@ -129,7 +129,7 @@ public class MainMenuButtons
         // Must match the position set in CreateScreen or the icon jumps when toggled.
         btnSound.x = Screen.width * 0.05f;
         btnSound.y = Screen.height * 0.13f;
-        btnSound.AddCallback(SoundClick, GUIEnums.CallbackType.BUTTON_RELEASE);
+        btnSound.AddCallback(SoundClick, GUIEnums.CallbackType.CLICK);
         GUIHelpers.instance.AddClickFeedbackToButton(btnSound, EnumSounds.NONE);
     }
 
@@ -139,7 +139,7 @@ public class MainMenuButtons
     /// </summary>
     private void PlayClick(GUIButton sender, object parameters = null)
     {
-        GUIManager.instance.SetControlGroupState(GUIEnums.GUIControlGroups.MENU_PRINCIPAL, false);
+        GUIManager.instance.SetControlGroupState(GUIEnums.GUIControlGroups.MAINMENUBUTTONS, false);
         RemoveButtons();
         mainScene.StartPlayAnimation();
     }
@@ -157,7 +157,7 @@ public class MainMenuButtons
             IAPManager.OnRestoreFailed += OnRestoreFailed;
             IAPManager.OnNoInternet += OnNoInternet;
             IAPManager.instance.RestorePurchases();
-        });
+        }, 1);
     }
 
     /// <summary>
@@ -293,7 +293,7 @@ public class MainMenuButtons
         GUIHelpers.instance.AddClickFeedbackToButton(new GUIButton[] { btnExitBoxYes, btnExitBoxNo }, EnumSounds.SMALL_BUTTON);
 
         //lock buttons for input
-        GUIManager.instance.SetControlGroupState(GUIEnums.GUIControlGroups.MENU_PRINCIPAL, false);
+        GUIManager.instance.SetControlGroupState(GUIEnums.GUIControlGroups.MAINMENUBUTTONS, false);
 
         //add to container
         boxContainer.AddChild(exitBoxBackground, false);
@@ -307,15 +307,15 @@ public class MainMenuButtons
 
     private void AddListeners()
     {
-        btnExitBoxYes.AddCallback(ExitGame, GUIEnums.CallbackType.BUTTON_RELEASE);
-        btnExitBoxNo.AddCallback(RemoveExitBox, GUIEnums.CallbackType.BUTTON_RELEASE);
+        btnExitBoxYes.AddCallback(ExitGame, GUIEnums.CallbackType.CLICK);
+        btnExitBoxNo.AddCallback(RemoveExitBox, GUIEnums.CallbackType.CLICK);
         MainThread.helper.OnUpdate += HandleOnUpdate;
     }
 
     private void RemoveListeners()
     {
-        btnExitBoxYes.RemoveCallback(GUIEnums.CallbackType.BUTTON_RELEASE);
-        btnExitBoxNo.RemoveCallback(GUIEnums.CallbackType.BUTTON_RELEASE);
+        btnExitBoxYes.RemoveCallback(GUIEnums.CallbackType.CLICK);
+        btnExitBoxNo.RemoveCallback(GUIEnums.CallbackType.CLICK);
         MainThread.helper.OnUpdate -= HandleOnUpdate;
 
     }
@@ -345,8 +345,8 @@ public class MainMenuButtons
     public void RemoveExitBox(GUIButton sender, object parameters = null)
     {
         GUIHelpers.instance.RemoveClickFeedbackFromButton(new GUIButton[] { btnExitBoxYes, btnExitBoxNo });
-        btnExitBoxYes.RemoveCallback(GUIEnums.CallbackType.BUTTON_RELEASE);
-        btnExitBoxNo.RemoveCallback(GUIEnums.CallbackType.BUTTON_RELEASE);
+        btnExitBoxYes.RemoveCallback(GUIEnums.CallbackType.CLICK);
+        btnExitBoxNo.RemoveCallback(GUIEnums.CallbackType.CLICK);
 
         HOTween.To(boxContainer, 0.4f, new TweenParms().Prop("yPercent", 1).Ease(EaseType.EaseInBack).OnComplete(RemoveExitCompleted));
     }
@@ -380,7 +380,7 @@ public class MainMenuButtons
         boxContainer = null;
 
         //unlock buttons for input
-        GUIManager.instance.SetControlGroupState(GUIEnums.GUIControlGroups.MENU_PRINCIPAL, true);
+        GUIManager.instance.SetControlGroupState(GUIEnums.GUIControlGroups.MAINMENUBUTTONS, true);
 
         // Restore handlers are detached here, so a restore still running when the dialog closes no
         // longer updates the menu.
@@ -464,7 +464,7 @@ public class DorvovelCrossPromotion
         btnCrossPromotion.height = Screen.height - btnCrossPromotion.y;
         btnCrossPromotion.width = dorvovel.frameWidth;
         btnCrossPromotion.alpha = 0;
-        btnCrossPromotion.AddCallback(CrossPromotionClick, GUIEnums.CallbackType.BUTTON_RELEASE);
+        btnCrossPromotion.AddCallback(CrossPromotionClick, GUIEnums.CallbackType.CLICK);
     }
 
     private void PlayDorvovelLoop(GUIAnimatedSprite sender)

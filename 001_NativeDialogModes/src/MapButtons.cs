@@ -1,6 +1,4 @@
 using UnityEngine;
-using GameEnums;
-using InsaneCallbacks;
 using System;
 using Holoville.HOTween;
 using Holoville.HOTween.Core;
@@ -58,14 +56,14 @@ public class MapButtons {
 
 		btnAddCoins = GUIManager.instance.AddButton(GUISheetsEnum.GUISHEETS_STAGES,"stage_more_coins_btn",
 		                                            new GUIValues(0,Screen.width,0,0));
-		btnAddCoins.controlGroup = GUIEnums.GUIControlGroups.GUICONTROLGROUP_NORMAL;
+		btnAddCoins.controlGroup = GUIEnums.GUIControlGroups.MAP_SCENE_BASE_INTERFACE;
 		btnAddCoins.drawLayer = 51;
 		btnAddCoins.border = 5;
 		btnAddCoins.scale = GUIHelpers.instance.innerScale;
 		btnAddCoins.x = coinsBox.x + coinsBox.width - btnAddCoins.width *0.7f;
 		btnAddCoins.y = coinsBox.y + coinsBox.height - (btnAddCoins.height *0.9f);
 		
-		btnAddCoins.AddCallback(AddCoinsClick,GUIEnums.CallbackType.CALLBACKTYPE_BUTTON_UP);
+		btnAddCoins.AddCallback(AddCoinsClick,GUIEnums.CallbackType.CLICK);
 		//---
 
 		//---Lives
@@ -101,27 +99,27 @@ public class MapButtons {
 
 		btnAddLives = GUIManager.instance.AddButton(GUISheetsEnum.GUISHEETS_STAGES,"stage_more_coins_btn",
 		                                            new GUIValues(0,Screen.width,0,0));
-		btnAddLives.controlGroup = GUIEnums.GUIControlGroups.GUICONTROLGROUP_NORMAL;
+		btnAddLives.controlGroup = GUIEnums.GUIControlGroups.MAP_SCENE_BASE_INTERFACE;
 		btnAddLives.drawLayer = 51;
 		btnAddLives.border = 5;
 		btnAddLives.scale = GUIHelpers.instance.innerScale *0.85f;
 		btnAddLives.x = livesBox.x + livesBox.width *0.8f;
 		btnAddLives.y = livesBox.y + livesBox.height *0.45f;
 		
-		btnAddLives.AddCallback(LivesClick,GUIEnums.CallbackType.CALLBACKTYPE_BUTTON_UP);
+		btnAddLives.AddCallback(LivesClick,GUIEnums.CallbackType.CLICK);
 		//---
 
 		
 		//---Gifts
 		btnGifts = GUIManager.instance.AddButton(GUISheetsEnum.GUISHEETS_STAGES,"stage_gift_box",
 		                                         new GUIValues(0,Screen.width,0,0));
-		btnGifts.controlGroup = GUIEnums.GUIControlGroups.GUICONTROLGROUP_NORMAL;
+		btnGifts.controlGroup = GUIEnums.GUIControlGroups.MAP_SCENE_BASE_INTERFACE;
 		btnGifts.scale = GUIHelpers.instance.innerScale;
 		btnGifts.drawLayer = 50;
 		btnGifts.x = livesBox.x;
 		btnGifts.y = livesBox.y + livesBox.height * 1.1f;
 		                                                 
-		btnGifts.AddCallback(GiftsClick,GUIEnums.CallbackType.CALLBACKTYPE_BUTTON_UP);
+		btnGifts.AddCallback(GiftsClick,GUIEnums.CallbackType.CLICK);
 
 		giftsNumber = GUIManager.instance.AddText(GUISheetsEnum.GUITEXT_STAGES,"...",new GUIValues(0,Screen.width,0,0));
 		giftsNumber.fontScale = GUIHelpers.instance.innerScale;
@@ -148,13 +146,13 @@ public class MapButtons {
 		//---Store
 		btnStore = GUIManager.instance.AddButton(GUISheetsEnum.GUISHEETS_STAGES,"stage_powerup",
 		                                         new GUIValues(0,Screen.width,0,0));
-		btnStore.controlGroup = GUIEnums.GUIControlGroups.GUICONTROLGROUP_NORMAL;
+		btnStore.controlGroup = GUIEnums.GUIControlGroups.MAP_SCENE_BASE_INTERFACE;
 		btnStore.scale = GUIHelpers.instance.innerScale;
 		btnStore.drawLayer = 50;
 		btnStore.x = btnGifts.x + 7f * GUIHelpers.instance.innerScale;
 		btnStore.y = btnGifts.y + btnGifts.height * 1.1f;
 
-		btnStore.AddCallback(StoreClick,GUIEnums.CallbackType.CALLBACKTYPE_BUTTON_UP);
+		btnStore.AddCallback(StoreClick,GUIEnums.CallbackType.CLICK);
 
 		GUIHelpers.instance.AddClickFeedbackToButton(new GUIButton[]{btnAddCoins,btnAddLives,btnGifts,btnStore});
 		//---
@@ -162,13 +160,13 @@ public class MapButtons {
 		//---Keys
 		btnKey = GUIManager.instance.AddButton(GUISheetsEnum.GUISHEETS_STAGES,"total_keys",
 		                                       new GUIValues(0,Screen.width,0,0));
-		btnKey.controlGroup = GUIEnums.GUIControlGroups.GUICONTROLGROUP_NORMAL;
+		btnKey.controlGroup = GUIEnums.GUIControlGroups.MAP_SCENE_BASE_INTERFACE;
 		btnKey.scale = GUIHelpers.instance.innerScale;
 		btnKey.drawLayer = 50;
 		btnKey.x = btnStore.x + 7f * GUIHelpers.instance.innerScale;
 		btnKey.y = btnStore.y + btnStore.height * 1.1f;
 	
-		btnKey.AddCallback(KeyButtonClickHandler,GUIEnums.CallbackType.CALLBACKTYPE_BUTTON_UP);
+		btnKey.AddCallback(KeyButtonClickHandler,GUIEnums.CallbackType.CLICK);
 
 
 		keyText = GUIManager.instance.AddText(GUISheetsEnum.GUITEXT_STAGES,KeyController.GetAvailableKeyCount().ToString(),new GUIValues(0,Screen.width,0,0),
@@ -246,11 +244,11 @@ public class MapButtons {
             text = Glossary.Get("fb_precisa_conectar");
 		}
 
-		pop.CreateWindow(text,1,GUIEnums.TextAlign.TEXTALIGN_CENTER);
+		pop.CreateWindow(text,1,GUIEnums.TextAlign.CENTER);
 
 		if(addInviteButton){
 			var btn = GUIManager.instance.AddButton(GUISheetsEnum.GUISHEETS_SHARED_1024,Glossary.Get("key_invite_friends"));
-			btn.AddCallback(HandleHandleGUIButtonCallbackpFunction,GUIEnums.CallbackType.CALLBACKTYPE_BUTTON_UP);
+			btn.AddCallback(HandleHandleGUIButtonCallbackpFunction,GUIEnums.CallbackType.CLICK);
 			btn.scale = GUIHelpers.defaultScale * 1.4f;
 			pop.AddButtonToContainer(btn);
 		}
@@ -393,7 +391,7 @@ public class MapButtons {
 				lifeCappedPopWindow = new PopUpWindow();
 			}
 			WindowInfo.OpenIfPossible(()=>{
-					lifeCappedPopWindow.CreateWindow(Glossary.Get("maximo_de_vidas"),1,GUIEnums.TextAlign.TEXTALIGN_CENTER);
+					lifeCappedPopWindow.CreateWindow(Glossary.Get("maximo_de_vidas"),1,GUIEnums.TextAlign.CENTER);
 					lifeCappedPopWindow.AddCloseButton();
 			},1);
 		}

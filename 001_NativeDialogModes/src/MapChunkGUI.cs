@@ -2,7 +2,6 @@ using UnityEngine;
 using System;
 using System.Collections.Generic;
 using Holoville.HOTween;
-using InsaneCallbacks;
 
 public class MapChunkGUI{
 
@@ -57,7 +56,7 @@ public class MapChunkGUI{
 			_buttonPosition.x = chunkPosition + (chunkInfo.buttonPosition[i].x * GUIHelpers.instance.innerScale);
 			_buttonPosition.y = (chunkInfo.buttonPosition[i].y * GUIHelpers.instance.innerScale);
 			GUIButton stageButton = GUIManager.instance.AddButton(GUISheetsEnum.MAP_SHEET, "stage_spot", new GUIValues(0,_buttonPosition.x,0,_buttonPosition.y) );
-			stageButton.controlGroup = GUIEnums.GUIControlGroups.GROUP_INGAME_3;
+			stageButton.controlGroup = GUIEnums.GUIControlGroups.MAP_SCENE_BASE_INTERFACE;
 			stageButton.width =  108 * GUIHelpers.instance.innerScale;
 			stageButton.height =  95 * GUIHelpers.instance.innerScale;
 			chunkButtons.Add(stageButton);
@@ -73,7 +72,7 @@ public class MapChunkGUI{
 			// A stage is playable only if progress reaches it and its world is unlocked; with 10
 			// levels per world, world 2 allows levels up to 20.
 			if(unlockedLevel >= chunkInfo.levelNumber[i] && unlockedWorld*10  >= chunkInfo.levelNumber[i]){
-				stageButton.AddCallback(ButtonLevelClick, GUIEnums.CallbackType.RELEASE);
+				stageButton.AddCallback(ButtonLevelClick, GUIEnums.CallbackType.CLICK);
 				// Playable stages hide the spot graphic, locked ones stay dimmed at 0.7 alpha.
 				stageButton.normalState.alpha = 0;
 
@@ -117,8 +116,8 @@ public class MapChunkGUI{
 				giftButton.x = chunkPosition + (chunkInfo.giftPosition[p].x * GUIHelpers.defaultScale);
 				giftButton.y = (chunkInfo.giftPosition[p].y * GUIHelpers.defaultScale);
 				giftButton.drawLayer = 3;
-				giftButton.AddCallback(OnGiftClicked, GUIEnums.CallbackType.RELEASE, chunkInfo.levelNumber[i]);
-				giftButton.controlGroup = GUIEnums.GUIControlGroups.GROUP_INGAME_3;
+				giftButton.AddCallback(OnGiftClicked, GUIEnums.CallbackType.CLICK, chunkInfo.levelNumber[i]);
+				giftButton.controlGroup = GUIEnums.GUIControlGroups.MAP_SCENE_BASE_INTERFACE;
 				giftButtons.Add(giftButton);
 				scrollContainer.AddChild(giftButton);
 				
@@ -134,7 +133,7 @@ public class MapChunkGUI{
 				gateButton.height *= GUIHelpers.instance.innerScale;
 				gateButton.x = chunkPosition + (chunkInfo.gatePosition[i].x * GUIHelpers.instance.innerScale);
 				gateButton.y = (chunkInfo.gatePosition[i].y * GUIHelpers.instance.innerScale);
-				gateButton.AddCallback(GateClick, GUIEnums.CallbackType.RELEASE, chunkInfo.gateIndex[i]);
+				gateButton.AddCallback(GateClick, GUIEnums.CallbackType.CLICK, chunkInfo.gateIndex[i]);
 				gateButton.drawLayer = 2;
 				gatesButtons.Add(gateButton);
 				scrollContainer.AddChild(gateButton);
@@ -188,7 +187,7 @@ public class MapChunkGUI{
 			MapScreen.instance.ShowUnlockWorldScreen();
 		}else{
 			PopUpWindow popupLockedLevel = new PopUpWindow();
-			popupLockedLevel.CreateWindow(string.Format(Glossary.Get("gate_precisa_passar_da_fase"), (int.Parse(pParams.ToString()) * 10).ToString()), 1, GUIEnums.TextAlign.Center);
+			popupLockedLevel.CreateWindow(string.Format(Glossary.Get("gate_precisa_passar_da_fase"), (int.Parse(pParams.ToString()) * 10).ToString()), 1, GUIEnums.TextAlign.CENTER);
 			popupLockedLevel.AddCloseButton();
 		}
 	}
@@ -270,7 +269,7 @@ public class MapChunkGUI{
 			PopUpWindow giftPopUp = new PopUpWindow ();
 			string popMessage = string.Format(Glossary.Get("novo_gift"), Glossary.Get(gift.ToString().ToLower()));
 			popMessage += "\n\n\n\n";
-			giftPopUp.CreateWindow (popMessage, 1, GUIEnums.TextAlign.Center);
+			giftPopUp.CreateWindow (popMessage, 1, GUIEnums.TextAlign.CENTER);
 			
 			GUIButton button = GUIManager.instance.AddButton(GUISheetsEnum.POPUP_SHEET, Glossary.Get(gift.ToString().ToUpper()));
 			button.scale = GUIHelpers.defaultScale * 1.4f;
@@ -285,7 +284,7 @@ public class MapChunkGUI{
 			
 		} else {
 			PopUpWindow popupLockedLevel = new PopUpWindow();
-			popupLockedLevel.CreateWindow(string.Format(Glossary.Get("gift_precisa_passar_da_fase"), pParams.ToString()), 1, GUIEnums.TextAlign.Center);
+			popupLockedLevel.CreateWindow(string.Format(Glossary.Get("gift_precisa_passar_da_fase"), pParams.ToString()), 1, GUIEnums.TextAlign.CENTER);
 			popupLockedLevel.AddCloseButton();
 		}
 	}

@@ -107,13 +107,13 @@ public class MapScene : InsaneMonoBehaviour
         if (rating.available && checkProgress && progress > 0)
         {
             var state = PlayerPrefsManager.instance.GetRatingState();
-            if (state == PlayerPrefsManager.RatingState.NONE || state == PlayerPrefsManager.RatingState.REMINDME)
+            if (state == PlayerPrefsManager.RatingState.NOT_RATED || state == PlayerPrefsManager.RatingState.REMINDME)
             {
                 WindowInfo.OpenIfPossible(() =>
                 {
                         rating.Create();
                         rating.Show();
-                }, 1.0f);
+                }, 1);
             }
         }
 
@@ -135,7 +135,7 @@ public class MapScene : InsaneMonoBehaviour
             }
 
             _popUpUpgradeComplete = new PopUpWindow();
-            _popUpUpgradeComplete.CreateWindow(msg, 1.0f, GUIEnums.TextAlign.Center);
+            _popUpUpgradeComplete.CreateWindow(msg, 1, GUIEnums.TextAlign.CENTER);
             _popUpUpgradeComplete.AddCloseButton();
 
             // Clearing here keeps the same upgrades from being announced on the next visit.
@@ -173,7 +173,7 @@ public class MapScene : InsaneMonoBehaviour
     {
         WindowInfo.OpenIfPossible(() => {
             buyCoins.CreateScreen(callback, fromMap);
-        }, 1.0f);
+        }, 1);
     }
 
     public void OpenGiftsScreen()
@@ -193,11 +193,11 @@ public class MapScene : InsaneMonoBehaviour
                 else
                 {
                     PopUpWindow warn = new PopUpWindow();
-                    warn.CreateWindow(Glossary.Get("precisa_conectar"), 1.0f, GUIEnums.TextAlign.Center);
+                    warn.CreateWindow(Glossary.Get("precisa_conectar"), 1, GUIEnums.TextAlign.CENTER);
                     warn.AddCloseButton();
                 }
             }
-        }, 1.0f);
+        }, 1);
     }
 
     public void OpenUpgradesScreen()
@@ -205,7 +205,7 @@ public class MapScene : InsaneMonoBehaviour
         WindowInfo.OpenIfPossible(() =>
         {
             upgrades.CreateScreen(this);
-        }, 1.0f);
+        }, 1);
     }
 
     public void OpenLivesScreen(bool pUseThunderSound = false)
@@ -213,7 +213,7 @@ public class MapScene : InsaneMonoBehaviour
         WindowInfo.OpenIfPossible(() =>
         {
             lives.CreateScreen(GUISheetsEnum.ATLAS_UI_PACK_COINS_4, GUISheetsEnum.ATLAS_UI_PACK_COINS_1, GUISheetsEnum.ATLAS_UI_PACK_COINS_2, pUseThunderSound);
-        }, 1.0f);
+        }, 1);
     }
 
     public void OpenLifecapScreen(bool pUseThunderSound = false)
@@ -221,7 +221,7 @@ public class MapScene : InsaneMonoBehaviour
         WindowInfo.OpenIfPossible(() =>
         {
             lifeCap.CreateScreen(GUISheetsEnum.ATLAS_UI_PACK_COINS_4, GUISheetsEnum.ATLAS_UI_PACK_COINS_1, GUISheetsEnum.ATLAS_UI_PACK_COINS_2, pUseThunderSound);
-        }, 1.0f);
+        }, 1);
     }
 
 

@@ -2,7 +2,6 @@ using System.Collections;
 using System.IO;
 using System.Collections.Generic;
 using UnityEngine;
-using InsaneCallbacks;
 using Facebook;
 using Facebook.MiniJSON;
 

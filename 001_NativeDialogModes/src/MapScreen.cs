@@ -178,11 +178,11 @@ public class MapScreen : MonoBehaviour
 		                                                false	//Use margin
 		                                                );
 		
-		mapScroll.controlGroup = GUIEnums.GUIControlGroups.SCROLL;
+		mapScroll.controlGroup = GUIEnums.GUIControlGroups.MAP_SCENE_BASE_INTERFACE;
 		
 		mapScroll.OnMoved = UpdateScrollPosition;
 		mapScroll.OnAutoMoving = UpdateScrollPosition;
-		mapScroll.type = ScrollType.HORIZONTAL;
+		mapScroll.type = ScrollType.X;
 		mapScroll.containerLayer = 1;
 		
 		//Add borders to the scroll

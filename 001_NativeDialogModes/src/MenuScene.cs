@@ -70,7 +70,7 @@ public class MenuScene : InsaneMonoBehaviour
             if (pressedStart == false && pressedEscape == false)
             {
                 pressedStart = true;
-                GUIManager.instance.SetControlGroupState(GUIEnums.GUIControlGroups.MainGui, false);
+                GUIManager.instance.SetControlGroupState(GUIEnums.GUIControlGroups.MAINMENUBUTTONS, false);
                 buttons.RemoveButtons();
                 StartPlayAnimation();
             }

@@ -58,7 +58,7 @@ public class ObjectiveScreen {
 		btnMissionClose = GUIManager.instance.AddButton(GUISheetsEnum.WindowSheet, "continue_esc_btn", new GUIValues(0,Screen.width,0,0));
 		btnMissionClose.scale = 0;
 		btnMissionClose.drawLayer = 2;
-		btnMissionClose.AddCallback(CloseMissionClick,GUIEnums.CallbackType.CB_ON_PRESS);
+		btnMissionClose.AddCallback(CloseMissionClick,GUIEnums.CallbackType.CLICK);
 		
 		missionBoxTitle = GUIManager.instance.AddText(GUISheetsEnum.Fonts, Glossary.Get("objetivo"), new GUIValues(0,Screen.width,0,0));
 		missionBoxTitle.fontScale = 0;
@@ -131,7 +131,7 @@ public class ObjectiveScreen {
 	void CloseMissionClick(GUIButton sender,System.Object parameters=null) 
 	{
 		//prevent 2 clicks at the same time
-		btnMissionClose.RemoveCallback(GUIEnums.CallbackType.CB_ON_PRESS);
+		btnMissionClose.RemoveCallback(GUIEnums.CallbackType.CLICK);
 		GUIHelpers.instance.RemoveClickFeedbackFromButton(btnMissionClose);
 		
 		//Stop Count-Down

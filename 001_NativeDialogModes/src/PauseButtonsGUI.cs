@@ -41,7 +41,7 @@ public class PauseButtonsGUI
 			buttons[i].y = startY;
 			buttons[i].x = startX + (buttons[i].widthTotal + 5 * GUIHelpers.defaultScale) * i;
 			buttons[i].drawLayer = 2;
-			buttons[i].controlGroup = GUIEnums.GUIControlGroups.PlayerLoseMenu;
+			buttons[i].controlGroup = GUIEnums.GUIControlGroups.PAUSEGAME;
 			
 			//Adds a click feedback except on the sound button
 			if(buttonNames[i]!="paused_sound_on")
@@ -77,11 +77,11 @@ public class PauseButtonsGUI
 	/// </summary>
 	void OnCompleteScale() 
 	{
-		buttons[0].AddCallback(ResumeGame,GUIEnums.CallbackType.CB_ON_PRESS);
-		buttons[1].AddCallback(RestartGame,GUIEnums.CallbackType.CB_ON_PRESS);
-		buttons[2].AddCallback(MainMenu,GUIEnums.CallbackType.CB_ON_PRESS);
-		buttons[3].AddCallback(ChangeSound,GUIEnums.CallbackType.CB_ON_PRESS);
-		GUIManager.instance.SetControlGroupState(GUIEnums.GUIControlGroups.PlayerLoseMenu,true);
+		buttons[0].AddCallback(ResumeGame,GUIEnums.CallbackType.CLICK);
+		buttons[1].AddCallback(RestartGame,GUIEnums.CallbackType.CLICK);
+		buttons[2].AddCallback(MainMenu,GUIEnums.CallbackType.CLICK);
+		buttons[3].AddCallback(ChangeSound,GUIEnums.CallbackType.CLICK);
+		GUIManager.instance.SetControlGroupState(GUIEnums.GUIControlGroups.PAUSEGAME,true);
 	}
 	
 	
@@ -121,9 +121,9 @@ public class PauseButtonsGUI
 	
 	void ResumeGame(GUIButton sender,System.Object parameters=null) 
 	{
-		buttons[0].RemoveCallback(GUIEnums.CallbackType.CB_ON_CLICK);
-		GUIManager.instance.SetControlGroupState(GUIEnums.GUIControlGroups.PlayerLoseMenu,false);
-		GUIManager.instance.SetControlGroupState(GUIEnums.GUIControlGroups.Menu,true);
+		buttons[0].RemoveCallback(GUIEnums.CallbackType.CLICK);
+		GUIManager.instance.SetControlGroupState(GUIEnums.GUIControlGroups.PAUSEGAME,false);
+		GUIManager.instance.SetControlGroupState(GUIEnums.GUIControlGroups.INGAMEINPUT,true);
 		GameController.instance.ResumeGame();
 	}
 	
@@ -178,11 +178,11 @@ public class PauseButtonsGUI
 	
 	void DisableButtons()
 	{
-		buttons[0].RemoveCallback(GUIEnums.CallbackType.CB_ON_PRESS);
-		buttons[1].RemoveCallback(GUIEnums.CallbackType.CB_ON_PRESS);
-		buttons[2].RemoveCallback(GUIEnums.CallbackType.CB_ON_PRESS);
-		buttons[3].RemoveCallback(GUIEnums.CallbackType.CB_ON_PRESS);
-		GUIManager.instance.SetControlGroupState(GUIEnums.GUIControlGroups.PlayerLoseMenu,false);
+		buttons[0].RemoveCallback(GUIEnums.CallbackType.CLICK);
+		buttons[1].RemoveCallback(GUIEnums.CallbackType.CLICK);
+		buttons[2].RemoveCallback(GUIEnums.CallbackType.CLICK);
+		buttons[3].RemoveCallback(GUIEnums.CallbackType.CLICK);
+		GUIManager.instance.SetControlGroupState(GUIEnums.GUIControlGroups.PAUSEGAME,false);
 	}
 
 }

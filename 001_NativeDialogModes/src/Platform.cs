@@ -95,7 +95,7 @@ public class Platform {
 	
 	GUISprite Create(string info) {
 		GUISprite sprite = GUIManager.instance.AddSprite(GUISheetsEnum.SHEET_CORE, info);
-		sprite.ShrinkUV();
+		sprite.ShrinkUV(1);
 		return sprite;
 	}
 	

@@ -37,7 +37,7 @@ public class PopUpWindow {
 	/// Only MenuScene, MapScene and GameScene pick sheets. In any other scene the sheets keep their
 	/// earlier values, which are the enum defaults on a fresh instance.
 	/// </summary>
-	public void CreateWindow(string pMessage, int pWindowLevel, GUIEnums.TextAlign pAlign = GUIEnums.TextAlign.Left) {
+	public void CreateWindow(string pMessage, int pWindowLevel, GUIEnums.TextAlign pAlign = GUIEnums.TextAlign.LEFT) {
 		windowLevel = pWindowLevel;
 		// Each scene loads its own atlas, so the popup art and fonts must come from the sheet of
 		// the current scene.
@@ -76,7 +76,7 @@ public class PopUpWindow {
 		
 		// The text starts at the bottom of the top piece and is inset 20 scaled units. Its width
 		// is the box width minus 40 scaled units, leaving 20 on each side.
-		message	   		= GUIManager.instance.AddText(fontSheet, pMessage, new GUIValues(0, 20 * GUIHelpers.instance.innerScale, 0, windowTop.height), GUIHelpers.instance.innerScale * boxScale, new GUIValues(0, windowTop.width - 40 * GUIHelpers.instance.innerScale, 1, 0), pAlign, GUIEnums.VerticalAlign.Middle);
+		message	   		= GUIManager.instance.AddText(fontSheet, pMessage, new GUIValues(0, 20 * GUIHelpers.instance.innerScale, 0, windowTop.height), GUIHelpers.instance.innerScale * boxScale, new GUIValues(0, windowTop.width - 40 * GUIHelpers.instance.innerScale, 1, 0), pAlign);
 		container.AddChild(message);
 		
 		windowMid  	   	= GUIManager.instance.AddSprite(atlasSheet, "warning_mid", new GUIValues(0, 0, 0, 0));

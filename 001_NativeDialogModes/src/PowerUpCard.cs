@@ -42,13 +42,13 @@ public class PowerUpCard
 		background.scale = GUIHelpers.instance.innerScale;
 		background.drawLayer = 1;
 		screenPosition = new Vector2(x + (background.width / 2),y + (background.height / 2));
-		background.controlGroup = GUIEnums.GUIControlGroups.GROUP_PLAY_BUTTON;
+		background.controlGroup = GUIEnums.GUIControlGroups.GAME_SCENE_POWER_UP_SCREEN;
 		background.AddCallback(SelectPowerUp);
 		
 		btnInfo = GUIManager.instance.AddButton(GUISheetsEnum.SHEET12, "power_up_info", new GUIValues(0,0,0,0));
 		btnInfo.drawLayer = 2;
 		btnInfo.scale = 0f;
-		btnInfo.controlGroup = GUIEnums.GUIControlGroups.GROUP_PLAY_BUTTON;
+		btnInfo.controlGroup = GUIEnums.GUIControlGroups.GAME_SCENE_POWER_UP_SCREEN;
 		btnInfo.AddCallback(InfoClick);
 		
 		// Only Headstart, Magnet and DoubleJump get the passive marker. For other types

@@ -102,14 +102,14 @@ public class PowerUpsGUI
 			powerUps[i].scale = GUIHelpers.instance.innerScale * 0.75f;
 			powerUps[i].x = x + powerUps[i].width / 2;
 			powerUps[i].y = Screen.height * 0.13f;
-			powerUps[i].controlGroup = GUIEnums.GUIControlGroups.Menu;
+			powerUps[i].controlGroup = GUIEnums.GUIControlGroups.INGAMEINPUT;
 			powerUps[i].border = 30 * GUIHelpers.defaultScale;
 			
 			// Next slot starts 1.35 button widths further right, leaving a gap of 0.35 widths.
 			x += powerUps[i].width * 1.35f;
 			
 			if(PowerUpsController.instance.HasPowerUp(i)) {
-				powerUps[i].AddCallback(PowerUpClick,GUIEnums.CallbackType.CB_ON_PRESS);
+				powerUps[i].AddCallback(PowerUpClick,GUIEnums.CallbackType.CLICK);
 				GUIHelpers.instance.AddClickFeedbackToButton(powerUps[i],EnumSounds.Null);
 			}
 			

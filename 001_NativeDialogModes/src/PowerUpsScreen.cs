@@ -1,6 +1,5 @@
 using UnityEngine;
 using Holoville.HOTween;
-using InsaneCallbacks;
 
 public class PowerUpsScreen {
 	private FacebookTabView facebookView;
@@ -63,8 +62,8 @@ public class PowerUpsScreen {
 		btnBuyCoins.scale = GUIHelpers.instance.innerScale * 0.9f;
 		btnBuyCoins.x = this.powerUpsHolder.x + this.powerUpsHolder.width * .34f;
 		btnBuyCoins.y = this.powerUpsHolder.y + this.powerUpsHolder.height * .19f;
-		btnBuyCoins.controlGroup = GUIEnums.GUIControlGroups.PowerUpsScreen;
-		btnBuyCoins.AddCallback( OpenBuyCoins, GUIEnums.CallbackType.Touch );
+		btnBuyCoins.controlGroup = GUIEnums.GUIControlGroups.GAME_SCENE_POWER_UP_SCREEN;
+		btnBuyCoins.AddCallback( OpenBuyCoins, GUIEnums.CallbackType.CLICK );
 
 		powerUpsListHolder = GUIManager.instance.AddSprite(	powerUpsIndexSheet, "power_up_items_holder");
 		powerUpsListHolder.scale = GUIHelpers.instance.innerScale * 0.9f;
@@ -113,15 +112,15 @@ public class PowerUpsScreen {
 		btnMenu.scale = GUIHelpers.instance.innerScale * 0.9f;
 		btnMenu.x = powerUpsListHolder.x;
 		btnMenu.y = powerUpsListHolder.y + powerUpsListHolder.height + Screen.height * 0.02f;
-		btnMenu.controlGroup = GUIEnums.GUIControlGroups.PowerUpsScreen;
-		btnMenu.AddCallback(OnMenuClick, GUIEnums.CallbackType.Touch);
+		btnMenu.controlGroup = GUIEnums.GUIControlGroups.GAME_SCENE_POWER_UP_SCREEN;
+		btnMenu.AddCallback(OnMenuClick, GUIEnums.CallbackType.CLICK);
 
 		btnMission = GUIManager.instance.AddButton(powerUpsIndexSheet, missionButtonSprite);
 		btnMission.scale = GUIHelpers.instance.innerScale * 0.9f;
 		btnMission.x = powerUpsListHolder.x + powerUpsListHolder.width * .2f;
 		btnMission.y = btnMenu.y + btnMenu.height / 2 - btnMission.height / 2;
-		btnMission.controlGroup = GUIEnums.GUIControlGroups.PowerUpsScreen;
-		btnMission.AddCallback( OpenMissionPopUp, GUIEnums.CallbackType.Touch );
+		btnMission.controlGroup = GUIEnums.GUIControlGroups.GAME_SCENE_POWER_UP_SCREEN;
+		btnMission.AddCallback( OpenMissionPopUp, GUIEnums.CallbackType.CLICK );
 
 		missionTextSprite = GUIManager.instance.AddSprite(powerUpsIndexSheet, Glossary.Get("powerUpScreen_mission_button") , new GUIValues(0f,(float)Screen.width,0f,0.0f));
 		missionTextSprite.drawLayer = 1;
@@ -133,8 +132,8 @@ public class PowerUpsScreen {
 		btnPlay.scale = GUIHelpers.instance.innerScale * 0.9f;
 		btnPlay.x = powerUpsListHolder.x + powerUpsListHolder.width - btnPlay.width * 1.03f;
 		btnPlay.y = btnMenu.y + btnMenu.height / 2 - btnPlay.height / 2;
-		btnPlay.controlGroup = GUIEnums.GUIControlGroups.PowerUpsScreen;
-		btnPlay.AddCallback( ButtonOkClick, GUIEnums.CallbackType.Touch );
+		btnPlay.controlGroup = GUIEnums.GUIControlGroups.GAME_SCENE_POWER_UP_SCREEN;
+		btnPlay.AddCallback( ButtonOkClick, GUIEnums.CallbackType.CLICK );
 
 		GUIHelpers.instance.AddClickFeedbackToButton( btnPlay, EnumSounds.PowerUp_Start );
 		GUIHelpers.instance.AddClickFeedbackToButton(new GUIButton[]{btnBuyCoins, btnMenu, btnMission}, EnumSounds.PowerUp_Press);
@@ -213,10 +212,10 @@ public class PowerUpsScreen {
 
 	private void  RemoveGUI() {
 		this.facebookView.Destroy();
-		this.btnBuyCoins.RemoveCallback( GUIEnums.CallbackType.Touch );
-		this.btnMenu.RemoveCallback( GUIEnums.CallbackType.Touch );
-		this.btnMission.RemoveCallback( GUIEnums.CallbackType.Touch );
-		this.btnPlay.RemoveCallback( GUIEnums.CallbackType.Touch );
+		this.btnBuyCoins.RemoveCallback( GUIEnums.CallbackType.CLICK );
+		this.btnMenu.RemoveCallback( GUIEnums.CallbackType.CLICK );
+		this.btnMission.RemoveCallback( GUIEnums.CallbackType.CLICK );
+		this.btnPlay.RemoveCallback( GUIEnums.CallbackType.CLICK );
 
 		GUIHelpers.instance.RemoveClickFeedbackFromButton( new GUIButton[] {btnBuyCoins, btnMenu, btnMission, btnPlay} );
 
@@ -290,7 +289,7 @@ public class PowerUpsScreen {
 	private void OpenBuyCoins(GUIButton sender, object parameters = null) {
 		WindowInfo.OpenIfPossible(delegate() {
 			this.buyCoinsScreen.CreateScreen( UpdateCoins, false );
-		}, WindowInfo.WindowType.GAME);
+		}, 2);
 	}
 
 	private void UpdateCoins() {
@@ -300,7 +299,7 @@ public class PowerUpsScreen {
 	private PopUpWindow noPowerUpsOnTutorial = null;
 	public void NoPowerUpsOnTutorial() {
 		this.noPowerUpsOnTutorial = new PopUpWindow();
-		this.noPowerUpsOnTutorial.CreateWindow( Glossary.Get("powerups_no_tutorial"), WindowInfo.WindowType.GAME, GUIEnums.TextAlign.Left);
+		this.noPowerUpsOnTutorial.CreateWindow( Glossary.Get("powerups_no_tutorial"), 2, GUIEnums.TextAlign.LEFT);
 		this.noPowerUpsOnTutorial.AddCloseButton(null);
 	}
 
@@ -314,7 +313,7 @@ public class PowerUpsScreen {
 				this.buyLivesScreen = new BuyLivesScreen();
 				this.buyLivesScreen.CreateScreen(GUISheetsEnum.popUp_Buy, GUISheetsEnum.popUp_Buy_Buttons, GUISheetsEnum.popUp_Infinity_Lives, true);
 				this.buyLivesScreen.OnCloseWindow += OnCloseBuyLivesScreen;
-			}, WindowInfo.WindowType.GAME);
+			}, 2);
 		}
 	}
 
@@ -350,13 +349,13 @@ public class PowerUpsScreen {
 	private void OpenMissionPopUp(GUIButton sender, object parameters = null) {
 		WindowInfo.OpenIfPossible(delegate() {
 			_OpenMissionPopUp();
-		}, WindowInfo.WindowType.GAME);
+		}, 2);
 	}
 
 	private void _OpenMissionPopUp() {
 		// Screen buttons are disabled while the pop-up is open. CloseMissionPopUpCompleted is the
 		// only place that re-enables them.
-		GUIManager.instance.SetControlGroupState( GUIEnums.GUIControlGroups.PowerUpsScreen, false );
+		GUIManager.instance.SetControlGroupState( GUIEnums.GUIControlGroups.GAME_SCENE_POWER_UP_SCREEN, false );
 		string missionSprite = string.Empty;
 		string missionDescription = string.Empty;
 		switch(actualMission) {
@@ -378,7 +377,7 @@ public class PowerUpsScreen {
 		// elements behind the pop-up.
 		this.missionOverlay = GUIManager.instance.AddButton( GUISheetsEnum.popUp_Buy, "black_overlay", new GUIValues(0f, 0f, 0f, 0f), new GUIValues(1f, 0f, 1f, 0f));
 		this.missionOverlay.normalState.ShrinkUV(1);
-		this.missionOverlay.AddCallback(delegate(GUIButton sender, object parameters) { }, GUIEnums.CallbackType.Touch);
+		this.missionOverlay.AddCallback(delegate(GUIButton sender, object parameters) { }, GUIEnums.CallbackType.CLICK);
 
 		this.missionBox = GUIManager.instance.AddSprite( GUISheetsEnum.popUp_Buy, "box_missao", new GUIValues(0f, (float)Screen.width, 0f, 0f));
 		// Pop-up elements start at zero scale and grow by tweening. Their positions depend on
@@ -398,7 +397,7 @@ public class PowerUpsScreen {
 		this.btnMissionClose = GUIManager.instance.AddButton(GUISheetsEnum.popUp_Buy, "continue_esc_btn", new GUIValues(0f, (float)Screen.width, 0f, 0f));
 		this.btnMissionClose.scale = 0f;
 		this.btnMissionClose.drawLayer = 2;
-		this.btnMissionClose.AddCallback( CloseMissionPopUp, GUIEnums.CallbackType.Touch);
+		this.btnMissionClose.AddCallback( CloseMissionPopUp, GUIEnums.CallbackType.CLICK);
 		GUIHelpers.instance.AddClickFeedbackToButton(this.btnMissionClose, EnumSounds.PowerUp_Press);
 
 		// Animation
@@ -443,7 +442,7 @@ public class PowerUpsScreen {
 	private void CloseMissionPopUp(GUIButton sender, object parameters = null) {
 		GUIHelpers.instance.RemoveClickFeedbackFromButton(this.btnMissionClose);
 		// The window slot is released at the start of the close animation, not at its end.
-		WindowInfo.RegisterWindowClose(WindowInfo.WindowType.GAME);
+		WindowInfo.RegisterWindowClose(2);
 		// Animation
 		float duration = 0.2f;
 		TweenParms parms = new TweenParms();
@@ -479,7 +478,7 @@ public class PowerUpsScreen {
 		GUIManager.instance.RemoveButton(this.btnMissionClose);
 		this.btnMissionClose = null;
 
-		GUIManager.instance.SetControlGroupState( GUIEnums.GUIControlGroups.PowerUpsScreen, true );
+		GUIManager.instance.SetControlGroupState( GUIEnums.GUIControlGroups.GAME_SCENE_POWER_UP_SCREEN, true );
 	}
 
 	public void SelectPowerUp(PowerUpsEnum power, int price) {
@@ -520,9 +519,9 @@ public class PowerUpsScreen {
 		this.btnRemovePowerUp[this.powerUpsSelected].x = this.activePowerUps[this.powerUpsSelected].x + this.activePowerUps[this.powerUpsSelected].width * .7f;
 		this.btnRemovePowerUp[this.powerUpsSelected].yPercent = 0;
 		this.btnRemovePowerUp[this.powerUpsSelected].xPercent = 0;
-		this.btnRemovePowerUp[this.powerUpsSelected].controlGroup = GUIEnums.GUIControlGroups.PowerUpsScreen;
+		this.btnRemovePowerUp[this.powerUpsSelected].controlGroup = GUIEnums.GUIControlGroups.GAME_SCENE_POWER_UP_SCREEN;
 		this.btnRemovePowerUp[this.powerUpsSelected].drawLayer = 2;
-		this.btnRemovePowerUp[this.powerUpsSelected].AddCallback( this.RemovePowerUpClick, GUIEnums.CallbackType.Touch);
+		this.btnRemovePowerUp[this.powerUpsSelected].AddCallback( this.RemovePowerUpClick, GUIEnums.CallbackType.CLICK);
 		this.container.AddChild( this.btnRemovePowerUp[this.powerUpsSelected], false );
 
 		this.powerUpsSelected++;
@@ -619,7 +618,7 @@ public class PowerUpsScreen {
 		icon.yPercent = 0;
 		icon.drawLayer = 1;
 		if(type != PowerUpsEnum.Empty) {
-			icon.AddCallback( this.RemovePowerUpClick, GUIEnums.CallbackType.Touch);
+			icon.AddCallback( this.RemovePowerUpClick, GUIEnums.CallbackType.CLICK);
 		}
 		return icon;
 	}

@@ -89,7 +89,7 @@ public class RatingScreen
 				
 				windowTitle = GUIManager.instance.AddText (guiSheetText, Glossary.Get ("dar_estrelas"), GUIValues.zero);
 				windowTitle.fieldDimensions = new GUIValues (0, (boxRating.widthTotal - 50f) * GUIHelpers.defaultScale, 0, 40 * GUIHelpers.defaultScale);
-				windowTitle.alignment = GUIEnums.TextAlign.Center;
+				windowTitle.alignment = GUIEnums.TextAlign.CENTER;
 
 				boxRating.drawLayer = 1;
 				windowTitle.drawLayer = btnNo.drawLayer = btnLater.drawLayer = btnYes.drawLayer = 3;

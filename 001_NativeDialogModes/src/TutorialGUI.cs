@@ -31,7 +31,7 @@ public class TutorialGUI
 		handSprite.height = 237f * GUIHelpers.defaultScale * 0.7f;
 
 		if(pFlipped)
-			handSprite.orientation = GUIEnums.GUISpriteOrientation.FLIP;
+			handSprite.orientation = GUIEnums.GUISpriteOrientation.HORIZONTAL_FLIP;
 
 		// Subscribes on every creation, so each hand made adds another handler; DestroyMe
 		// unsubscribes only one per scene change.

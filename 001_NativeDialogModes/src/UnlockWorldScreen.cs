@@ -58,7 +58,7 @@ public class UnlockWorldScreen {
 		// Keeps the overlay image's edges from being sampled. Its push callback closes the popup
 		// when the player taps outside the panel.
 		blackScreen.normalState.ShrinkUV(5);
-		blackScreen.AddCallback(Close, GUIEnums.CallbackType.PUSH);
+		blackScreen.AddCallback(Close, GUIEnums.CallbackType.CLICK);
 		// Starts transparent; Show fades it in to 0.6.
 		blackScreen.alpha = 0;
 		
@@ -76,7 +76,7 @@ public class UnlockWorldScreen {
 		background.drawLayer = 1;
 		// The panel gets a push handler that does nothing, so tapping on it does not act like a
 		// tap outside.
-		background.AddCallback(DoNothing, GUIEnums.CallbackType.PUSH);
+		background.AddCallback(DoNothing, GUIEnums.CallbackType.CLICK);
 		container.AddChild(background, false);
 		
 		Vector2 refPos = new Vector2(background.xTotal - 300 * GUIHelpers.defaultScale,
@@ -93,7 +93,7 @@ public class UnlockWorldScreen {
 		closeButton.x = background.x + background.width - closeButton.width * 0.5f;
 		closeButton.y = background.y - closeButton.height * 0.5f;
 		closeButton.drawLayer = 2;
-		closeButton.AddCallback(Close, GUIEnums.CallbackType.PUSH);
+		closeButton.AddCallback(Close, GUIEnums.CallbackType.CLICK);
 		
 		container.AddChild(closeButton, false);
 
@@ -138,11 +138,11 @@ public class UnlockWorldScreen {
 
 		if(showIAPOption)
 		{
-			unlockIAPButton.AddCallback(UnlockGateClick, GUIEnums.CallbackType.PUSH);
+			unlockIAPButton.AddCallback(UnlockGateClick, GUIEnums.CallbackType.CLICK);
 		}
 		else
 		{
-			unlockIAPButton.AddCallback(OpenInAppPurchase, GUIEnums.CallbackType.PUSH);
+			unlockIAPButton.AddCallback(OpenInAppPurchase, GUIEnums.CallbackType.CLICK);
 		}
 
 
@@ -192,7 +192,7 @@ public class UnlockWorldScreen {
 			unlockKeyButton.AddCallback((GUIButton sender, object parameters) => {
 				KeyController.UseKey ();
 				DoUnlockGate();
-			},GUIEnums.CallbackType.PUSH);
+			},GUIEnums.CallbackType.CLICK);
 		}
 		else
 		{
@@ -232,12 +232,12 @@ public class UnlockWorldScreen {
 		{
 			canOpenLocalWindow = false;
 
-			if(FB.isInitCalled) {
+			if(FB.IsInitialized) {
 				FB.AppRequest (Glossary.Get("fbrequest_nome_do_jogo"), null, null, null, 0, string.Empty, Glossary.Get("fbrequest_titulo"), FacebookUserClickResponse);
 			}
 			else {
 				_popUp = new PopUpWindow();
-				_popUp.CreateWindow(Glossary.Get("fb_precisa_conectar"));
+				_popUp.CreateWindow(Glossary.Get("fb_precisa_conectar"), 2);
 				_popUp.AddCloseButton();
 				ReleaseLocalWindow();
 			}
@@ -256,7 +256,7 @@ public class UnlockWorldScreen {
 		canOpenLocalWindow = false;
 
 		_popUp = new PopUpWindow();
-		_popUp.CreateWindow(Glossary.Get("carregando"));
+		_popUp.CreateWindow(Glossary.Get("carregando"), 2);
 
 		// The handlers are attached before BuyProduct, so a result reported at any point after the
 		// call is received. Each handler detaches all three, so one outcome ends the purchase.
@@ -309,7 +309,7 @@ public class UnlockWorldScreen {
 		// The loading popup is torn down and the same PopUpWindow object is reused to show the
 		// error message.
 		_popUp.Destroy();
-		_popUp.CreateWindow(Glossary.Get("compra_erro"));
+		_popUp.CreateWindow(Glossary.Get("compra_erro"), 2);
 		_popUp.AddCloseButton();
 		ReleaseLocalWindow();
 	}
@@ -321,7 +321,7 @@ public class UnlockWorldScreen {
 		IAPManager.OnNoInternet -= OnNoInternet;
 
 		_popUp.Destroy();
-		_popUp.CreateWindow(Glossary.Get("sem_internet"));
+		_popUp.CreateWindow(Glossary.Get("sem_internet"), 2);
 		_popUp.AddCloseButton();
 		ReleaseLocalWindow();
 	}

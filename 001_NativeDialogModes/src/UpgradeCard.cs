@@ -275,7 +275,7 @@ public class UpgradeCard
 		WindowInfo.OpenIfPossible(() =>
 		{
 			infoInterface = new CardInfoInterface(Glossary.Get("descricao_" + powerUp.ToString()));
-			infoInterface.actionButton.AddCallback(CloseInfoBox, GUIEnums.CallbackType.OnReleaseAfterClick);
+			infoInterface.actionButton.AddCallback(CloseInfoBox, GUIEnums.CallbackType.CLICK);
 		}, 2);
 	}
 	
@@ -298,7 +298,7 @@ public class UpgradeCard
 		WindowInfo.OpenIfPossible(() =>
 		{
 			popUpWindow = new PopUpWindow();
-			popUpWindow.CreateWindow(text, 2, GUIEnums.TextAlign.Center);
+			popUpWindow.CreateWindow(text, 2, GUIEnums.TextAlign.CENTER);
 			popUpWindow.AddCloseButton(null);
 		}, 2);
 	}

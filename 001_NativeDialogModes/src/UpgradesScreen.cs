@@ -88,8 +88,8 @@ public class UpgradesScreen
 	{
 		// Map and world input are switched off while the shop is open. They come back on only in
 		// RemoveScreenComplete.
-		GUIManager.instance.SetControlGroupState(GUIEnums.GUIControlGroups.MapScreen, false);
-		GUIManager.instance.SetControlGroupState(GUIEnums.GUIControlGroups.WorldState, false);
+		GUIManager.instance.SetControlGroupState(GUIEnums.GUIControlGroups.MAP_SCENE_BASE_INTERFACE, false);
+		GUIManager.instance.SetControlGroupState(GUIEnums.GUIControlGroups.MAP_SCENE_FACEBOOK_INTERFACE, false);
 		
 		isOpen = true;
 		
@@ -104,7 +104,7 @@ public class UpgradesScreen
 		overlay.AddCallback(delegate(GUIButton a, object b)
 		{
 			Debug.Log("CLICK");
-		}, GUIEnums.CallbackType.OnReleaseAfterClick);
+		}, GUIEnums.CallbackType.CLICK);
 
 		/* Background */
 		background = GUIManager.instance.AddSprite(GUISheetsEnum.NotEnoughCoins, "upgrades_box", new GUIValues(0f, Screen.width, 0f, 0f));
@@ -115,7 +115,7 @@ public class UpgradesScreen
 		background.y = Screen.height / 2 - background.heightTotal / 2;
 		
 		/* Coins Text */
-		coinsText = GUIManager.instance.AddText(GUISheetsEnum.Font_Yellow2, totalCoinsInDB.ToString("000000"), new GUIValues(0, background.xTotal + (65f * GUIHelpers.defaultScale), 0, background.yTotal + (30f * GUIHelpers.defaultScale)), GUIHelpers.instance.innerScale, new GUIValues(1,0,1,0), GUIEnums.TextAlign.Left);
+		coinsText = GUIManager.instance.AddText(GUISheetsEnum.Font_Yellow2, totalCoinsInDB.ToString("000000"), new GUIValues(0, background.xTotal + (65f * GUIHelpers.defaultScale), 0, background.yTotal + (30f * GUIHelpers.defaultScale)), GUIHelpers.instance.innerScale, new GUIValues(1,0,1,0), GUIEnums.TextAlign.LEFT);
 		coinsText.color = Color.yellow;
 
 		/* Title */
@@ -127,15 +127,15 @@ public class UpgradesScreen
 		/* Close Button */
 		btnClose = GUIManager.instance.AddButton(GUISheetsEnum.NotEnoughCoins, "close_btn", new GUIValues(0f, Screen.width, 0f, 0f));
 		btnClose.drawLayer = 2;
-		btnClose.controlGroup = GUIEnums.GUIControlGroups.UpgradeScreen;
+		btnClose.controlGroup = GUIEnums.GUIControlGroups.MAP_SCENE_WINDOW_INTERFACE;
 		btnClose.scale = GUIHelpers.instance.innerScale;
 		btnClose.x = background.xTotal + background.widthTotal - btnClose.width*0.6f;
 		btnClose.y = background.yTotal + (background.heightTotal * 0.05f) - (btnClose.height*0.4f);
-		btnClose.AddCallback(CloseClick, GUIEnums.CallbackType.OnReleaseAfterClick);
+		btnClose.AddCallback(CloseClick, GUIEnums.CallbackType.CLICK);
 		GUIHelpers.instance.AddClickFeedbackToButton(btnClose, EnumSounds.ButtonClose);
 
 		cardsScrollContainer = GUIManager.instance.AddScrollObject("UpgradesScreenScroll", new GUIValues(0f, background.xTotal + (background.widthTotal * 0.05f), 0f, background.yTotal + (background.heightTotal * 0.18f)), new GUIValues(0f, background.widthTotal*0.92f, 0f, background.heightTotal*0.8f), false);
-		cardsScrollContainer.type = ScrollType.Horizontal;
+		cardsScrollContainer.type = ScrollType.X;
 		cardsScrollContainer.containerLayer = 3;
 		
 		PowerUpsEnum[] powerUps = new PowerUpsEnum[]
@@ -227,7 +227,7 @@ public class UpgradesScreen
 	public void RemoveScreen()
 	{
 		GUIHelpers.instance.RemoveClickFeedbackFromButton(btnClose);
-		btnClose.RemoveCallback(GUIEnums.CallbackType.OnReleaseAfterClick);
+		btnClose.RemoveCallback(GUIEnums.CallbackType.CLICK);
 		
 		WindowInfo.RegisterWindowClose(1);
 
@@ -267,8 +267,8 @@ public class UpgradesScreen
 		HOTween.Complete("screenRemoval");
 		HOTween.Complete("screenCreation");
 		
-		GUIManager.instance.SetControlGroupState(GUIEnums.GUIControlGroups.MapScreen, true);
-		GUIManager.instance.SetControlGroupState(GUIEnums.GUIControlGroups.WorldState, true);
+		GUIManager.instance.SetControlGroupState(GUIEnums.GUIControlGroups.MAP_SCENE_BASE_INTERFACE, true);
+		GUIManager.instance.SetControlGroupState(GUIEnums.GUIControlGroups.MAP_SCENE_FACEBOOK_INTERFACE, true);
 
 		Dispose();
 	}

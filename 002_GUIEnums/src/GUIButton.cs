@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using BrisaRio.Foundation;
 
 public class GUIButton : GUIObject
 {
@@ -380,7 +379,7 @@ public class GUIButton : GUIObject
         }
     }
 
-    public void AddCallback(InsaneCallbacks.GUIButtonCallback pFunction, GUIEnums.CallbackType pType)
+    public void AddCallback(InsaneCallbacks.GUIButtonCallback pFunction, GUIEnums.CallbackType pType = GUIEnums.CallbackType.CLICK)
     {
         AddCallback(pFunction, pType, null);
     }
@@ -470,7 +469,7 @@ public class GUIButton : GUIObject
         return returnValue;
     }
 
-    public void RemoveCallback(GUIEnums.CallbackType pType)
+    public void RemoveCallback(GUIEnums.CallbackType pType = GUIEnums.CallbackType.CLICK)
     {
         switch (pType)
         {
