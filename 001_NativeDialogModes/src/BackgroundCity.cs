@@ -17,7 +17,7 @@ public class BackgroundCity : BaseBackground
 		staticFloor = new GUISprite[floorNames.Length];
 		for(int i = 0;i < staticFloor.Length; i++)
 		{
-			staticFloor[i] = GUIManager.instance.AddSprite(GUISheetsEnum.SmallArt, floorNames[i]);
+			staticFloor[i] = GUIManager.instance.AddSprite(GUISheetsEnum.CENARIO_LAYER3, floorNames[i]);
 			Rect uv = staticFloor[i].GetUV();
 			// Trims 5 px from each side of the UV rect so the stretched floor strip does not
 			// sample neighbouring atlas art.
@@ -35,12 +35,12 @@ public class BackgroundCity : BaseBackground
 		//background		
 		string[] names = {"silhueta_cidade_1","silhueta_cidade_2","silhueta_cidade_3","silhueta_cidade_4","silhueta_cidade_5"};
 		backgroundSpacing = 80;
-		backgroundLayer = AddLayer(GUISheetsEnum.BG, names, GetGroundLevel(), 0, backgroundSpacing, startingX, 2);
+		backgroundLayer = AddLayer(GUISheetsEnum.CENARIO_LAYER1, names, GetGroundLevel(), 0, backgroundSpacing, startingX, 2);
 		
 		GUIContainer container = GUIManager.instance.AddContainer("HouseContainer");	//create a container
 		
 		names = new string[] {"arvore_cidade_1","arvore_cidade_2","casa_cidade_3","arvore_cidade_3"};
-		layerScenario = AddLayer(GUISheetsEnum.BG2, names, GetGroundLevel(), -20*GUIHelpers.instance.innerScale, -20*GUIHelpers.instance.innerScale, startingX, 0);	
+		layerScenario = AddLayer(GUISheetsEnum.CENARIO_LAYER2, names, GetGroundLevel(), -20*GUIHelpers.instance.innerScale, -20*GUIHelpers.instance.innerScale, startingX, 0);	
 		// The container starts where the first of its sprites is placed; it is repositioned after
 		// the scenario layer is built.
 		container.x = layerScenario[0].x;
@@ -50,7 +50,7 @@ public class BackgroundCity : BaseBackground
 		}
 	
 		names = new string[] {"muro_casa_cidade","muro_casa_cidade","muro_casa_cidade","muro_casa_cidade","muro_casa_cidade","muro_casa_cidade","muro_casa_cidade","muro_casa_cidade","muro_casa_cidade"};
-		layerScenario = AddLayer(GUISheetsEnum.BG2, names, GetGroundLevel(), 0, 0, startingX, 1);
+		layerScenario = AddLayer(GUISheetsEnum.CENARIO_LAYER2, names, GetGroundLevel(), 0, 0, startingX, 1);
 		
 		for(int i = 0; i < layerScenario.Length; i++)	//loop through layerscenario array
 		{
@@ -65,7 +65,7 @@ public class BackgroundCity : BaseBackground
 		//scenario
 		names = new string[] {"arvore_cidade_grande","casa_arvore_cidade","casa_cidade_1","casa_cidade_2","comercio_cidade_1","comercio_cidade_2","comercio_cidade_3"};
 		scenarioSpacing = 200;
-		layerScenario = AddLayer(GUISheetsEnum.BG2, names, GetGroundLevel(), scenarioSpacing/2, scenarioSpacing, startingX, 0);
+		layerScenario = AddLayer(GUISheetsEnum.CENARIO_LAYER2, names, GetGroundLevel(), scenarioSpacing/2, scenarioSpacing, startingX, 0);
 		// Places the container one scenario gap after the last building so it scrolls in sequence
 		// with them.
 		container.x = layerScenario[layerScenario.Length-1].x+layerScenario[layerScenario.Length-1].width+(scenarioSpacing*GUIHelpers.instance.innerScale);

@@ -113,7 +113,7 @@ public class BackgroundController : InsaneMonoBehaviour
 			// Only park and city use the BG2 sheet art, so the texture is swapped in for those
 			// two; the field keeps its default.
 			Texture2D texture = Resources.Load("CenarioLayer2/Cenario_Layer2_"+backgroundType) as Texture2D;  
-			GUIManager.instance.sheets[GUISheetsEnum.BG2.GetHashCode()].manager.material.mainTexture = texture;
+			GUIManager.instance.sheets[GUISheetsEnum.CENARIO_LAYER2.GetHashCode()].manager.material.mainTexture = texture;
 		}
 		
 		switch(backgroundType)
@@ -208,7 +208,7 @@ public class BackgroundController : InsaneMonoBehaviour
 		background.RemoveScenario();
 		
 		//remove art
-		Resources.UnloadAsset(GUIManager.instance.sheets[GUISheetsEnum.BG2.GetHashCode()].manager.material.mainTexture);
+		Resources.UnloadAsset(GUIManager.instance.sheets[GUISheetsEnum.CENARIO_LAYER2.GetHashCode()].manager.material.mainTexture);
 	}//end of RemoveBackground
 	#endregion
 }//end of class

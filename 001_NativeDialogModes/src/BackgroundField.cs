@@ -10,7 +10,7 @@ public class BackgroundField : BaseBackground
 	{
 		//floor
 		staticFloor = new GUISprite[1];
-		staticFloor[0] = GUIManager.instance.AddSprite(GUISheetsEnum.SmallArt, "mato_campo");
+		staticFloor[0] = GUIManager.instance.AddSprite(GUISheetsEnum.CENARIO_LAYER3, "mato_campo");
 		Rect uv = staticFloor[0].GetUV();
 		uv.x += 5;
 		uv.width -= 10;
@@ -22,7 +22,7 @@ public class BackgroundField : BaseBackground
 		//background		
 		string[] names = {"cerca_arvores_cidade","flores_campo_3","floresta_campo_1"};
 		backgroundSpacing = 80f;
-		backgroundLayer = AddLayer(GUISheetsEnum.BG, names, GetGroundLevel(), 0f, backgroundSpacing, startingX, 1);
+		backgroundLayer = AddLayer(GUISheetsEnum.CENARIO_LAYER1, names, GetGroundLevel(), 0f, backgroundSpacing, startingX, 1);
 		
 		//scenario
 		names = new string[] {"flores_campo_1","flores_campo_2","folhas_campo_1","flores_campo_1","flores_campo_2","folhas_campo_1"};	
@@ -32,7 +32,7 @@ public class BackgroundField : BaseBackground
 		for(int i = 0;i < floorLayer.Length;i++)
 		{
 			x += (floorSpacing * GUIHelpers.instance.innerScale);
-			floorLayer[i] = GUIManager.instance.AddSprite(GUISheetsEnum.SmallArt, names[i]);
+			floorLayer[i] = GUIManager.instance.AddSprite(GUISheetsEnum.CENARIO_LAYER3, names[i]);
 			floorLayer[i].scale = GUIHelpers.instance.innerScale;
 			// Flowers land anywhere between ground level and the screen bottom, so each run looks
 			// different.

@@ -45,7 +45,7 @@ public class BackgroundPark : BaseBackground
 	{
 		//floor
 		staticFloor = new GUISprite[2];
-		staticFloor[1] = GUIManager.instance.AddSprite(GUISheetsEnum.SmallArt, "grama_parque");
+		staticFloor[1] = GUIManager.instance.AddSprite(GUISheetsEnum.CENARIO_LAYER3, "grama_parque");
 		Rect uv = staticFloor[1].GetUV();
 		uv.x += 5;
 		uv.width -= 10;
@@ -57,7 +57,7 @@ public class BackgroundPark : BaseBackground
 		// height.
 		staticFloor[1].alpha = 0;
 		
-		staticFloor[0] = GUIManager.instance.AddSprite(GUISheetsEnum.SmallArt, "caminho_terra_parque");
+		staticFloor[0] = GUIManager.instance.AddSprite(GUISheetsEnum.CENARIO_LAYER3, "caminho_terra_parque");
 		uv = staticFloor[0].GetUV();
 		uv.x += 5;
 		uv.width -= 10;
@@ -72,12 +72,12 @@ public class BackgroundPark : BaseBackground
 		//background		
 		string[] names = {"silhueta_parque_1","silhueta_parque_2","silhueta_parque_3"};
 		backgroundSpacing = 300;
-		backgroundLayer = AddLayer(GUISheetsEnum.BG, names, GetGroundLevel(), 0f, backgroundSpacing, startingX, 0);
+		backgroundLayer = AddLayer(GUISheetsEnum.CENARIO_LAYER1, names, GetGroundLevel(), 0f, backgroundSpacing, startingX, 0);
 		
 		//scenario
 		names = new string[]{"arvore_parque_1", "arvore_parque_2", "arvore_parque_3", "carrinho_pipoca", "carrinho_sorvete", "escorregador_1", "flores_parque_1", "flores_parque_2", "guarda_sol", "moita_parque", "pedra_parque_1", "pedra_parque_2"};
 		scenarioSpacing = 80f;
-		GUISprite[] layerScenario = AddLayer(GUISheetsEnum.BG2, names, GetGroundLevel(), 0f, scenarioSpacing, startingX, 2);
+		GUISprite[] layerScenario = AddLayer(GUISheetsEnum.CENARIO_LAYER2, names, GetGroundLevel(), 0f, scenarioSpacing, startingX, 2);
 		
 		for(int i = 0; i < layerScenario.Length; i++)
 		{
@@ -90,12 +90,12 @@ public class BackgroundPark : BaseBackground
 		names = new string[]{"arvore_parque_4", "monta_russa", "trepa_trepa"};
 		// The second and third groups start where the previous group ends and sit lower by 30 and
 		// 50 scaled px.
-		GUISprite[] layerScenario2 = AddLayer(GUISheetsEnum.BG2, names, GetGroundLevel()+newY, 0f, scenarioSpacing, newX, 2);
+		GUISprite[] layerScenario2 = AddLayer(GUISheetsEnum.CENARIO_LAYER2, names, GetGroundLevel()+newY, 0f, scenarioSpacing, newX, 2);
 
 		newX = layerScenario2[layerScenario2.Length-1].x + layerScenario2[layerScenario2.Length-1].width;
 		newY = 50 * GUIHelpers.instance.innerScale;
 		names = new string[]{"arvore_parque_5", "escorregador_2"};
-		GUISprite[] layerScenario3 = AddLayer(GUISheetsEnum.BG2, names, GetGroundLevel()+newY, 0f, scenarioSpacing, newX, 2);
+		GUISprite[] layerScenario3 = AddLayer(GUISheetsEnum.CENARIO_LAYER2, names, GetGroundLevel()+newY, 0f, scenarioSpacing, newX, 2);
 		
 		newX = layerScenario3[layerScenario3.Length-1].x + layerScenario3[layerScenario3.Length-1].width;
 
@@ -108,7 +108,7 @@ public class BackgroundPark : BaseBackground
 		newY = 40 * GUIHelpers.instance.innerScale;
 		lightsMinSpacing = lightsMaxSpacing = 300f;
 		names = new string[]{"poste_parque_2", "poste_parque_1", "poste_parque_1", "poste_parque_1", "poste_parque_1", "poste_parque_1", "poste_parque_1"};
-		lights = AddLayer(GUISheetsEnum.BG2, names, GetGroundLevel() + (newY * 0.8f), lightsMinSpacing, lightsMaxSpacing, startingX, 3);
+		lights = AddLayer(GUISheetsEnum.CENARIO_LAYER2, names, GetGroundLevel() + (newY * 0.8f), lightsMinSpacing, lightsMaxSpacing, startingX, 3);
 		
 		//floor
 		int count = Mathf.CeilToInt(Screen.width/(287*GUIHelpers.instance.innerScale)) + 1;
@@ -119,7 +119,7 @@ public class BackgroundPark : BaseBackground
 			count--;
 		}
 		floorSpacing = 0f;
-		floorLayer = AddLayer(GUISheetsEnum.SmallArt, names, Screen.height, 0f, 0f, startingX, 3);
+		floorLayer = AddLayer(GUISheetsEnum.CENARIO_LAYER3, names, Screen.height, 0f, 0f, startingX, 3);
 		
 		//overlay
 		names = new string[]{"copa_arvore_parque", "folhas_parque", "galho_parque"};	
@@ -131,7 +131,7 @@ public class BackgroundPark : BaseBackground
 		fences = new GUISprite[count2 * 2];
 		for(int i = 0;i < fences.Length;i++)
 		{
-			fences[i] = GUIManager.instance.AddSprite(GUISheetsEnum.SmallArt, "grade-jardim");
+			fences[i] = GUIManager.instance.AddSprite(GUISheetsEnum.CENARIO_LAYER3, "grade-jardim");
 			fences[i].drawLayer = 4;
 			fences[i].width *= GUIHelpers.instance.innerScale;
 			fences[i].height *= GUIHelpers.instance.innerScale;

@@ -85,7 +85,7 @@ public class BaseBackground
 			startingX += Random.Range(minSpacing, maxSpacing)*GUIHelpers.instance.innerScale;
 			_layer[i] = GUIManager.instance.AddSprite(layerName, names[i%names.Length]);
 			
-			if(layerName == GUISheetsEnum.BG)
+			if(layerName == GUISheetsEnum.CENARIO_LAYER1)
 			{
 				// BG sheet sprites get an extra 1/0.69 scale, about 1.45 times, on top of
 				// innerScale.

@@ -49,11 +49,11 @@ public class BuyCoinsCard
 		btnBuy.AddCallback(BuyCoinsClick, GUIEnums.CallbackType.CLICK);
 		if(Application.loadedLevelName == "GameScene")
 		{
-			GUIHelpers.instance.AddClickFeedbackToButton(btnBuy, EnumSounds.BUTTON_CLICK_SMALL);
+			GUIHelpers.instance.AddClickFeedbackToButton(btnBuy, EnumSounds.CLICKIN_RELEASE_GAME);
 		}
 		else
 		{
-			GUIHelpers.instance.AddClickFeedbackToButton(btnBuy, EnumSounds.BUTTON_CLICK2);
+			GUIHelpers.instance.AddClickFeedbackToButton(btnBuy, EnumSounds.CLICKIN_RELEASE_MAP);
 		}
 
 		pCardsScroll.AddChild(box, true);

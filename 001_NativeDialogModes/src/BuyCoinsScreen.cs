@@ -85,7 +85,7 @@ public class BuyCoinsScreen
 			coinsText.x = background.x + 65f * GUIHelpers.defaultScale;
 			coinsText.y = background.y + 30f * GUIHelpers.defaultScale;
 
-			SoundObject so = SoundManager.instance.CreateSound(EnumSounds.BUTTON_CLICK_RETURN);
+			SoundObject so = SoundManager.instance.CreateSound(EnumSounds.CLICKIN_RELEASE_GAME);
 			so.Play();
 		}
 		else
@@ -93,7 +93,7 @@ public class BuyCoinsScreen
 			coinsText.x = background.x + 65f * GUIHelpers.defaultScale;
 			coinsText.y = background.y + 30f * GUIHelpers.defaultScale;
 
-			SoundObject so = SoundManager.instance.CreateSound(EnumSounds.BOOTH_OPEN);
+			SoundObject so = SoundManager.instance.CreateSound(EnumSounds.BELLS_SCREEN);
 			so.Play();
 		}
 
@@ -135,11 +135,11 @@ public class BuyCoinsScreen
 
 		if(Application.loadedLevelName == "GameScene")
 		{
-			GUIHelpers.instance.AddClickFeedbackToButton(btnClose, EnumSounds.BUTTON_CLICK_SMALL_DIRECTIONAL);
+			GUIHelpers.instance.AddClickFeedbackToButton(btnClose, EnumSounds.CLICKIN_RELEASE_GAME);
 		}
 		else
 		{
-			GUIHelpers.instance.AddClickFeedbackToButton(btnClose, EnumSounds.BUTTON_CLICK_RETURN);
+			GUIHelpers.instance.AddClickFeedbackToButton(btnClose, EnumSounds.CLICKIN_RELEASE_MAP);
 		}
 
 		container.AddChild(background, false);
@@ -174,14 +174,14 @@ public class BuyCoinsScreen
 		{
 			WindowInfo.RegisterWindowClose(2);
 			
-			SoundObject so = SoundManager.instance.CreateSound(EnumSounds.UPGRADE_CLOSE);
+			SoundObject so = SoundManager.instance.CreateSound(EnumSounds.WHOOSH_GAMESCENE);
 			so.Play();
 		}
 		else
 		{
 			WindowInfo.RegisterWindowClose(1);
 
-			SoundObject so = SoundManager.instance.CreateSound(EnumSounds.BOOTH_CLOSE);
+			SoundObject so = SoundManager.instance.CreateSound(EnumSounds.WHOOSH);
 			so.Play();
 		}
 

@@ -77,14 +77,14 @@ public class BuyLifecapScreen
 
 		if(Application.loadedLevelName == "GameScene")
 		{
-			GUIHelpers.instance.AddClickFeedbackToButton(btnClose, EnumSounds.BUTTON_CLICK_SMALL_DIRECTIONAL);
-			GUIHelpers.instance.AddClickFeedbackToButton(btnBuy, EnumSounds.BUTTON_CLICK_SMALL);
+			GUIHelpers.instance.AddClickFeedbackToButton(btnClose, EnumSounds.CLICKIN_RELEASE_GAME);
+			GUIHelpers.instance.AddClickFeedbackToButton(btnBuy, EnumSounds.CLICKIN_RELEASE_GAME);
 			
 		}
 		else
 		{
-			GUIHelpers.instance.AddClickFeedbackToButton(btnClose, EnumSounds.BUTTON_CLICK_RETURN);
-			GUIHelpers.instance.AddClickFeedbackToButton(btnBuy, EnumSounds.BUTTON_CLICK2);
+			GUIHelpers.instance.AddClickFeedbackToButton(btnClose, EnumSounds.CLICKIN_RELEASE_MAP);
+			GUIHelpers.instance.AddClickFeedbackToButton(btnBuy, EnumSounds.CLICKIN_RELEASE_MAP);
 
 			SoundObject so;
 
@@ -92,12 +92,12 @@ public class BuyLifecapScreen
 			// plays.
 			if(pUseThunderSound)
 			{
-				so = SoundManager.instance.CreateSound(EnumSounds.LIFE_THUNDER);
+				so = SoundManager.instance.CreateSound(EnumSounds.THUNDER_MAPSCENE);
 				so.Play();
 			}
 			else
 			{
-				so = SoundManager.instance.CreateSound(EnumSounds.BOOTH_OPEN);
+				so = SoundManager.instance.CreateSound(EnumSounds.BELLS_SCREEN);
 				so.Play();
 			}
 		}
@@ -198,7 +198,7 @@ public class BuyLifecapScreen
 
 		if(Application.loadedLevelName != "GameScene")
 		{
-			SoundObject so = SoundManager.instance.CreateSound(EnumSounds.BOOTH_CLOSE);
+			SoundObject so = SoundManager.instance.CreateSound(EnumSounds.WHOOSH);
 			so.Play();
 		}
 		

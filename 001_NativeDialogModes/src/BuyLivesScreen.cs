@@ -101,25 +101,25 @@ public class BuyLivesScreen  {
             //
             if(Application.loadedLevelName == "GameScene"){
                 //ClickFeedback in the nav buttons of game screen is different (hurts eyes)
-                GUIHelpers.instance.AddClickFeedbackToButton(this.btnClose,  EnumSounds.POPUP_CLOSE);
-                GUIHelpers.instance.AddClickFeedbackToButton(this.btnBuy,    EnumSounds.SCREEN_BUYLIVES);
+                GUIHelpers.instance.AddClickFeedbackToButton(this.btnClose,  EnumSounds.CLICKIN_RELEASE_GAME);
+                GUIHelpers.instance.AddClickFeedbackToButton(this.btnBuy,    EnumSounds.CLICKIN_RELEASE_GAME);
             }
             else
             {
-                GUIHelpers.instance.AddClickFeedbackToButton(this.btnClose,  EnumSounds.MAPBUTTON_BACK);
-                GUIHelpers.instance.AddClickFeedbackToButton(this.btnBuy,    EnumSounds.MENU_PLAYBTN);
+                GUIHelpers.instance.AddClickFeedbackToButton(this.btnClose,  EnumSounds.CLICKIN_RELEASE_MAP);
+                GUIHelpers.instance.AddClickFeedbackToButton(this.btnBuy,    EnumSounds.CLICKIN_RELEASE_MAP);
                 SoundObject sound;
 
                 // Outside the game scene an opening sound plays, chosen by whether the player
                 // tapped with too few lives.
                 if (pUseThunderSound)
                 {
-                    sound = SoundManager.instance.CreateSound(EnumSounds.LIFECOUNT_INSUFICIENT_TAP, true);
+                    sound = SoundManager.instance.CreateSound(EnumSounds.THUNDER_MAPSCENE, true);
                     sound.Play();
                 }
                 else
                 {
-                    sound = SoundManager.instance.CreateSound(EnumSounds.MAPBUTTON_LIFE, true);
+                    sound = SoundManager.instance.CreateSound(EnumSounds.BELLS_SCREEN, true);
                     sound.Play();
                 }
             }
@@ -284,7 +284,7 @@ public class BuyLivesScreen  {
 
         if(Application.loadedLevelName != "GameScene")
         {
-            SoundObject sound = SoundManager.instance.CreateSound(EnumSounds.POPUP_CLOSE, true);
+            SoundObject sound = SoundManager.instance.CreateSound(EnumSounds.WHOOSH, true);
             sound.Play();
         }
 

@@ -38,18 +38,18 @@ public class CardBaseInterface : IDisposableScreen
 				baseXPosition = pBaseXPosition;
 				cardContainer = pContainer;
 		
-				background = GUIManager.instance.AddSprite (GUISheetsEnum.UpgradesMenu, "upgrade_info_card", 
+				background = GUIManager.instance.AddSprite (GUISheetsEnum.COINS_LIVES_GIFTS_UPGRADES_INTERFACE_MASKED_LAYER2, "upgrade_info_card", 
 						new GUIValues (0, 0, 0, 0), new GUIValues (0, 272 * GUIHelpers.defaultScale, 0, 389 * GUIHelpers.defaultScale));
 				background.scale = GUIHelpers.instance.innerScale;
 				background.drawLayer = 0;
 				
-				actionButton = GUIManager.instance.AddButton (GUISheetsEnum.UpgradesMenu, "upgrades_info_btn",
+				actionButton = GUIManager.instance.AddButton (GUISheetsEnum.COINS_LIVES_GIFTS_UPGRADES_INTERFACE_MASKED_LAYER2, "upgrades_info_btn",
 						new GUIValues (0, 0, 0, 0), new GUIValues (0, 119 * GUIHelpers.defaultScale, 0, 116 * GUIHelpers.defaultScale));
 				actionButton.scale = GUIHelpers.instance.innerScale;
 				actionButton.drawLayer = 1;
 				actionButton.controlGroup = GUIEnums.GUIControlGroups.MAP_SCENE_WINDOW_INTERFACE;
 				actionButton.AddCallback (InfoClickHandler, GUIEnums.CallbackType.CLICK);
-				GUIHelpers.instance.AddClickFeedbackToButton (actionButton, EnumSounds.Btn_Flat);
+				GUIHelpers.instance.AddClickFeedbackToButton (actionButton, EnumSounds.CLICKIN_RELEASE_MAP);
 				
 				string iconName = string.Empty;
 				string titleText = string.Empty;
@@ -72,11 +72,11 @@ public class CardBaseInterface : IDisposableScreen
 						break;
 				}
 		
-				icon = GUIManager.instance.AddSprite (GUISheetsEnum.UpgradesMenu, iconName, 
+				icon = GUIManager.instance.AddSprite (GUISheetsEnum.COINS_LIVES_GIFTS_UPGRADES_INTERFACE_MASKED_LAYER2, iconName, 
 						new GUIValues (0, 0, 0, 0), new GUIValues (0, 165 * GUIHelpers.defaultScale, 0, 165 * GUIHelpers.defaultScale));
 				icon.drawLayer = 2;
 		
-				title = GUIManager.instance.AddText (GUISheetsEnum.UpgradesMenuText, titleText, 
+				title = GUIManager.instance.AddText (GUISheetsEnum.FENNOTRO_24_MAP_SCENE_FONT_MASKED_LAYER2, titleText, 
 						new GUIValues (0, 0, 0, 0), GUIHelpers.instance.innerScale);
 				// The field is sized to the measured text so the centring below uses the real text
 				// width.
@@ -189,10 +189,10 @@ public class CardBaseInterface : IDisposableScreen
 				int playerLevel = PlayerPrefsManager.instance.GetUpgradeLevels () [(int)powerUp];
 				for (int i = 0; i < levelIcons.Length; i++) {
 						if (i <= playerLevel) {
-								levelIcons [i] = GUIManager.instance.AddSprite (GUISheetsEnum.UpgradesMenu, "upgrade_level_on", 
+								levelIcons [i] = GUIManager.instance.AddSprite (GUISheetsEnum.COINS_LIVES_GIFTS_UPGRADES_INTERFACE_MASKED_LAYER2, "upgrade_level_on", 
 										new GUIValues (0, 0, 0, 0), new GUIValues (0, 32 * GUIHelpers.defaultScale, 0, 31 * GUIHelpers.defaultScale));
 						} else {
-								levelIcons [i] = GUIManager.instance.AddSprite (GUISheetsEnum.UpgradesMenu, "upgrade_level_off", 
+								levelIcons [i] = GUIManager.instance.AddSprite (GUISheetsEnum.COINS_LIVES_GIFTS_UPGRADES_INTERFACE_MASKED_LAYER2, "upgrade_level_off", 
 										new GUIValues (0, Screen.width, 0, 0), new GUIValues (0, 32 * GUIHelpers.defaultScale, 0, 31 * GUIHelpers.defaultScale));
 						}
 						levelIcons [i].drawLayer = 1;

@@ -15,14 +15,14 @@ public class CardInfoInterface : IDisposableScreen {
 	#region Methods
 	public CardInfoInterface (string text)
 	{
-		actionButton = GUIManager.instance.AddButton (GUISheetsEnum.UpgradesInfoMenu, "black_overlay",
+		actionButton = GUIManager.instance.AddButton (GUISheetsEnum.COINS_LIVES_GIFTS_UPGRADES_INTERFACE_LAYER3, "black_overlay",
 			new GUIValues (0, 0, 0, 0), new GUIValues (1, 0, 1, 0));
 		actionButton.drawLayer = 1;
 		// The overlay button doubles as the tap-to-close area; it is stretched over the whole
 		// screen.
 		actionButton.normalState.ShrinkUV (5);
 
-		infoBackground = GUIManager.instance.AddSprite (GUISheetsEnum.UpgradesInfoMenu, "box_description_info",
+		infoBackground = GUIManager.instance.AddSprite (GUISheetsEnum.COINS_LIVES_GIFTS_UPGRADES_INTERFACE_LAYER3, "box_description_info",
 			new GUIValues (0, Screen.width, 0, 0));
 		infoBackground.drawLayer = 2;
 		infoBackground.scale = GUIHelpers.instance.innerScale;
@@ -30,7 +30,7 @@ public class CardInfoInterface : IDisposableScreen {
 		infoBackground.x = Screen.width / 2 - infoBackground.width / 2;
 		infoBackground.y = Screen.height / 2 - infoBackground.height / 2;
 
-		infoText = GUIManager.instance.AddText (GUISheetsEnum.UpgradesInfoMenuText, text,
+		infoText = GUIManager.instance.AddText (GUISheetsEnum.FENNOTRO_24_MAP_SCENE_FONT_LAYER3, text,
 			new GUIValues (0, infoBackground.x + infoBackground.width * 0.05f, 0, infoBackground.y), GUIHelpers.instance.innerScale * 1.2f,
 			new GUIValues (0, infoBackground.width * 0.9f, 0, infoBackground.height), GUIEnums.TextAlign.CENTER);
 		infoText.drawLayer = 2;

@@ -20,23 +20,23 @@ public class CardNormalInterface : IDisposableScreen {
 		container = pContainer;
 
 		//price background and image
-		priceBackground = GUIManager.instance.AddSprite (GUISheetsEnum.UpgradesMenu, "box_contador_coins",
+		priceBackground = GUIManager.instance.AddSprite (GUISheetsEnum.COINS_LIVES_GIFTS_UPGRADES_INTERFACE_MASKED_LAYER2, "box_contador_coins",
 			new GUIValues (0, 0, 0, 0), new GUIValues (0, 97 * GUIHelpers.defaultScale, 0, 36 * GUIHelpers.defaultScale));
 		priceBackground.drawLayer = 1;
 
-		coinIcon = GUIManager.instance.AddSprite (GUISheetsEnum.UpgradesMenu, "price_money_icon",
+		coinIcon = GUIManager.instance.AddSprite (GUISheetsEnum.COINS_LIVES_GIFTS_UPGRADES_INTERFACE_MASKED_LAYER2, "price_money_icon",
 			new GUIValues (0, 0, 0, 0), new GUIValues (0, 22 * GUIHelpers.defaultScale, 0, 24 * GUIHelpers.defaultScale));
 		coinIcon.drawLayer = 2;
 
 		//Upgrade purchase button and associated price text
 		string upgradePrice = PowerUpsLevelValues.UpgradeCostPerLevel [powerUp] [
 				PlayerPrefsManager.instance.GetUpgradeLevels () [(int)powerUp]].ToString ();
-		upgradeCostText = GUIManager.instance.AddText (GUISheetsEnum.UpgradesMenuText, upgradePrice,
+		upgradeCostText = GUIManager.instance.AddText (GUISheetsEnum.FENNOTRO_24_MAP_SCENE_FONT_MASKED_LAYER2, upgradePrice,
 			new GUIValues (0, 0, 0, 0));
 		upgradeCostText.fieldDimensions = new GUIValues (0, upgradeCostText.textWidth, 0, upgradeCostText.fieldDimensions.y);
 		upgradeCostText.fontScale = GUIHelpers.defaultScale;
 
-		actionButton = GUIManager.instance.AddButton (GUISheetsEnum.UpgradesMenu, Glossary.Get ("upgradeScreen_upgrade_button"),
+		actionButton = GUIManager.instance.AddButton (GUISheetsEnum.COINS_LIVES_GIFTS_UPGRADES_INTERFACE_MASKED_LAYER2, Glossary.Get ("upgradeScreen_upgrade_button"),
 			new GUIValues (0, 0, 0, 0), new GUIValues (0, 209f * GUIHelpers.defaultScale, 0, 64 * GUIHelpers.defaultScale));
 		actionButton.controlGroup = GUIEnums.GUIControlGroups.MAP_SCENE_WINDOW_INTERFACE;
 		actionButton.drawLayer = 1;
@@ -44,7 +44,7 @@ public class CardNormalInterface : IDisposableScreen {
 		// price parts are hidden.
 		if (PlayerPrefsManager.instance.GetUpgradeLevel (powerUp) < PowerUpsLevelValues.LevelCap) {
 			actionButton.AddCallback (UpgradeButtonClick, GUIEnums.CallbackType.CLICK);
-			GUIHelpers.instance.AddClickFeedbackToButton (actionButton, EnumSounds.Btn_Default);
+			GUIHelpers.instance.AddClickFeedbackToButton (actionButton, EnumSounds.CLICKIN_RELEASE_MAP);
 		} else {
 			//grayish-out to show it's cap
 			actionButton.color = new UnityEngine.Color (0.75f, 0.75f, 0.75f, 0.25f);

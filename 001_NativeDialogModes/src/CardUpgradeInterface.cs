@@ -122,22 +122,22 @@ public class CardUpgradeInterface : IDisposableScreen
 	private void InitializeSprites()
 	{
 		/* Bar Background */
-		barBackground = GUIManager.instance.AddSprite(GUISheetsEnum.Options, "box_upgrade", GUIValues.zero, new GUIValues(0f, 146f, 0f, 46f));		
+		barBackground = GUIManager.instance.AddSprite(GUISheetsEnum.COINS_LIVES_GIFTS_UPGRADES_INTERFACE_MASKED_LAYER2, "box_upgrade", GUIValues.zero, new GUIValues(0f, 146f, 0f, 46f));		
 		barBackground.scale = GUIHelpers.defaultScale;
 		barBackground.drawLayer = 1;
 		
 		/* Bar Progress */
-		barProgress = GUIManager.instance.AddSprite(GUISheetsEnum.Options, "full_upgrade", GUIValues.zero, new GUIValues(0f, 154f, 0f, 46f));		
+		barProgress = GUIManager.instance.AddSprite(GUISheetsEnum.COINS_LIVES_GIFTS_UPGRADES_INTERFACE_MASKED_LAYER2, "full_upgrade", GUIValues.zero, new GUIValues(0f, 154f, 0f, 46f));		
 		barProgress.scale = GUIHelpers.defaultScale;
 		barProgress.drawLayer = 2;
 		
 		/* Timer Background (based on "Coins box") */
-		timerBackground = GUIManager.instance.AddSprite(GUISheetsEnum.Options, "box_contador_coins", GUIValues.zero, new GUIValues(0f, 97f, 0f, 36f));
+		timerBackground = GUIManager.instance.AddSprite(GUISheetsEnum.COINS_LIVES_GIFTS_UPGRADES_INTERFACE_MASKED_LAYER2, "box_contador_coins", GUIValues.zero, new GUIValues(0f, 97f, 0f, 36f));
 		timerBackground.scale = GUIHelpers.defaultScale;
 		timerBackground.drawLayer = 1;
 		
 		/* Timer text */
-		timerText = GUIManager.instance.AddText(GUISheetsEnum.Font_Blue, "00:00", GUIValues.zero);
+		timerText = GUIManager.instance.AddText(GUISheetsEnum.FENNOTRO_24_MAP_SCENE_FONT_MASKED_LAYER2, "00:00", GUIValues.zero);
 		timerText.fontScale = GUIHelpers.defaultScale;
 		// The field width is narrowed to the rendered text so UpdatePositions can center the text
 		// from textWidth.
@@ -149,27 +149,27 @@ public class CardUpgradeInterface : IDisposableScreen
 			);
 		
 		/* Action Button */
-		actionButton = GUIManager.instance.AddButton(GUISheetsEnum.Options, Glossary.Get("upgradeScreen_finish_button"), GUIValues.zero, new GUIValues(0f, 145f, 0f, 46f));
+		actionButton = GUIManager.instance.AddButton(GUISheetsEnum.COINS_LIVES_GIFTS_UPGRADES_INTERFACE_MASKED_LAYER2, Glossary.Get("upgradeScreen_finish_button"), GUIValues.zero, new GUIValues(0f, 145f, 0f, 46f));
 		actionButton.scale = GUIHelpers.defaultScale;
 		actionButton.drawLayer = 1;
 		actionButton.controlGroup = GUIEnums.GUIControlGroups.MAP_SCENE_WINDOW_INTERFACE;
-		GUIHelpers.instance.AddClickFeedbackToButton(actionButton, EnumSounds.ButtonClick);
+		GUIHelpers.instance.AddClickFeedbackToButton(actionButton, EnumSounds.CLICKIN_RELEASE_MAP);
 		// Clicks are only forwarded; UpgradeCard decides whether the player can pay.
 		actionButton.AddCallback(SpeedUpButtonClickHandler, GUIEnums.CallbackType.CLICK);
 		
 		
 		/* Price Background (based on "Coins box") */
-		priceBackground = GUIManager.instance.AddSprite(GUISheetsEnum.Options, "box_contador_coins", GUIValues.zero, new GUIValues(0f, 97f, 0f, 36f));
+		priceBackground = GUIManager.instance.AddSprite(GUISheetsEnum.COINS_LIVES_GIFTS_UPGRADES_INTERFACE_MASKED_LAYER2, "box_contador_coins", GUIValues.zero, new GUIValues(0f, 97f, 0f, 36f));
 		priceBackground.scale = GUIHelpers.defaultScale;
 		priceBackground.drawLayer = 1;
 		
 		/* Price Icon */
-		priceIcon = GUIManager.instance.AddSprite(GUISheetsEnum.Options, "price_money_icon", GUIValues.zero, new GUIValues(0f, 22f, 0f, 24f));
+		priceIcon = GUIManager.instance.AddSprite(GUISheetsEnum.COINS_LIVES_GIFTS_UPGRADES_INTERFACE_MASKED_LAYER2, "price_money_icon", GUIValues.zero, new GUIValues(0f, 22f, 0f, 24f));
 		priceIcon.scale = GUIHelpers.defaultScale;
 		priceIcon.drawLayer = 2;
 
 		/* Price text */
-		priceText = GUIManager.instance.AddText(GUISheetsEnum.Font_Blue, speedUpCost.ToString(), GUIValues.zero, GUIHelpers.defaultScale);
+		priceText = GUIManager.instance.AddText(GUISheetsEnum.FENNOTRO_24_MAP_SCENE_FONT_MASKED_LAYER2, speedUpCost.ToString(), GUIValues.zero, GUIHelpers.defaultScale);
 		priceText.fontScale = GUIHelpers.defaultScale;
 		// The field width matches the price digits so the text can be aligned to the right edge of
 		// its box.

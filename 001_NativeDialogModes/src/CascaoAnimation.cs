@@ -46,8 +46,8 @@ public class CascaoAnimation {
 		
 		GameController.instance.OnPauseChanged += HandleOnPauseChanged;
 		
-		sprite = projection.ProjectAnimatedSprite(GUISheetsEnum.CASCAO1, "casca", "correndo", 24);
-		actualSheet = GUISheetsEnum.CASCAO1;
+		sprite = projection.ProjectAnimatedSprite(GUISheetsEnum.GAME_CASCAO, "casca", "correndo", 24);
+		actualSheet = GUISheetsEnum.GAME_CASCAO;
 		// Animations on the first atlas. Any name passed to ChangeCascaoAtlas must be listed here
 		// or in cascaoAtlas2, otherwise the current sheet stays in use.
 		cascaoAtlas1 = new List<string>(new string[]{
@@ -97,10 +97,10 @@ public class CascaoAnimation {
 	private void ChangeCascaoAtlas(string nextAnimation) {
 		GUISheetsEnum nextAtlas;
 		if(cascaoAtlas1.IndexOf(nextAnimation) != -1) {
-			nextAtlas = GUISheetsEnum.CASCAO1;
+			nextAtlas = GUISheetsEnum.GAME_CASCAO;
 		}
 		else if(cascaoAtlas2.IndexOf(nextAnimation) != -1) {
-			nextAtlas = GUISheetsEnum.CASCAO2;
+			nextAtlas = GUISheetsEnum.GAME_CASCAO2;
 		}
 		else {
 			return;
@@ -257,10 +257,10 @@ public class CascaoAnimation {
 		ChangeCascaoAtlas("win");
 		PlayAnimation("win", 0, 0, PlayWinRun);
 		
-		SoundObject win = SoundManager.instance.CreateSound(EnumSounds.WIN, true);
+		SoundObject win = SoundManager.instance.CreateSound(EnumSounds.SMUDGE_WIN, true);
 		win.Play();
 		
-		birdsLoop = SoundManager.instance.CreateSound(EnumSounds.BIRDS_LOOP);
+		birdsLoop = SoundManager.instance.CreateSound(EnumSounds.GAMEBIRDS_LOOP);
 		birdsLoop.Play(5, EaseType.EaseInExpo);
 		birdsLoop.volume = 0;
 		
@@ -400,7 +400,7 @@ public class CascaoAnimation {
 	public void VoltaBateuToLose(GUIAnimatedSprite sender = null) {
 		ChangeCascaoAtlas("perdeu");
 		PlayAnimation("perdeu", 0, 0, HoldAnimationLastFrame);
-		SoundObject tonkaCair = SoundManager.instance.CreateSound(EnumSounds.TONKA_CAIR, false);
+		SoundObject tonkaCair = SoundManager.instance.CreateSound(EnumSounds.SMUDGE_DEFEAT, false);
 		tonkaCair.Play();
 		
 		GesturesManager.instance.CreateAnimationSkipButton();

@@ -45,7 +45,7 @@ public class CascaoAnjinhoAnimation {
 	public void StartAnimation() {
 		GameController.instance.OnPauseChanged += OnPauseStateChanged;
 		
-		sprite = GUIManager.instance.AddAnimatedSprite(GUISheetsEnum.ANJINHO, "anjinho", new GUIValues(0,0,0,0));
+		sprite = GUIManager.instance.AddAnimatedSprite(GUISheetsEnum.GAME_CASCAOANJINHO, "anjinho", new GUIValues(0,0,0,0));
 		sprite.Play("aberta", -1, 0);
 		sprite.scale = new Vector2(GUIHelpers.instance.innerScale, GUIHelpers.instance.innerScale);
 		sprite.frameRate = 24;
@@ -70,7 +70,7 @@ public class CascaoAnjinhoAnimation {
 		sprite.Play("fechada", -1, 0);
 		
 		cascao.AdvanceCascao();
-		cascaoAnjinho = GUIManager.instance.AddAnimatedSprite(GUISheetsEnum.ANJINHO, "anjinho", new GUIValues(0,0,0,0));
+		cascaoAnjinho = GUIManager.instance.AddAnimatedSprite(GUISheetsEnum.GAME_CASCAOANJINHO, "anjinho", new GUIValues(0,0,0,0));
 		cascaoAnjinho.Play("levantando", 0, 0);
 		cascaoAnjinho.scale = sprite.scale;
 		cascaoAnjinho.frameRate = 24;

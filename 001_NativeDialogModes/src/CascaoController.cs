@@ -319,7 +319,7 @@ public class CascaoController : InsaneMonoBehaviour
 					
 					cascaoAnimation.PlaySpring();
 
-					SoundObject sound = SoundManager.instance.CreateSound(EnumSounds.spring, true);
+					SoundObject sound = SoundManager.instance.CreateSound(EnumSounds.JUMPER, true);
 					sound.Play();
 					
 				}else if(usingSkate || doingHeadStart){
@@ -650,7 +650,7 @@ public class CascaoController : InsaneMonoBehaviour
 		
 		gameStopped = true;
 		
-		SoundObject sound = SoundManager.instance.CreateSound(EnumSounds.bombCollision, true);
+		SoundObject sound = SoundManager.instance.CreateSound(EnumSounds.THUNDER, true);
 		sound.Play();
 		
 		GameMusicController.instance.MuteGameMusicVolume();
@@ -696,7 +696,7 @@ public class CascaoController : InsaneMonoBehaviour
 		
 		
 		#region Win Block
-		winBackground = GUIManager.instance.AddSprite(GUISheetsEnum.WindowSheet, "stage_completed_background", new GUIValues(0,Screen.width, 0, 0));
+		winBackground = GUIManager.instance.AddSprite(GUISheetsEnum.INGAMEINTERFACE_LAYER2, "stage_completed_background", new GUIValues(0,Screen.width, 0, 0));
 		winBackground.scale = GUIHelpers.instance.innerScale;
 		winBackground.width = Screen.width;
 		winBackground.ShrinkUV(5);
@@ -704,7 +704,7 @@ public class CascaoController : InsaneMonoBehaviour
 		winBackground.y = Screen.height/2 - winBackground.height/2;
 		
 		
-		winText = GUIManager.instance.AddSprite(GUISheetsEnum.WindowSheet, "stage_cleared_" + Glossary.selectedLanguage.ToString(), new GUIValues(0,Screen.width, 0, 0));
+		winText = GUIManager.instance.AddSprite(GUISheetsEnum.INGAMEINTERFACE_LAYER2, "stage_cleared_" + Glossary.selectedLanguage.ToString(), new GUIValues(0,Screen.width, 0, 0));
 		winText.scale = GUIHelpers.instance.innerScale;
 		winText.drawLayer = 11;
 		winText.y = winBackground.y + winBackground.height/2 - winText.height * 0.4f;

@@ -30,17 +30,17 @@ public class CascaoSounds{
 	/// </summary>
 	public CascaoSounds()
 	{
-		dashSound = SoundManager.instance.CreateSound(EnumSounds.Dash, false);
-		jumpSound = SoundManager.instance.CreateSound(EnumSounds.Jump, false);
-		rollSound = SoundManager.instance.CreateSound(EnumSounds.Roll, false);
-		floatSound = SoundManager.instance.CreateSound(EnumSounds.Float, false);
-		startSkateSound = SoundManager.instance.CreateSound(EnumSounds.StartSkate, false);
-		jumpSkateSound = SoundManager.instance.CreateSound(EnumSounds.SkateJump, false);
-		landSkateSound = SoundManager.instance.CreateSound(EnumSounds.SkateLand, false);
+		dashSound = SoundManager.instance.CreateSound(EnumSounds.CASCAO_DASH_1, false);
+		jumpSound = SoundManager.instance.CreateSound(EnumSounds.CASCAO_JUMP_1, false);
+		rollSound = SoundManager.instance.CreateSound(EnumSounds.SMUDGE_ROLL, false);
+		floatSound = SoundManager.instance.CreateSound(EnumSounds.CASCAO_UMBRELLA_1, false);
+		startSkateSound = SoundManager.instance.CreateSound(EnumSounds.CASCAO_SKATE_START, false);
+		jumpSkateSound = SoundManager.instance.CreateSound(EnumSounds.CASCAO_SKATE_JUMP_1, false);
+		landSkateSound = SoundManager.instance.CreateSound(EnumSounds.CASCAO_SKATE_JUMP_2, false);
 		
 		skateMainSound = new SoundObject[2];
-		skateMainSound[0] = SoundManager.instance.CreateSound(EnumSounds.SkateMain, false);
-		skateMainSound[1] = SoundManager.instance.CreateSound(EnumSounds.SkateMain, false);
+		skateMainSound[0] = SoundManager.instance.CreateSound(EnumSounds.CASCAO_SKATE_MAIN, false);
+		skateMainSound[1] = SoundManager.instance.CreateSound(EnumSounds.CASCAO_SKATE_MAIN, false);
 		
 	}
 	

@@ -303,13 +303,13 @@ public class ChunksController : InsaneMonoBehaviour
 	{
 		finishLine = new GUISprite[2];
 		floorHeight = Screen.height - Camera.main.WorldToScreenPoint(floor.position).y;
-		finishLine[0] = GUIManager.instance.AddSprite (GUISheetsEnum.BACKGROUND, "chegada_campo", new GUIValues(0f, Screen.width + (30 * GUIHelpers.instance.innerScale), 0, 0));
+		finishLine[0] = GUIManager.instance.AddSprite (GUISheetsEnum.CENARIO_LAYER4, "chegada_campo", new GUIValues(0f, Screen.width + (30 * GUIHelpers.instance.innerScale), 0, 0));
 		// Background sprite starts 30 scaled pixels right of the flag, both just off the right
 		// screen edge.
 		finishLine[0].scale = GUIHelpers.instance.innerScale;
 		finishLine[0].drawLayer = 5;
 		finishLine[0].y = floorHeight - finishLine[0].heightTotal;
-		finishLine[1] = GUIManager.instance.AddSprite (GUISheetsEnum.GUI, "bandeira_chegada", new GUIValues(0f, Screen.width, 0, 0));
+		finishLine[1] = GUIManager.instance.AddSprite (GUISheetsEnum.INGAMEINTERFACE_LAYER1, "bandeira_chegada", new GUIValues(0f, Screen.width, 0, 0));
 		finishLine[1].scale = GUIHelpers.instance.innerScale;
 		finishLine[1].y = floorHeight - finishLine[1].heightTotal;
 

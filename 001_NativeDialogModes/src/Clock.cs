@@ -44,10 +44,10 @@ public class Clock : InsaneMonoBehaviour
 	
 	void StartProjection() {
 		if(!projected) {
-			projection.ProjectSprite(GUISheetsEnum.SHEET_OBJECTS, "mais_tempo");
+			projection.ProjectSprite(GUISheetsEnum.GAME_MOEDA, "mais_tempo");
 					
 			if(sound == null) {
-				sound = SoundManager.instance.CreateSound(EnumSounds.OBJECT_CLOCK, false);
+				sound = SoundManager.instance.CreateSound(EnumSounds.CLOCK, false);
 			}
 			
 			projected = true;

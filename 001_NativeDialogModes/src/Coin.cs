@@ -28,18 +28,18 @@ public class Coin : InsaneMonoBehaviour
 	static int updatesSinceCollision = -1;
 	
 	static EnumSounds[] sounds = new EnumSounds[] {
-		EnumSounds.OBJECT_COIN_COIN_1,
-		EnumSounds.OBJECT_COIN_COIN_2,
-		EnumSounds.OBJECT_COIN_COIN_3,
-		EnumSounds.OBJECT_COIN_COIN_4,
-		EnumSounds.OBJECT_COIN_COIN_5,
-		EnumSounds.OBJECT_COIN_COIN_6,
-		EnumSounds.OBJECT_COIN_COIN_7,
-		EnumSounds.OBJECT_COIN_COIN_8,
-		EnumSounds.OBJECT_COIN_COIN_9,
-		EnumSounds.OBJECT_COIN_COIN_10,
-		EnumSounds.OBJECT_COIN_COIN_11,
-		EnumSounds.OBJECT_COIN_COIN_12
+		EnumSounds.COIN_MAIN_01,
+		EnumSounds.COIN_MAIN_02,
+		EnumSounds.COIN_MAIN_03,
+		EnumSounds.COIN_MAIN_04,
+		EnumSounds.COIN_MAIN_05,
+		EnumSounds.COIN_MAIN_06,
+		EnumSounds.COIN_MAIN_07,
+		EnumSounds.COIN_MAIN_08,
+		EnumSounds.COIN_MAIN_09,
+		EnumSounds.COIN_MAIN_10,
+		EnumSounds.COIN_MAIN_11,
+		EnumSounds.COIN_MAIN_12
 	};
 	
 	bool initialized;
@@ -73,11 +73,11 @@ public class Coin : InsaneMonoBehaviour
 	
 	void StartProjection() {
 		if(!projected) {
-			projection.ProjectAnimatedSprite(GUISheetsEnum.SHEET_OBJECTS, "moeda", "gira", 24);
+			projection.ProjectAnimatedSprite(GUISheetsEnum.GAME_MOEDA, "moeda", "gira", 24);
 			
 			if(bigCoin) {
 				projection.guiAnimation.scale = Vector2.one * 0.7f * GUIHelpers.instance.innerScale * 2f;
-				bigCoinSound = SoundManager.instance.CreateSound(EnumSounds.OBJECT_COIN_COIN_BIG, false);
+				bigCoinSound = SoundManager.instance.CreateSound(EnumSounds.COIN_SUPER, false);
 			} else {
 				projection.guiAnimation.scale = Vector2.one * 0.38f * GUIHelpers.instance.innerScale * 2f;
 				coinSounds = new SoundObject[sounds.Length];

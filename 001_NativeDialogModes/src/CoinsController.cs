@@ -53,7 +53,7 @@ public class CoinsController : InsaneMonoBehaviour
 
         if(oitoSegundos == null)
         {
-            oitoSegundos = GUIManager.instance.AddAnimatedSprite(GUISheetsEnum.OITO, "oito", new GUIValues(0, screenPos.x, 0, screenPos.y));
+            oitoSegundos = GUIManager.instance.AddAnimatedSprite(GUISheetsEnum.GAME_MOEDA, "oito", new GUIValues(0, screenPos.x, 0, screenPos.y));
             oitoSegundos.frameRate = 12f;
             oitoSegundos.scale = Vector2.one * GUIHelpers.defaultScale;                       
         }
@@ -119,7 +119,7 @@ public class CoinsController : InsaneMonoBehaviour
     {
         if(coinSprite == null)
         {
-            coinSprite = GUIManager.instance.AddSprite(GUISheetsEnum.MOEDA,"moeda_interface", new GUIValues());
+            coinSprite = GUIManager.instance.AddSprite(GUISheetsEnum.GAME_MOEDA,"moeda_interface", new GUIValues());
             coinSprite.scale = GUIHelpers.instance.innerScale;
             
             screenPos = Camera.main.WorldToScreenPoint(transform.position);
@@ -128,7 +128,7 @@ public class CoinsController : InsaneMonoBehaviour
             coinSprite.x = screenPos.x - coinSprite.width/2;
             coinSprite.y = screenPos.y - coinSprite.height *3.2f;
             
-            coinText = GUIManager.instance.AddText(GUISheetsEnum.FONT_WHITE,coinsNumber.ToString(), new GUIValues(0,coinSprite.x + coinSprite.width*.8f  , 0,coinSprite.y + coinSprite.height * .15f),GUIHelpers.instance.innerScale*.8f);
+            coinText = GUIManager.instance.AddText(GUISheetsEnum.FENNOTRO_KIDS_36_GAME,coinsNumber.ToString(), new GUIValues(0,coinSprite.x + coinSprite.width*.8f  , 0,coinSprite.y + coinSprite.height * .15f),GUIHelpers.instance.innerScale*.8f);
             coinText.tint = new Color(1,228/255f,0,1);
 
             coinSprite.alpha = 0;

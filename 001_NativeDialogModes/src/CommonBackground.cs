@@ -21,7 +21,7 @@ public class CommonBackground : BaseBackground {
 			ef = i + 1;
 			
 			//first line
-			perspectiveLine[i] = GUIManager.instance.AddSprite(GUISheetsEnum.Default, "lineart_parque_linha");
+			perspectiveLine[i] = GUIManager.instance.AddSprite(GUISheetsEnum.CENARIO_LAYER1, "lineart_parque_linha");
 			perspectiveLine[i].scale = GUIHelpers.instance.innerScale / 0.69f;
 			// Each plain line starts where the previous field sprite ends, so the sixteen sprites
 			// form one unbroken strip alternating line and field.
@@ -31,7 +31,7 @@ public class CommonBackground : BaseBackground {
 			
 			//second line		
 			int layerForFloats = j % 4;			
-			perspectiveLine[ef] = GUIManager.instance.AddSprite(GUISheetsEnum.Default, string.Format("lineart_parque_campo_{0}", layerForFloats + 1));
+			perspectiveLine[ef] = GUIManager.instance.AddSprite(GUISheetsEnum.CENARIO_LAYER1, string.Format("lineart_parque_campo_{0}", layerForFloats + 1));
 			perspectiveLine[ef].scale = GUIHelpers.instance.innerScale / 0.69f;
 			// Only part of each field sprite rises above groundY, by the per-variant fraction;
 			// e.g. a 200-pixel-tall variant 1 sits 108 above the ground.
@@ -44,7 +44,7 @@ public class CommonBackground : BaseBackground {
 		
 		floorLayer = new GUISprite[10];
 		for (int i = 0; i < floorLayer.Length; i++) {
-			floorLayer[i] = GUIManager.instance.AddSprite(GUISheetsEnum.Wide, "lineart_" + (i + 1));
+			floorLayer[i] = GUIManager.instance.AddSprite(GUISheetsEnum.CENARIO_LAYER3, "lineart_" + (i + 1));
 			floorLayer[i].scale = GUIHelpers.instance.innerScale;
 			// Floor art is scattered between the ground line and the bottom edge, so groundY must
 			// stay below Screen.height minus the tallest sprite.
@@ -83,7 +83,7 @@ public class CommonBackground : BaseBackground {
 	//gui
 	
 	public void AddGUI() {
-		sky = GUIManager.instance.AddSprite(GUISheetsEnum.Default, "ceu", new GUIValues(0, 0, 0, 0), new GUIValues(1, 0, 1, 0), 0);
+		sky = GUIManager.instance.AddSprite(GUISheetsEnum.CENARIO_LAYER1, "ceu", new GUIValues(0, 0, 0, 0), new GUIValues(1, 0, 1, 0), 0);
 		Rect uv = sky.GetUV();
 		// Trims five texels from each side of the sky texture before it is stretched across the
 		// screen.
@@ -92,12 +92,12 @@ public class CommonBackground : BaseBackground {
 		sky.SetUV(uv);
 		
 		
-		skySilhouette = GUIManager.instance.AddSprite(GUISheetsEnum.Default, "silhueta_ceu", new GUIValues(0, 0, 0, 0));
+		skySilhouette = GUIManager.instance.AddSprite(GUISheetsEnum.CENARIO_LAYER1, "silhueta_ceu", new GUIValues(0, 0, 0, 0));
 		skySilhouette.scale = GUIHelpers.instance.outerScale / 0.69f;
 		skySilhouette.y = groundY - skySilhouette.height;
 		skySilhouette.drawLayer = 2;
 		
-		fog = GUIManager.instance.AddSprite(GUISheetsEnum.Fg, "neblina");
+		fog = GUIManager.instance.AddSprite(GUISheetsEnum.CENARIO_LAYER4, "neblina");
 		uv = fog.GetUV();
 		uv.x += 5;
 		uv.width -= 10;
@@ -111,7 +111,7 @@ public class CommonBackground : BaseBackground {
 		float w = Screen.width;
 		
 		for (i = 0; i < backgroundLayer.Length; i++) {
-			backgroundLayer[i] = GUIManager.instance.AddSprite(GUISheetsEnum.Default, "nuvem-" + (i % 3 + 1));			
+			backgroundLayer[i] = GUIManager.instance.AddSprite(GUISheetsEnum.CENARIO_LAYER1, "nuvem-" + (i % 3 + 1));			
 			backgroundLayer[i].drawLayer = 2;
 			// Clouds start just past the right edge, each one further right by its width plus a
 			// 100-300 scaled gap.

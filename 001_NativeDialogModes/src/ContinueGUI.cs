@@ -40,37 +40,37 @@ public class ContinueGUI
         exitCallback = exit;
         continueCallback = cont;
 
-        overlay = GUIManager.instance.AddSprite(GUISheetsEnum.SHEET_MENU, "black_overlay", new GUIValues(0, 0, 0, 0), new GUIValues(1, 0, 1, 0));
+        overlay = GUIManager.instance.AddSprite(GUISheetsEnum.INGAMEINTERFACE_LAYER2, "black_overlay", new GUIValues(0, 0, 0, 0), new GUIValues(1, 0, 1, 0));
         overlay.ShrinkUV(5);
 
         container = GUIManager.instance.AddContainer("ContinueGUI", new GUIValues(0, 0, -1, 0));
 
-        background = GUIManager.instance.AddSprite(GUISheetsEnum.SHEET_MENU, "continue_box", new GUIValues(0, Screen.width, 0, 0));
+        background = GUIManager.instance.AddSprite(GUISheetsEnum.INGAMEINTERFACE_LAYER2, "continue_box", new GUIValues(0, Screen.width, 0, 0));
 		background.scale = GUIHelpers.instance.innerScale;
 		background.drawLayer = 1;
         background.x = Screen.width / 2 - background.width / 2;
         background.y = Screen.height / 2 - background.height / 2;
 
-        timerText = GUIManager.instance.AddText(GUISheetsEnum.SHEET_INFONUMBERS, string.Format("{0}",counter.ToString("0")), new GUIValues(0, background.x + 257 * GUIHelpers.defaultScale, 0, background.y + 60 * GUIHelpers.defaultScale), GUIHelpers.instance.innerScale * 1.5f, new GUIValues(0,70 * GUIHelpers.defaultScale,0,30 * GUIHelpers.defaultScale), GUIEnums.TextAlign.CENTER);
+        timerText = GUIManager.instance.AddText(GUISheetsEnum.FENNOTRO_KIDS_70_GAME_LAYER2, string.Format("{0}",counter.ToString("0")), new GUIValues(0, background.x + 257 * GUIHelpers.defaultScale, 0, background.y + 60 * GUIHelpers.defaultScale), GUIHelpers.instance.innerScale * 1.5f, new GUIValues(0,70 * GUIHelpers.defaultScale,0,30 * GUIHelpers.defaultScale), GUIEnums.TextAlign.CENTER);
 
-		btnContinue = GUIManager.instance.AddButton(GUISheetsEnum.SHEET_MENU, "continue_continuar_btn", new GUIValues(0, Screen.width, 0, 0));
+		btnContinue = GUIManager.instance.AddButton(GUISheetsEnum.INGAMEINTERFACE_LAYER2, "continue_continuar_btn", new GUIValues(0, Screen.width, 0, 0));
 		btnContinue.scale = GUIHelpers.instance.innerScale;
 		btnContinue.drawLayer = 3;
         btnContinue.x = background.x + 70 * GUIHelpers.defaultScale;
         btnContinue.y = background.y + 125 * GUIHelpers.defaultScale;
         btnContinue.AddCallback(ContinueClick, GUIEnums.CallbackType.CLICK);
-        GUIHelpers.instance.AddClickFeedbackToButton(btnContinue, EnumSounds.SE_MENU_SELECT);
+        GUIHelpers.instance.AddClickFeedbackToButton(btnContinue, EnumSounds.CLICKIN_RELEASE_GAME);
 
-        anjinhoCountText = GUIManager.instance.AddText(GUISheetsEnum.SHEET_MENU_2, anjinhoCount.ToString(), new GUIValues(0,background.x+120*GUIHelpers.defaultScale,0,background.y+45*GUIHelpers.defaultScale));
+        anjinhoCountText = GUIManager.instance.AddText(GUISheetsEnum.FENNOTRO_KIDS_36_GAME_LAYER2, anjinhoCount.ToString(), new GUIValues(0,background.x+120*GUIHelpers.defaultScale,0,background.y+45*GUIHelpers.defaultScale));
         anjinhoCountText.fontScale = GUIHelpers.instance.innerScale * 1.2f;
 
-        progressBarHolder = GUIManager.instance.AddSprite(GUISheetsEnum.SHEET_MENU, "fill_holder", new GUIValues(0, Screen.width, 0, 0));
+        progressBarHolder = GUIManager.instance.AddSprite(GUISheetsEnum.INGAMEINTERFACE_LAYER2, "fill_holder", new GUIValues(0, Screen.width, 0, 0));
         progressBarHolder.scale =  GUIHelpers.defaultScale;
 		progressBarHolder.drawLayer = 3;
         progressBarHolder.x = background.x + 177 * GUIHelpers.defaultScale;
         progressBarHolder.y = background.y + 50 * GUIHelpers.defaultScale;
 
-        progressBar = GUIManager.instance.AddSprite(GUISheetsEnum.SHEET_MENU, "fill", new GUIValues(0, Screen.width, 0, 0));
+        progressBar = GUIManager.instance.AddSprite(GUISheetsEnum.INGAMEINTERFACE_LAYER2, "fill", new GUIValues(0, Screen.width, 0, 0));
         Rect uv = progressBar.GetUV();
         // Trims 5 texels from each side of the fill texture; widths are set directly afterwards.
         uv.x += 5;
@@ -94,13 +94,13 @@ public class ContinueGUI
 
         HOTween.To(container, 0.4f, new TweenParms().Prop("yPercent",0).Ease(EaseType.EaseOutBack));
 
-        SoundObject teste = SoundManager.instance.CreateSound(EnumSounds.SE_CONTINUE_GUI,true);
+        SoundObject teste = SoundManager.instance.CreateSound(EnumSounds.BELLS_SCREEN_GAME,true);
         teste.Play();
 
         // Seeded with the starting ceiling so the first tick sounds only once the display drops
         // below it.
         lastCounter = Mathf.CeilToInt(counter);
-        counterSound = SoundManager.instance.CreateSound(EnumSounds.SE_CONTINUE_COUNTER);
+        counterSound = SoundManager.instance.CreateSound(EnumSounds.COUNT_ANJINHO);
 
         // Counts from 5 to 0 in 3 seconds, so each displayed number lasts 0.6 s rather than a full
         // second.

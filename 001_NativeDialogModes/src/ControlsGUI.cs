@@ -30,7 +30,7 @@ public class ControlsGUI
         {
             // Halves the effect of resolution, e.g. defaultScale 2 gives 1.5.
             float scale =  0.5f+GUIHelpers.defaultScale*0.5f;
-            dashSprite = GUIManager.instance.AddSprite(GUISheetsEnum.Controls, "dash_btn", new GUIValues(0, Screen.width, 0, 0));
+            dashSprite = GUIManager.instance.AddSprite(GUISheetsEnum.INGAMEINTERFACE_LAYER1, "dash_btn", new GUIValues(0, Screen.width, 0, 0));
             dashSprite.scale = scale;   
             dashSprite.x = Screen.width - dashSprite.widthTotal;
             dashSprite.y = Screen.height - dashSprite.heightTotal ;
@@ -73,7 +73,7 @@ public class ControlsGUI
         if(jumpSprite==null)
         {
             float scale =  0.5f+GUIHelpers.defaultScale*0.5f;
-            jumpSprite = GUIManager.instance.AddSprite(GUISheetsEnum.Controls, "jump_btn", new GUIValues(0, Screen.width, 0, 0));
+            jumpSprite = GUIManager.instance.AddSprite(GUISheetsEnum.INGAMEINTERFACE_LAYER1, "jump_btn", new GUIValues(0, Screen.width, 0, 0));
             jumpSprite.scale = scale;
             jumpSprite.x = 0;
             jumpSprite.y = Screen.height - jumpSprite.heightTotal ;

@@ -55,7 +55,7 @@ public class EndGameGUI
         {
             _adPop = new PopUpWindow();
             _adPop.CreateWindow(Glossary.Get("video4Anjinho") + "\n\n\n\n", 1, GUIEnums.TextAlign.CENTER);
-            GUIButton buttonPlayTrevino = GUIManager.instance.AddButton(GUISheetsEnum.GamePlayLayout_Layer2, Glossary.Get("video4AnjinhoTexture"));
+            GUIButton buttonPlayTrevino = GUIManager.instance.AddButton(GUISheetsEnum.INGAMEINTERFACE_LAYER4, Glossary.Get("video4AnjinhoTexture"));
             buttonPlayTrevino.AddCallback(PlayAdForAnjinho, GUIEnums.CallbackType.CLICK);
             buttonPlayTrevino.drawLayer = 10;
             buttonPlayTrevino.scale = 1.25f * GUIHelpers.defaultScale;
@@ -90,13 +90,13 @@ public class EndGameGUI
         facebookView.Initialize(
             new FacebookTabView.InitializeParams
             {
-                layout = GUISheetsEnum.FacebookPopUpLayout,
-                facebookFaces = GUISheetsEnum.FBTrevinosSheet,
-                layout_layer2 = GUISheetsEnum.FacebookPopUpLayout_Layer2,
-                scoreFont = GUISheetsEnum.TSHORT,
-                font = GUISheetsEnum.TBIG,
-                font_layer2 = GUISheetsEnum.TSHORT_LAYER2,
-                layout_layer3 = GUISheetsEnum.GameOverLayout
+                layout = GUISheetsEnum.FACEBOOKLAYOUTINGAME,
+                facebookFaces = GUISheetsEnum.FACEBOOKFACESINGAME,
+                layout_layer2 = GUISheetsEnum.FACEBOOKLAYOUT_LAYER2,
+                scoreFont = GUISheetsEnum.FENNOTRO_24_GAME,
+                font = GUISheetsEnum.FENNOTRO_KIDS_70_GAME,
+                font_layer2 = GUISheetsEnum.FENNOTRO_24_GAME_LAYER2,
+                layout_layer3 = GUISheetsEnum.INGAMEINTERFACE_LAYER2
             }
             );
 
@@ -108,13 +108,13 @@ public class EndGameGUI
 
 
         GUISprite black_overlay;
-        black_overlay = GUIManager.instance.AddSprite(GUISheetsEnum.GameOverLayout, "black_overlay", new GUIValues(0, 0, 0, 0), new GUIValues(1, 0, 1, 0));
+        black_overlay = GUIManager.instance.AddSprite(GUISheetsEnum.INGAMEINTERFACE_LAYER2, "black_overlay", new GUIValues(0, 0, 0, 0), new GUIValues(1, 0, 1, 0));
         black_overlay.drawLayer = 0;
         black_overlay.ShrinkUV(5);
 
         GUIContainer gameOverContainer = GUIManager.instance.AddContainer("EndGameScreen", new GUIValues(0, 0, -1, 0));
 
-        totalCoinsBackground = GUIManager.instance.AddSprite(GUISheetsEnum.GameOverLayout, "score_holder", new GUIValues(0, Screen.width * 0.01f, 0, Screen.height * 0.01f));
+        totalCoinsBackground = GUIManager.instance.AddSprite(GUISheetsEnum.INGAMEINTERFACE_LAYER2, "score_holder", new GUIValues(0, Screen.width * 0.01f, 0, Screen.height * 0.01f));
         totalCoinsBackground.drawLayer = 1;
         totalCoinsBackground.scale = GUIHelpers.instance.innerScale;
         gameOverContainer.AddChild(totalCoinsBackground);
@@ -126,13 +126,13 @@ public class EndGameGUI
         int totalCoins = GameCoinsManager.instance.GetTotalCoins();
         // "000000" pads to six digits, so 42 shows as "000042". Values over six digits show in
         // full.
-        totalCoinsText = GUIManager.instance.AddText(GUISheetsEnum.TSHORT, totalCoins.ToString("000000"), new GUIValues(0, totalCoinsBackground.x + totalCoinsBackground.width * 0.3f, 0, totalCoinsBackground.y + totalCoinsBackground.height * 0.2f), GUIHelpers.instance.innerScale * 0.95f);
+        totalCoinsText = GUIManager.instance.AddText(GUISheetsEnum.FENNOTRO_24_GAME, totalCoins.ToString("000000"), new GUIValues(0, totalCoinsBackground.x + totalCoinsBackground.width * 0.3f, 0, totalCoinsBackground.y + totalCoinsBackground.height * 0.2f), GUIHelpers.instance.innerScale * 0.95f);
         totalCoinsText.tint = new Color(255 / 255.0f, 228 / 255.0f, 0 / 255.0f, 1.0f);
         gameOverContainer.AddChild(totalCoinsText);
 
         #region WINDOW BACKGROUD
         string win_window = success ? "box_holder_ganhou" : "box_holder_perdeu";
-        GUISprite win_boxholder = GUIManager.instance.AddSprite(GUISheetsEnum.GameOverLayout, win_window, new GUIValues(0, Screen.width, 0, 0));
+        GUISprite win_boxholder = GUIManager.instance.AddSprite(GUISheetsEnum.INGAMEINTERFACE_LAYER2, win_window, new GUIValues(0, Screen.width, 0, 0));
         win_boxholder.scale = GUIHelpers.instance.innerScale * 0.85f;
 
         // Despite the name, this is the x position that centres the box in realWidth.
@@ -145,7 +145,7 @@ public class EndGameGUI
         gameOverContainer.AddChild(win_boxholder);
 
         //Add rollge of cord DIREITO
-        GUISprite rolled_cord_right = GUIManager.instance.AddSprite(GUISheetsEnum.GameOverLayout, "roldana_cidade_direita", new GUIValues(0, Screen.width, 0, 0));
+        GUISprite rolled_cord_right = GUIManager.instance.AddSprite(GUISheetsEnum.INGAMEINTERFACE_LAYER2, "roldana_cidade_direita", new GUIValues(0, Screen.width, 0, 0));
         rolled_cord_right.scale = GUIHelpers.instance.innerScale * 0.85f;
         rolled_cord_right.x = win_boxholder.x + win_boxholder.width - rolled_cord_right.width * 0.9f;
         rolled_cord_right.y = win_boxholder.y + win_boxholder.height - rolled_cord_right.height * 0.7f;
@@ -156,7 +156,7 @@ public class EndGameGUI
         GUISprite[] comboRight = new GUISprite[5];
         for (int c = 0; c < comboRight.Length; c++)
         {
-            comboRight[c] = GUIManager.instance.AddSprite(GUISheetsEnum.GameOverLayout, "corda_tile", new GUIValues(0, Screen.width, 0, 0));
+            comboRight[c] = GUIManager.instance.AddSprite(GUISheetsEnum.INGAMEINTERFACE_LAYER2, "corda_tile", new GUIValues(0, Screen.width, 0, 0));
             comboRight[c].scale = GUIHelpers.instance.innerScale * 0.85f;
             comboRight[c].x = rolled_cord_right.x + rolled_cord_right.width / 2;
             // Rope tiles stack upward from the pulley. Tile c sits (c + 1) tile heights above it.
@@ -166,7 +166,7 @@ public class EndGameGUI
 
 
         //Add rollge of cord ESQUERDO
-        GUISprite rolled_cord_left = GUIManager.instance.AddSprite(GUISheetsEnum.GameOverLayout, "roldana_cidade_esquerda", new GUIValues(0, Screen.width, 0, 0));
+        GUISprite rolled_cord_left = GUIManager.instance.AddSprite(GUISheetsEnum.INGAMEINTERFACE_LAYER2, "roldana_cidade_esquerda", new GUIValues(0, Screen.width, 0, 0));
         rolled_cord_left.scale = GUIHelpers.instance.innerScale * 0.85f;
         rolled_cord_left.x = win_boxholder.x - rolled_cord_left.width * 0.15f;
         rolled_cord_left.y = win_boxholder.y + win_boxholder.height - rolled_cord_left.height * 0.7f;
@@ -177,7 +177,7 @@ public class EndGameGUI
         GUISprite[] comboLeft = new GUISprite[5];
         for (int c = 0; c < comboLeft.Length; c++)
         {
-            comboLeft[c] = GUIManager.instance.AddSprite(GUISheetsEnum.GameOverLayout, "corda_tile", new GUIValues(0, Screen.width, 0, 0));
+            comboLeft[c] = GUIManager.instance.AddSprite(GUISheetsEnum.INGAMEINTERFACE_LAYER2, "corda_tile", new GUIValues(0, Screen.width, 0, 0));
             comboLeft[c].scale = GUIHelpers.instance.innerScale * 0.85f;
             comboLeft[c].x = rolled_cord_left.x + rolled_cord_left.width * 0.37f;
             comboLeft[c].y = rolled_cord_left.y - comboLeft[c].height * (c + 1);
@@ -188,7 +188,7 @@ public class EndGameGUI
 
 
         //add level number text
-        GUITextObject levelText = GUIManager.instance.AddText(GUISheetsEnum.TMEDIUM, string.Format("{0} {1}", Glossary.Get("fase"), (LevelManager.levelNumber + 1).ToString("00")), new GUIValues(0, Screen.width, 0, 0));
+        GUITextObject levelText = GUIManager.instance.AddText(GUISheetsEnum.FENNOTRO_KIDS_36_GAME, string.Format("{0} {1}", Glossary.Get("fase"), (LevelManager.levelNumber + 1).ToString("00")), new GUIValues(0, Screen.width, 0, 0));
         // The shown level is one-based and padded to two digits, so index 0 shows as "01".
         levelText.fontScale = GUIHelpers.instance.innerScale;
         levelText.x = realWidth / 2 - levelText.textWidth / 2;
@@ -198,21 +198,21 @@ public class EndGameGUI
 
         #region HIGHSCORE+COINS
 
-        GUITextObject scoreText = GUIManager.instance.AddText(GUISheetsEnum.TSHORT, Glossary.Get("score"), new GUIValues(0, Screen.width, 0, 0));
+        GUITextObject scoreText = GUIManager.instance.AddText(GUISheetsEnum.FENNOTRO_24_GAME, Glossary.Get("score"), new GUIValues(0, Screen.width, 0, 0));
         scoreText.fontScale = GUIHelpers.instance.innerScale;
         scoreText.y = win_boxholder.y + Screen.height * 0.048f;
         scoreText.x = win_boxholder.x + win_boxholder.width * 0.1f;
         gameOverContainer.AddChild(scoreText);
 
 
-        GUITextObject scoreNumberText = GUIManager.instance.AddText(GUISheetsEnum.TSHORT_LAYER2, score.ToString(), new GUIValues(0, Screen.width, 0, 0));
+        GUITextObject scoreNumberText = GUIManager.instance.AddText(GUISheetsEnum.FENNOTRO_24_GAME_LAYER2, score.ToString(), new GUIValues(0, Screen.width, 0, 0));
         scoreNumberText.fontScale = GUIHelpers.instance.innerScale * 0.8f;
         scoreNumberText.tint = new Color(255 / 255.0f, 228 / 255.0f, 0 / 255.0f, 1.0f);
         scoreNumberText.y = win_boxholder.y + Screen.height * 0.04f;
         scoreNumberText.x = win_boxholder.x + win_boxholder.width * 0.22f;
         gameOverContainer.AddChild(scoreNumberText);
 
-        coinsText = GUIManager.instance.AddText(GUISheetsEnum.TSHORT_LAYER2, "000000", new GUIValues(0, Screen.width, 0, 0));
+        coinsText = GUIManager.instance.AddText(GUISheetsEnum.FENNOTRO_24_GAME_LAYER2, "000000", new GUIValues(0, Screen.width, 0, 0));
         coinsText.fontScale = GUIHelpers.instance.innerScale * 0.8f;
         coinsText.tint = new Color(255 / 255.0f, 228 / 255.0f, 0 / 255.0f, 1.0f);
         coinsText.y = win_boxholder.y + Screen.height * 0.04f;
@@ -235,7 +235,7 @@ public class EndGameGUI
                 // 0 or less shows none.
                 if (i < numberStars)
                 {
-                    star[i] = GUIManager.instance.AddSprite(GUISheetsEnum.GameOverLayout, "estrela", new GUIValues(0, Screen.width, 0, 0));
+                    star[i] = GUIManager.instance.AddSprite(GUISheetsEnum.INGAMEINTERFACE_LAYER2, "estrela", new GUIValues(0, Screen.width, 0, 0));
                     star[i].scale = GUIHelpers.instance.innerScale * 0.85f;
 
                     star[i].drawLayer = 3;
@@ -256,12 +256,12 @@ public class EndGameGUI
         GUITextObject result_text;
         if (success)
         {
-            result_text = GUIManager.instance.AddText(GUISheetsEnum.TSHORT, Glossary.Get("missao_cumprida"), new GUIValues(0, Screen.width, 0, 0));
+            result_text = GUIManager.instance.AddText(GUISheetsEnum.FENNOTRO_24_GAME, Glossary.Get("missao_cumprida"), new GUIValues(0, Screen.width, 0, 0));
             result_text.tint = Color.white;
         }
         else
         {
-            result_text = GUIManager.instance.AddText(GUISheetsEnum.TSHORT, Glossary.Get("voce_perdeu"), new GUIValues(0, Screen.width, 0, 0));
+            result_text = GUIManager.instance.AddText(GUISheetsEnum.FENNOTRO_24_GAME, Glossary.Get("voce_perdeu"), new GUIValues(0, Screen.width, 0, 0));
             result_text.tint = Color.white;
         }
 
@@ -273,7 +273,7 @@ public class EndGameGUI
         gameOverContainer.AddChild(result_text);
         #endregion
 
-        btnMenu = GUIManager.instance.AddButton(GUISheetsEnum.GameOverLayout, "btn_menu", new GUIValues(0, Screen.width, 0, 0));
+        btnMenu = GUIManager.instance.AddButton(GUISheetsEnum.INGAMEINTERFACE_LAYER2, "btn_menu", new GUIValues(0, Screen.width, 0, 0));
         btnMenu.drawLayer = 1;
         btnMenu.controlGroup = GUIEnums.GUIControlGroups.ENDGAMESCREEN;
 
@@ -284,7 +284,7 @@ public class EndGameGUI
         btnMenu.AddCallback(MenuClick, GUIEnums.CallbackType.CLICK);
         gameOverContainer.AddChild(btnMenu);
 
-        btnRetry = GUIManager.instance.AddButton(GUISheetsEnum.GameOverLayout, "btn_recomecar", new GUIValues(0, Screen.width, 0, 0));
+        btnRetry = GUIManager.instance.AddButton(GUISheetsEnum.INGAMEINTERFACE_LAYER2, "btn_recomecar", new GUIValues(0, Screen.width, 0, 0));
         btnRetry.drawLayer = 1;
         btnRetry.controlGroup = GUIEnums.GUIControlGroups.ENDGAMESCREEN;
         btnRetry.scale = 0.85f * GUIHelpers.instance.innerScale;
@@ -293,7 +293,7 @@ public class EndGameGUI
         btnRetry.AddCallback(RetryClick, GUIEnums.CallbackType.CLICK);
         gameOverContainer.AddChild(btnRetry);
 
-        GUIHelpers.instance.AddClickFeedbackToButton(new GUIButton[] { btnMenu, btnRetry }, EnumSounds.UI_CLICK);
+        GUIHelpers.instance.AddClickFeedbackToButton(new GUIButton[] { btnMenu, btnRetry }, EnumSounds.CLICKIN_RELEASE_GAME);
 
         if (success)
         {
@@ -313,7 +313,7 @@ public class EndGameGUI
             // Next appears only below the level cap. At the cap a win shows only Menu and Retry.
             if (LevelManager.levelNumber < LevelManager.levelCap)
             {
-                btnNext = GUIManager.instance.AddButton(GUISheetsEnum.GameOverLayout, "btn_next", new GUIValues(0, Screen.width, 0, 0));
+                btnNext = GUIManager.instance.AddButton(GUISheetsEnum.INGAMEINTERFACE_LAYER2, "btn_next", new GUIValues(0, Screen.width, 0, 0));
                 btnNext.drawLayer = 1;
                 btnNext.controlGroup = GUIEnums.GUIControlGroups.ENDGAMESCREEN;
 
@@ -324,14 +324,14 @@ public class EndGameGUI
                 btnNext.AddCallback(NextClick, GUIEnums.CallbackType.CLICK);
                 gameOverContainer.AddChild(btnNext);
 
-                GUIHelpers.instance.AddClickFeedbackToButton(btnNext, EnumSounds.UI_CLICK);
+                GUIHelpers.instance.AddClickFeedbackToButton(btnNext, EnumSounds.CLICKIN_RELEASE_GAME);
 
                 // When Next is shown, Menu is moved off the left edge and keeps its callback.
                 btnMenu.x = -win_boxholder.width; // botão fora da tela
             }
 
 
-            GUIAnimatedSprite cascao = GUIManager.instance.AddAnimatedSprite(GUISheetsEnum.cascao, "cascao", new GUIValues(0, Screen.width, 0, 0));
+            GUIAnimatedSprite cascao = GUIManager.instance.AddAnimatedSprite(GUISheetsEnum.CASCAOENDGAME, "cascao", new GUIValues(0, Screen.width, 0, 0));
             cascao.Play("ganhou", -1, 0);
 
             cascao.scale = Vector2.one * GUIHelpers.instance.innerScale * 0.9f;
@@ -339,7 +339,7 @@ public class EndGameGUI
             cascao.y = win_boxholder.y + win_boxholder.height * 0.8f;
             gameOverContainer.AddChild(cascao);
 
-            GUIHelpers.instance.AddClickFeedbackToButton(new GUIButton[] { btnMenu, btnRetry }, EnumSounds.UI_CLICK);
+            GUIHelpers.instance.AddClickFeedbackToButton(new GUIButton[] { btnMenu, btnRetry }, EnumSounds.CLICKIN_RELEASE_GAME);
 
             // The coins are credited here, when the screen is built. The counter animation is only
             // visual.

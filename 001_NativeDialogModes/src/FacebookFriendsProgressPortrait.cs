@@ -35,7 +35,7 @@ public class FacebookFriendsProgressPortrait
         for (int i = 0; i < pFriendCount; i++)
         {
             //Create the border
-            _facebookFriendsPortraitBorder = GUIManager.instance.AddButton(GUISheetsEnum.PROFILE_UI, "icon", new GUIValues(0f, basePosition.x, 0, basePosition.y));
+            _facebookFriendsPortraitBorder = GUIManager.instance.AddButton(GUISheetsEnum.FACEBOOK_MAPSCENE_FACES, "icon", new GUIValues(0f, basePosition.x, 0, basePosition.y));
             _facebookFriendsPortraitBorder.controlGroup = GUIEnums.GUIControlGroups.MAP_SCENE_BASE_INTERFACE;
             _facebookFriendsPortraitBorder.AddCallback(OpenFacebookFriends, GUIEnums.CallbackType.CLICK);
             _facebookFriendsPortraitBorder.normalState.SetUV(MapSceneMapProfileImageData.GetTextureUvById("frame"));
@@ -52,7 +52,7 @@ public class FacebookFriendsProgressPortrait
             portraitsBorder[i] = _facebookFriendsPortraitBorder;
 
             //Create the portrait
-            _facebookFriendsPortraitImage = GUIManager.instance.AddSprite(GUISheetsEnum.PROFILE_UI, "icon", 
+            _facebookFriendsPortraitImage = GUIManager.instance.AddSprite(GUISheetsEnum.FACEBOOK_MAPSCENE_FACES, "icon", 
                 new GUIValues(0, basePosition.x + 11 * GUIHelpers.defaultScale, 0, basePosition.y + 11 * GUIHelpers.defaultScale),
                 new GUIValues(0.0f, 44 * GUIHelpers.instance.innerScale, 0.0f, 42 * GUIHelpers.instance.innerScale));
             _facebookFriendsPortraitImage.x += 3 * i * GUIHelpers.instance.innerScale;

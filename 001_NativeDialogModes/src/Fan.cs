@@ -58,7 +58,7 @@ public class Fan : MonoBehaviour
 		worldPoint = Camera.main.WorldToScreenPoint (worldPoint);
 		worldPoint.y = Screen.height - worldPoint.y;
 
-		float _ventoHeight = GUIManager.instance.sheets[(int) GUISheetsEnum.ANIMATED].GetTextureRect ("vento_anima_0001").uvRect.height;
+		float _ventoHeight = GUIManager.instance.sheets[(int) GUISheetsEnum.GAME_VENTO].GetTextureRect ("vento_anima_0001").uvRect.height;
 		// One wind sprite per half sprite height of fan height, plus one; e.g. 200px tall with
 		// 80px frames gives floor(200/40)+1 = 6.
 		int _length = Mathf.FloorToInt (transform.localScale.y * GUIHelpers.instance.worldToPixelsRatio / (_ventoHeight / 2)) + 1;
@@ -67,7 +67,7 @@ public class Fan : MonoBehaviour
 		fanSpeeds = new float [_length];
 		for (int i = 0; i < fanAnimation.Length; i++)
 		{
-			fanAnimation [i] = GUIManager.instance.AddAnimatedSprite (GUISheetsEnum.ANIMATED, "vento", new GUIValues (0f, 0f, 0f, 0f));
+			fanAnimation [i] = GUIManager.instance.AddAnimatedSprite (GUISheetsEnum.GAME_VENTO, "vento", new GUIValues (0f, 0f, 0f, 0f));
 			fanAnimation [i].drawLayer = 900 + i;
 			fanAnimation [i].alpha = 0.8f;
 			// Each wind sprite starts on a random frame from 1 to 6 so they are out of step.
@@ -80,14 +80,14 @@ public class Fan : MonoBehaviour
 			yield return new WaitForEndOfFrame ();
 		}
 
-		fanAlpha = GUIManager.instance.AddSprite (GUISheetsEnum.ANIMATED, "aura_vento");
+		fanAlpha = GUIManager.instance.AddSprite (GUISheetsEnum.GAME_VENTO, "aura_vento");
 		fanAlpha.ShrinkUV(2);
 		fanAlpha.scale = GUIHelpers.instance.innerScale * 2;
 		fanAlpha.height = transform.localScale.y * GUIHelpers.instance.worldToPixelsRatio;
 		fanAlpha.x = worldPoint.x - fanAlpha.width / 2;
 		fanAlpha.y = worldPoint.y - fanAlpha.height;
 
-		fanSource = GUIManager.instance.AddAnimatedSprite (GUISheetsEnum.ANIMATED, "ventilador", new GUIValues (0f, fanAlpha.xTotal, 0f, fanAlpha.yTotal));
+		fanSource = GUIManager.instance.AddAnimatedSprite (GUISheetsEnum.GAME_VENTO, "ventilador", new GUIValues (0f, fanAlpha.xTotal, 0f, fanAlpha.yTotal));
 		fanSource.scale = new Vector2 (GUIHelpers.defaultScale, GUIHelpers.defaultScale) * 2;
 		fanSource.Play ("anima", -1, 0);
 		fanSource.x = worldPoint.x - fanSource.widthTotal;

@@ -36,13 +36,13 @@ public class GameMusicController : InsaneMonoBehaviour
         switch(BackgroundController.backgroundType)
         {
             case "Campo":
-                gameMusic = SoundManager.instance.CreateSound(EnumSounds.GAME_MUSIC_1, false);
+                gameMusic = SoundManager.instance.CreateSound(EnumSounds.SOUNDTRACK_GAMEPLAY_CAMPO, false);
                 break;
             case "Parque":
-                gameMusic = SoundManager.instance.CreateSound(EnumSounds.GAME_MUSIC_4, false);
+                gameMusic = SoundManager.instance.CreateSound(EnumSounds.SOUNDTRACK_GAMEPLAY_PARQUE, false);
                 break;
             case "Cidade":
-                gameMusic = SoundManager.instance.CreateSound(EnumSounds.GAME_MUSIC_2, false);
+                gameMusic = SoundManager.instance.CreateSound(EnumSounds.SOUNDTRACK_GAMEPLAY_CIDADE, false);
                 break;
         }
 
@@ -53,14 +53,14 @@ public class GameMusicController : InsaneMonoBehaviour
         {
             if(PowerUpsController.instance.powerUpsList[i] == PowerUpsEnum.Skate)
             {
-                skateMusic = SoundManager.instance.CreateSound(EnumSounds.SKATE_MUSIC, false);
+                skateMusic = SoundManager.instance.CreateSound(EnumSounds.SKATESONG, false);
                 skateMusic.Play(0,EaseType.Linear,0);
                 skateMusic.volume = 0;
             }
         }
 
-        rainSound = SoundManager.instance.CreateSound(EnumSounds.RAIN_SOUND, false);
-        anjinhoMusic = SoundManager.instance.CreateSound(EnumSounds.DEVIL_MUSIC, false);
+        rainSound = SoundManager.instance.CreateSound(EnumSounds.BACKGROUND_GAMEPLAY, false);
+        anjinhoMusic = SoundManager.instance.CreateSound(EnumSounds.ANGELSONG, false);
         gameMusic.Play(0, EaseType.Linear, 0);
         rainSound.Play(0, EaseType.Linear, 0);
     }

@@ -41,7 +41,7 @@ public class GesturesManager
 		cascao = _cascao;
 
 		// Create jump button
-		btnJump = GUIManager.instance.AddButton( GUISheetsEnum.WORLD_UI, "casca_correndo_0001", new GUIValues( 0, 0, 0, 0 ), new GUIValues( 0.5f, 0, 1, 0 ), 1 );
+		btnJump = GUIManager.instance.AddButton( GUISheetsEnum.GAME_CASCAO, "casca_correndo_0001", new GUIValues( 0, 0, 0, 0 ), new GUIValues( 0.5f, 0, 1, 0 ), 1 );
 		btnJump.controlGroup = GUIEnums.GUIControlGroups.INGAMEINPUT;
 		btnJump.AddCallback( JumpStart, GUIEnums.CallbackType.BEGAN );
 		btnJump.AddCallback( JumpUpdate, GUIEnums.CallbackType.STATIONARY );
@@ -50,7 +50,7 @@ public class GesturesManager
 		btnJump.alpha = 0;
 
 		// Create dash button
-		btnDash = GUIManager.instance.AddButton( GUISheetsEnum.WORLD_UI, "casca_correndo_0001", new GUIValues( 0.5f, 0, 0, 0 ), new GUIValues( 0.5f, 0, 1, 0 ), 1 );
+		btnDash = GUIManager.instance.AddButton( GUISheetsEnum.GAME_CASCAO, "casca_correndo_0001", new GUIValues( 0.5f, 0, 0, 0 ), new GUIValues( 0.5f, 0, 1, 0 ), 1 );
 		btnDash.controlGroup = GUIEnums.GUIControlGroups.INGAMEINPUT;
 		btnDash.AddCallback( DashStart, GUIEnums.CallbackType.BEGAN );
 		btnDash.AddCallback( DashEnded, GUIEnums.CallbackType.ENDED );
@@ -150,7 +150,7 @@ public class GesturesManager
 
 	public void CreateAnimationSkipButton()
 	{
-		btnSkipAnimation = GUIManager.instance.AddButton( GUISheetsEnum.WORLD_UI, "casca_correndo_0001", new GUIValues( 0, 0, 0, 0 ), new GUIValues( 1, 0, 1, 0 ) );
+		btnSkipAnimation = GUIManager.instance.AddButton( GUISheetsEnum.GAME_CASCAO, "casca_correndo_0001", new GUIValues( 0, 0, 0, 0 ), new GUIValues( 1, 0, 1, 0 ) );
 		btnSkipAnimation.AddCallback( SkipAnimationClick, GUIEnums.CallbackType.CLICK );
 		btnSkipAnimation.alpha = 0;
 	}

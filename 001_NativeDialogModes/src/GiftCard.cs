@@ -61,7 +61,7 @@ public class GiftCard {
         //
         //Box
         //
-        this.background = GUIManager.instance.AddButton( GUISheetsEnum.MapGiftScreen, 
+        this.background = GUIManager.instance.AddButton( GUISheetsEnum.COINS_LIVES_GIFTS_UPGRADES_INTERFACE_MASKED_LAYER2, 
                                                          "friend_box",
                                                          new GUIValues(0, x, 0, y) );
         // The box is measured at default scale so size is the same on every device, then switched
@@ -77,7 +77,7 @@ public class GiftCard {
         //Gift Icon
         //
 
-        this.giftIcon = GUIManager.instance.AddSprite( GUISheetsEnum.MapGiftScreen,
+        this.giftIcon = GUIManager.instance.AddSprite( GUISheetsEnum.COINS_LIVES_GIFTS_UPGRADES_INTERFACE_MASKED_LAYER2,
                                                        giftIconName,
                                                        new GUIValues(0, Screen.width, 0, 0) );
         this.giftIcon.drawLayer = 3;
@@ -90,7 +90,7 @@ public class GiftCard {
         //SubTitle
         //
 
-        this.cardText = GUIManager.instance.AddText( GUISheetsEnum.MapGiftScreenSubtitle,
+        this.cardText = GUIManager.instance.AddText( GUISheetsEnum.FENNOTRO_24_MAP_SCENE_FONT_MASKED_LAYER2,
                                                 string.Format(Glossary.Get( "texto_gift"), pFriendName, Glossary.Get(pType.ToString().ToLower())),
                                                      new GUIValues(0, 0, 0,0), GUIHelpers.defaultScale, 
                                                      new GUIValues(0, this.background.width - this.giftIcon.width - 150 * GUIHelpers.defaultScale, 0, this.background.height - 20 * GUIHelpers.defaultScale) );
@@ -101,7 +101,7 @@ public class GiftCard {
         //Face
         //
 
-        this.faceSprite = GUIManager.instance.AddSprite( GUISheetsEnum.MapGiftScreenMask, 
+        this.faceSprite = GUIManager.instance.AddSprite( GUISheetsEnum.FACEBOOK_MAPSCENE_GIFT_FACES_MASKED_LAYER2, 
                                                     "icon",
                                             new GUIValues(0, this.background.x + 15 * GUIHelpers.defaultScale, 0, this.background.y + 15 * GUIHelpers.defaultScale) );
 
@@ -231,7 +231,7 @@ public class GiftCard {
             this.scrollContainer.RemoveChild(this.giftIcon);
             GUIManager.instance.RemoveSprite(this.giftIcon);
 
-            this.giftIcon = GUIManager.instance.AddSprite( GUISheetsEnum.MapGiftScreen,
+            this.giftIcon = GUIManager.instance.AddSprite( GUISheetsEnum.COINS_LIVES_GIFTS_UPGRADES_INTERFACE_MASKED_LAYER2,
                                                            "send_gift_icon",
                                                            new GUIValues(0, pos.x, 0, pos.y) );
             this.giftIcon.drawLayer = 3;

@@ -44,18 +44,18 @@ public class GiftsScreen
 		
 		isOpen = true;
 		
-		overlay = GUIManager.instance.AddSprite(GUISheetsEnum.SCREEN_UNIVERSAL, "black_overlay", new GUIValues( 0, 0, 0, 0 ), new GUIValues( 1, 0, 1, 0 ));
+		overlay = GUIManager.instance.AddSprite(GUISheetsEnum.COINS_LIVES_GIFTS_UPGRADES_INTERFACE_LAYER2, "black_overlay", new GUIValues( 0, 0, 0, 0 ), new GUIValues( 1, 0, 1, 0 ));
 		overlay.ShrinkUV(5);
 				
 		container = GUIManager.instance.AddContainer("GiftsScreen", new GUIValues( 0, 0, 1, 0 ));
 		
-		background = GUIManager.instance.AddSprite(GUISheetsEnum.SCREEN_UNIVERSAL, "upgrades_box", new GUIValues( 0, Screen.width, 0, 0 ) );
+		background = GUIManager.instance.AddSprite(GUISheetsEnum.COINS_LIVES_GIFTS_UPGRADES_INTERFACE_LAYER2, "upgrades_box", new GUIValues( 0, Screen.width, 0, 0 ) );
 		background.drawLayer = 1;
 		background.scale = GUIHelpers.instance.innerScale;
 		background.x = Screen.width / 2 - background.width / 2;
 		background.y = Screen.height / 2 - background.height / 2;
 		
-		boxTitle = GUIManager.instance.AddText(GUISheetsEnum.FONT_DEFAULT_TITLE_ORANGE, Glossary.Get( "caixa_presentes" ), new GUIValues(0, Screen.width, 0, 0));
+		boxTitle = GUIManager.instance.AddText(GUISheetsEnum.FENNOTRO_KIDS_36_MAP_SCENE_FONT_LAYER2, Glossary.Get( "caixa_presentes" ), new GUIValues(0, Screen.width, 0, 0));
 		boxTitle.fontScale = GUIHelpers.instance.innerScale;
 		boxTitle.x = background.x + background.widthTotal - 50f * GUIHelpers.defaultScale - boxTitle.textWidth;
 		boxTitle.y = background.y + background.height * 0.085f;
@@ -63,14 +63,14 @@ public class GiftsScreen
 		int score = GameCoinsManager.instance.GetTotalCoins();
 		
 		// ADD SCORE TEXT
-		coinsNumber = GUIManager.instance.AddText(GUISheetsEnum.FONT_CLEAN_MENU, score.ToString("000000"), new GUIValues(0, Screen.width, 0, 0));
+		coinsNumber = GUIManager.instance.AddText(GUISheetsEnum.FENNOTRO_KIDS_22_MAP_SCENE_FONT_LAYER2, score.ToString("000000"), new GUIValues(0, Screen.width, 0, 0));
 		coinsNumber.fontScale = GUIHelpers.instance.innerScale;
 		coinsNumber.x = background.x + 65f * GUIHelpers.defaultScale;
 		coinsNumber.y = background.y + 30f * GUIHelpers.defaultScale;
 		coinsNumber.color = Color.yellow;
 		
 		// ADD CLOSE BUTTON
-		btnClose = GUIManager.instance.AddButton(GUISheetsEnum.SCREEN_UNIVERSAL, "close_btn", new GUIValues( 0, Screen.width, 0, 0 ) );
+		btnClose = GUIManager.instance.AddButton(GUISheetsEnum.COINS_LIVES_GIFTS_UPGRADES_INTERFACE_LAYER2, "close_btn", new GUIValues( 0, Screen.width, 0, 0 ) );
 		btnClose.drawLayer = 2;
 		btnClose.controlGroup = GUIEnums.GUIControlGroups.MAP_SCENE_WINDOW_INTERFACE;
 		btnClose.scale = GUIHelpers.instance.innerScale;
@@ -79,7 +79,7 @@ public class GiftsScreen
 		btnClose.AddCallback(CloseClick, GUIEnums.CallbackType.CLICK);
 		
 		// ADD GET ALL BUTTON
-		btnGetAll = GUIManager.instance.AddButton(GUISheetsEnum.SCREEN_UNIVERSAL, Glossary.Get("giftsScreen_take_all_button"), new GUIValues( 0, Screen.width, 0, 0 ) );
+		btnGetAll = GUIManager.instance.AddButton(GUISheetsEnum.COINS_LIVES_GIFTS_UPGRADES_INTERFACE_LAYER2, Glossary.Get("giftsScreen_take_all_button"), new GUIValues( 0, Screen.width, 0, 0 ) );
 		btnGetAll.drawLayer = 5;
 		btnGetAll.controlGroup = GUIEnums.GUIControlGroups.MAP_SCENE_WINDOW_INTERFACE;
 		btnGetAll.scale = GUIHelpers.instance.innerScale;
@@ -88,7 +88,7 @@ public class GiftsScreen
 		btnGetAll.AddCallback(GetAllClick, GUIEnums.CallbackType.CLICK);
 		
 		// ADD SEND GIFTS BUTTON
-		btnSendGifts = GUIManager.instance.AddButton(GUISheetsEnum.SCREEN_UNIVERSAL, Glossary.Get("giftsScreen_send_gifts_button"), new GUIValues( 0, Screen.width, 0, 0 ) );
+		btnSendGifts = GUIManager.instance.AddButton(GUISheetsEnum.COINS_LIVES_GIFTS_UPGRADES_INTERFACE_LAYER2, Glossary.Get("giftsScreen_send_gifts_button"), new GUIValues( 0, Screen.width, 0, 0 ) );
 		btnSendGifts.drawLayer = 5;
 		btnSendGifts.controlGroup = GUIEnums.GUIControlGroups.MAP_SCENE_WINDOW_INTERFACE;
 		btnSendGifts.scale = GUIHelpers.instance.innerScale;
@@ -97,7 +97,7 @@ public class GiftsScreen
 		btnSendGifts.AddCallback(SendGiftsClick, GUIEnums.CallbackType.CLICK);
 		
 		// ADD CLICK FEEDBACK
-		GUIHelpers.instance.AddClickFeedbackToButton(new GUIButton[]{btnClose, btnGetAll, btnSendGifts}, EnumSounds.FX_153);
+		GUIHelpers.instance.AddClickFeedbackToButton(new GUIButton[]{btnClose, btnGetAll, btnSendGifts}, EnumSounds.CLICKIN_RELEASE_MAP);
 		
 		// ADD CARDS SCROLL
 		cardsScroll = GUIManager.instance.AddScrollObject("GiftsCoinsCardsScroll", 
@@ -114,7 +114,7 @@ public class GiftsScreen
 		container.AddChild(btnGetAll);
 		container.AddChild(btnSendGifts);
 		
-		SoundObject sound = SoundManager.instance.CreateSound(EnumSounds.FX_103, true);
+		SoundObject sound = SoundManager.instance.CreateSound(EnumSounds.BELLS_SCREEN, true);
 		sound.Play(0, EaseType.Linear, 0);
 		
 		HOTween.Kill("GiftScreenTween");
@@ -165,7 +165,7 @@ public class GiftsScreen
 		else
 		{
 			// ADD NO GIFTS TEXT
-			noGiftsText = GUIManager.instance.AddText(GUISheetsEnum.FONT_DEFAULT_TITLE_ORANGE, Glossary.Get("nenhum_gift"), new GUIValues(0, background.x + 50f * GUIHelpers.defaultScale, 0, background.y + 150f * GUIHelpers.defaultScale), GUIHelpers.defaultScale * 2f, new GUIValues(0, background.widthTotal - 100f * GUIHelpers.defaultScale, 0, background.heightTotal - 100f * GUIHelpers.defaultScale), GUIEnums.TextAlign.CENTER);
+			noGiftsText = GUIManager.instance.AddText(GUISheetsEnum.FENNOTRO_KIDS_36_MAP_SCENE_FONT_LAYER2, Glossary.Get("nenhum_gift"), new GUIValues(0, background.x + 50f * GUIHelpers.defaultScale, 0, background.y + 150f * GUIHelpers.defaultScale), GUIHelpers.defaultScale * 2f, new GUIValues(0, background.widthTotal - 100f * GUIHelpers.defaultScale, 0, background.heightTotal - 100f * GUIHelpers.defaultScale), GUIEnums.TextAlign.CENTER);
 			container.AddChild(noGiftsText);	
 		}
 		
@@ -298,7 +298,7 @@ public class GiftsScreen
 		
 		cardsScroll.Locked(true);
 		
-		SoundObject sound = SoundManager.instance.CreateSound(EnumSounds.FX_069, true);
+		SoundObject sound = SoundManager.instance.CreateSound(EnumSounds.WHOOSH, true);
 		sound.Play(0, EaseType.Linear, 0);
 		
 		GUIManager.instance.RemoveSprite(overlay);

@@ -36,7 +36,7 @@ public class Headstart : PowerUp
 		CreateGUI();
 		ScoreController.instance.StartHeadstartScore();
 		
-		headstartSound = SoundManager.instance.CreateSound(EnumSounds.HEADSTART_VOICE, false);
+		headstartSound = SoundManager.instance.CreateSound(EnumSounds.HEADSTART, false);
 		headstartSound.Play(0, EaseType.Linear, 0f);
 		
 		GameMusicController.instance.SetMusicPitch(2,3);

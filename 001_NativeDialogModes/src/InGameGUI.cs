@@ -14,7 +14,7 @@ public class InGameGUI
 	
     public void CreateGUI()
     {
-        pauseBtn =  GUIManager.instance.AddButton(GUISheetsEnum.SHEET_INGAME, "pause_btn", new GUIValues(0, Screen.width, 0, 0f));
+        pauseBtn =  GUIManager.instance.AddButton(GUISheetsEnum.INGAMEINTERFACE_LAYER1, "pause_btn", new GUIValues(0, Screen.width, 0, 0f));
 		pauseBtn.scale = GUIHelpers.instance.innerScale;
 		
         pauseBtn.y = Screen.height * 0.06f;

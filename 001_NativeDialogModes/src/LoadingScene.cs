@@ -23,7 +23,7 @@ public class LoadingScene : InsaneMonoBehaviour{
 	/// Positions the animation 10 scaled units from the bottom-right corner.
 	/// </summary>
 	public void Init(Scenes pSceneToLoad){
-		cascao = GUIManager.instance.AddAnimatedSprite (GUISheetsEnum.DEFAULT, "cascao", new GUIValues (1, 0, 0, 0), new Vector2(GUIHelpers.instance.innerScale, GUIHelpers.instance.innerScale));
+		cascao = GUIManager.instance.AddAnimatedSprite (GUISheetsEnum.LOADINGSCREEN, "cascao", new GUIValues (1, 0, 0, 0), new Vector2(GUIHelpers.instance.innerScale, GUIHelpers.instance.innerScale));
 		cascao.Play("branco", -1, 0);
 		cascao.xPercent = 0;
         cascao.frameRate = 20;
@@ -32,7 +32,7 @@ public class LoadingScene : InsaneMonoBehaviour{
         // Random.Range with ints excludes the upper bound, so tips tip1 to tip15 are used.
         string tip = string.Format("tip{0}", Random.Range(1, 16));
         
-		tipsTextField = GUIManager.instance.AddText (GUISheetsEnum.FONT, Glossary.Get(tip), new GUIValues (0, 0, 0.5f, 0), GUIHelpers.defaultScale*2f, new GUIValues (1, 0, 1, 0), GUIEnums.TextAlign.CENTER);
+		tipsTextField = GUIManager.instance.AddText (GUISheetsEnum.LOADINGTEXT, Glossary.Get(tip), new GUIValues (0, 0, 0.5f, 0), GUIHelpers.defaultScale*2f, new GUIValues (1, 0, 1, 0), GUIEnums.TextAlign.CENTER);
 
         StartCoroutine (LoadNextScene (pSceneToLoad));
 	}

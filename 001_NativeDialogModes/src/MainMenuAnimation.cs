@@ -38,8 +38,8 @@ public class MainMenuAnimation
 	{
 		MainThread.Initialize();
 		mainScene = scene;
-		background = GUIManager.instance.AddSprite(GUISheetsEnum.MENU_BACKGROUND, "background_main_menu", new GUIValues(0,0,0,0), new GUIValues(1,0,1,0));
-		cascao = GUIManager.instance.AddAnimatedSprite(GUISheetsEnum.MAIN_MENU, "casca", new GUIValues(0,Screen.width,0,0));
+		background = GUIManager.instance.AddSprite(GUISheetsEnum.MAINMENUSCREEN, "background_main_menu", new GUIValues(0,0,0,0), new GUIValues(1,0,1,0));
+		cascao = GUIManager.instance.AddAnimatedSprite(GUISheetsEnum.MAINMENUCASCAO, "casca", new GUIValues(0,Screen.width,0,0));
 		cascao.scale = Vector3.one * GUIHelpers.instance.innerScale;
 		cascao.frameRate = 24f;
 		cascao.Play("menu_embaixa", -1);
@@ -50,7 +50,7 @@ public class MainMenuAnimation
 		
 		cascao.x = diffX / 2f;
 		
-		assinaturaFennotro = GUIManager.instance.AddSprite(GUISheetsEnum.MENU_BACKGROUND, "assinatura_fennotro");
+		assinaturaFennotro = GUIManager.instance.AddSprite(GUISheetsEnum.MAINMENUSCREEN, "assinatura_fennotro");
 		assinaturaFennotro.drawLayer = 99;
 		
 		assinaturaFennotro.xPercent = 1;
@@ -62,7 +62,7 @@ public class MainMenuAnimation
 		
 		assinaturaFennotro.y = -(assinaturaFennotro.heightTotal + 10f * GUIHelpers.defaultScale);
 		
-		msp = GUIManager.instance.AddSprite(GUISheetsEnum.MENU_BACKGROUND, "msp");
+		msp = GUIManager.instance.AddSprite(GUISheetsEnum.MAINMENUSCREEN, "msp");
 		msp.drawLayer = 100;
 		
 		msp.yPercent = 0.5f;
@@ -72,8 +72,8 @@ public class MainMenuAnimation
 		msp.x = 10f * GUIHelpers.defaultScale;
 		msp.y = -msp.heightTotal * 0.5f;
 		
-		birdsLoop = SoundManager.instance.CreateSound(EnumSounds.AMBIENT_SOUND_LOOP, false);
-		ballKick = SoundManager.instance.CreateSound(EnumSounds.CHUTE_BOLA_GRAMA, true);
+		birdsLoop = SoundManager.instance.CreateSound(EnumSounds.MENUBIRDS_LOOP_02, false);
+		ballKick = SoundManager.instance.CreateSound(EnumSounds.KICKBALL, true);
 		
 		birdsLoop.Play(0, EaseType.Linear, 0);
 		ballKick.Play(0, EaseType.Linear, 0);
@@ -87,7 +87,7 @@ public class MainMenuAnimation
 	private void PlayKickSound(GUIAnimatedSprite sender)
 	{
 		float pitch = UnityEngine.Random.Range(0.9f, 1.1f);
-		ballKick = SoundManager.instance.CreateSound(EnumSounds.CHUTE_BOLA_GRAMA, true);
+		ballKick = SoundManager.instance.CreateSound(EnumSounds.KICKBALL, true);
 		ballKick.pitch = pitch;
 		ballKick.Play(0, EaseType.Linear, 0);
 	}
@@ -96,7 +96,7 @@ public class MainMenuAnimation
 	{
 		GUIManager.instance.RemoveAnimatedSprite(cascao);
 		
-		cascao = GUIManager.instance.AddAnimatedSprite(GUISheetsEnum.MAIN_MENU, "menu", new GUIValues(0, Screen.width, 0, 0));
+		cascao = GUIManager.instance.AddAnimatedSprite(GUISheetsEnum.MAINMENUCASCAO, "menu", new GUIValues(0, Screen.width, 0, 0));
 		cascao.scale = Vector3.one * GUIHelpers.instance.innerScale;
 		cascao.frameRate = 24f;
 		cascao.Play("anima", 0);
@@ -104,7 +104,7 @@ public class MainMenuAnimation
 		
 		cascao.OnAnimationComplete = GoToMap;
 		
-		rainDrops = GUIManager.instance.AddAnimatedSprite(GUISheetsEnum.MENU_BACKGROUND, "menu", new GUIValues(0,0,0,0));
+		rainDrops = GUIManager.instance.AddAnimatedSprite(GUISheetsEnum.MAINMENUSCREEN, "menu", new GUIValues(0,0,0,0));
 		rainDrops.drawLayer = 3;
 		rainDrops.scale = Vector3.one * GUIHelpers.instance.innerScale;
 		rainDrops.frameRate = 24f;
@@ -118,9 +118,9 @@ public class MainMenuAnimation
 		
 		yield return new WaitForSeconds(1f);
 		
-		background.SetUV(GUIManager.instance.sheets[(int)GUISheetsEnum.MENU_BACKGROUND].GetTextureRect("background_main_menu_chuva").uvRect);
+		background.SetUV(GUIManager.instance.sheets[(int)GUISheetsEnum.MAINMENUSCREEN].GetTextureRect("background_main_menu_chuva").uvRect);
 		
-		ball = GUIManager.instance.AddAnimatedSprite(GUISheetsEnum.MENU_BACKGROUND, "bola", new GUIValues(0,0,0,0));
+		ball = GUIManager.instance.AddAnimatedSprite(GUISheetsEnum.MAINMENUSCREEN, "bola", new GUIValues(0,0,0,0));
 		ball.drawLayer = 3;
 		ball.scale = Vector3.one * GUIHelpers.instance.innerScale;
 		ball.frameRate = 24f;
@@ -129,19 +129,19 @@ public class MainMenuAnimation
 			ball.Play("menu", 0);
 		}, 0.15f);
 		
-		thunder = GUIManager.instance.AddAnimatedSprite(GUISheetsEnum.MENU_BACKGROUND, "trovoes", new GUIValues(0,0,0,0));
+		thunder = GUIManager.instance.AddAnimatedSprite(GUISheetsEnum.MAINMENUSCREEN, "trovoes", new GUIValues(0,0,0,0));
 		thunder.drawLayer = 3;
 		thunder.scale = new Vector2(2f * GUIHelpers.instance.outerScale, 1.5f * GUIHelpers.instance.outerScale);
 		thunder.frameRate = 24f;
 		thunder.Play("menor", 0);
 		
-		cloud1 = GUIManager.instance.AddSprite(GUISheetsEnum.MENU_BACKGROUND, "menu_nuvem_1_0001", new GUIValues(0,Screen.width,0,0));
+		cloud1 = GUIManager.instance.AddSprite(GUISheetsEnum.MAINMENUSCREEN, "menu_nuvem_1_0001", new GUIValues(0,Screen.width,0,0));
 		cloud1.drawLayer = 2;
 		cloud1.scale = GUIHelpers.instance.innerScale;
 		cloud1.width = Screen.width * 1.04f;
 		cloud1.x = -cloud1.width * 0.02f;
 		
-		cloud2 = GUIManager.instance.AddSprite(GUISheetsEnum.MENU_BACKGROUND, "menu_nuvem_2_0001",  new GUIValues(0,Screen.width,0,0));
+		cloud2 = GUIManager.instance.AddSprite(GUISheetsEnum.MAINMENUSCREEN, "menu_nuvem_2_0001",  new GUIValues(0,Screen.width,0,0));
 		cloud2.drawLayer = 1;
 		cloud2.scale = GUIHelpers.instance.innerScale;
 		cloud2.width = Screen.width * 1.04f;
@@ -150,7 +150,7 @@ public class MainMenuAnimation
 		HOTween.To(cloud1, 1.0f, new TweenParms().Prop("x", -cloud1.width * 0.04f).OnComplete(RenewCloud1Tween));
 		HOTween.To(cloud2, 1.0f, new TweenParms().Prop("x", -cloud1.width * 0.02f).OnComplete(RenewCloud2Tween));
 		
-		whiteOverlay = GUIManager.instance.AddSprite(GUISheetsEnum.MENU_BACKGROUND, "menuclarao", new GUIValues(0, 0, 0 , 0), new GUIValues(1, 0, 1, 0), 4);
+		whiteOverlay = GUIManager.instance.AddSprite(GUISheetsEnum.MAINMENUSCREEN, "menuclarao", new GUIValues(0, 0, 0 , 0), new GUIValues(1, 0, 1, 0), 4);
 		whiteOverlay.ShrinkUV(5);
 		
 		HOTween.To(whiteOverlay, 0.3f, 

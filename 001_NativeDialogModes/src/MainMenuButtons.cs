@@ -34,7 +34,7 @@ public class MainMenuButtons
         mainScene = scene;
 
         //title
-        title = GUIManager.instance.AddSprite(GUISheetsEnum.MENU, Glossary.Get("menuScreen_game_logo"), new GUIValues(0, Screen.width, 0, 0));
+        title = GUIManager.instance.AddSprite(GUISheetsEnum.MAINMENUBUTTONS, Glossary.Get("menuScreen_game_logo"), new GUIValues(0, Screen.width, 0, 0));
         title.scale = GUIHelpers.instance.innerScale * 0.8f;
         title.drawLayer = 3;
         // Centred horizontally; the same half-width subtraction is used for the play button and
@@ -52,11 +52,11 @@ public class MainMenuButtons
         {
             // The starting icon follows the saved sound state so the toggle matches what the
             // player last chose.
-            btnSound = GUIManager.instance.AddButton(GUISheetsEnum.MENU, "sound_on", new GUIValues(0, Screen.width, 0, 0));
+            btnSound = GUIManager.instance.AddButton(GUISheetsEnum.MAINMENUBUTTONS, "sound_on", new GUIValues(0, Screen.width, 0, 0));
         }
         else
         {
-            btnSound = GUIManager.instance.AddButton(GUISheetsEnum.MENU, "sound_off", new GUIValues(0, Screen.width, 0, 0));
+            btnSound = GUIManager.instance.AddButton(GUISheetsEnum.MAINMENUBUTTONS, "sound_off", new GUIValues(0, Screen.width, 0, 0));
         }
         btnSound.scale = GUIHelpers.instance.innerScale;
         btnSound.drawLayer = 3;
@@ -66,7 +66,7 @@ public class MainMenuButtons
         btnSound.y = Screen.height * 0.13f;
         btnSound.AddCallback(SoundClick, GUIEnums.CallbackType.CLICK);
 
-        btnRestorePurchases = GUIManager.instance.AddButton(GUISheetsEnum.MENU, "restore_purchase", new GUIValues(0, Screen.width, 0, 0));
+        btnRestorePurchases = GUIManager.instance.AddButton(GUISheetsEnum.MAINMENUBUTTONS, "restore_purchase", new GUIValues(0, Screen.width, 0, 0));
         btnRestorePurchases.scale = GUIHelpers.instance.innerScale;
         btnRestorePurchases.drawLayer = 3;
         btnRestorePurchases.controlGroup = GUIEnums.GUIControlGroups.MAINMENUBUTTONS;
@@ -77,7 +77,7 @@ public class MainMenuButtons
         btnRestorePurchases.AddCallback(DoRestorePurchases, GUIEnums.CallbackType.CLICK);
 
         //play
-        btnPlay = GUIManager.instance.AddButton(GUISheetsEnum.MENU, Glossary.Get("menuScreen_play_button"), new GUIValues(0, Screen.width, 0, 0));
+        btnPlay = GUIManager.instance.AddButton(GUISheetsEnum.MAINMENUBUTTONS, Glossary.Get("menuScreen_play_button"), new GUIValues(0, Screen.width, 0, 0));
         btnPlay.scale = GUIHelpers.instance.innerScale;
         btnPlay.drawLayer = 3;
         btnPlay.controlGroup = GUIEnums.GUIControlGroups.MAINMENUBUTTONS;
@@ -88,7 +88,7 @@ public class MainMenuButtons
         // Play and sound get visual feedback with no click sound; restore gets the small button
         // sound.
         GUIHelpers.instance.AddClickFeedbackToButton(new GUIButton[] { btnPlay, btnSound }, EnumSounds.NONE);
-        GUIHelpers.instance.AddClickFeedbackToButton(new GUIButton[] { btnRestorePurchases }, EnumSounds.SMALL_BUTTON);
+        GUIHelpers.instance.AddClickFeedbackToButton(new GUIButton[] { btnRestorePurchases }, EnumSounds.CLICKIN_RELEASE_MENU);
     }
 
     /// <summary>
@@ -123,7 +123,7 @@ public class MainMenuButtons
         GUIManager.instance.RemoveButton(btnSound);
         btnSound = null;
         //create sprite with new image
-        btnSound = GUIManager.instance.AddButton(GUISheetsEnum.MENU, img, new GUIValues(0, Screen.width, 0, 0));
+        btnSound = GUIManager.instance.AddButton(GUISheetsEnum.MAINMENUBUTTONS, img, new GUIValues(0, Screen.width, 0, 0));
         btnSound.scale = GUIHelpers.instance.innerScale;
         btnSound.drawLayer = 3;
         // Must match the position set in CreateScreen or the icon jumps when toggled.
@@ -270,27 +270,27 @@ public class MainMenuButtons
         //adds exit game box
         boxContainer = GUIManager.instance.AddContainer("ExitGameBox", new GUIValues(0, 0, 1, 0));
 
-        exitBoxBackground = GUIManager.instance.AddSprite(GUISheetsEnum.MENU, "quit_box");
+        exitBoxBackground = GUIManager.instance.AddSprite(GUISheetsEnum.MAINMENUBUTTONS, "quit_box");
         exitBoxBackground.scale = GUIHelpers.instance.innerScale;
         exitBoxBackground.drawLayer = 5;
         exitBoxBackground.x = Screen.width / 2 - exitBoxBackground.width / 2f;
         exitBoxBackground.y = Screen.height / 2 - exitBoxBackground.height / 2f;
 
-        exitBoxText = GUIManager.instance.AddText(GUISheetsEnum.POPUP_FONT, Glossary.Get("exitbox_text"), new GUIValues(0, exitBoxBackground.x + exitBoxBackground.width * 0.1f, 0, exitBoxBackground.y + exitBoxBackground.height * 0.25f), GUIHelpers.instance.innerScale * 1.3f, new GUIValues(0, exitBoxBackground.width * 0.8f, 0, exitBoxBackground.height * 0.5f), GUIEnums.TextAlign.CENTER);
+        exitBoxText = GUIManager.instance.AddText(GUISheetsEnum.MAINMENUTEXT, Glossary.Get("exitbox_text"), new GUIValues(0, exitBoxBackground.x + exitBoxBackground.width * 0.1f, 0, exitBoxBackground.y + exitBoxBackground.height * 0.25f), GUIHelpers.instance.innerScale * 1.3f, new GUIValues(0, exitBoxBackground.width * 0.8f, 0, exitBoxBackground.height * 0.5f), GUIEnums.TextAlign.CENTER);
         exitBoxText.tint = new Color(0.72156864f, 0.84705883f, 0.8862745f, 1f);
 
-        btnExitBoxYes = GUIManager.instance.AddButton(GUISheetsEnum.MENU, "quit_yes_btn");
+        btnExitBoxYes = GUIManager.instance.AddButton(GUISheetsEnum.MAINMENUBUTTONS, "quit_yes_btn");
         btnExitBoxYes.scale = GUIHelpers.instance.innerScale;
         btnExitBoxYes.drawLayer = 6;
         btnExitBoxYes.x = exitBoxBackground.x + exitBoxBackground.width * 0.25f - btnExitBoxYes.width / 2;
         btnExitBoxYes.y = exitBoxBackground.y + exitBoxBackground.height - btnExitBoxYes.height * 0.7f;
-        btnExitBoxNo = GUIManager.instance.AddButton(GUISheetsEnum.MENU, "quit_no_btn");
+        btnExitBoxNo = GUIManager.instance.AddButton(GUISheetsEnum.MAINMENUBUTTONS, "quit_no_btn");
         btnExitBoxNo.scale = GUIHelpers.instance.innerScale;
         btnExitBoxNo.drawLayer = 6;
         btnExitBoxNo.x = exitBoxBackground.x + exitBoxBackground.width * 0.75f - btnExitBoxNo.width / 2;
         btnExitBoxNo.y = exitBoxBackground.y + exitBoxBackground.height - btnExitBoxNo.height * 0.7f;
 
-        GUIHelpers.instance.AddClickFeedbackToButton(new GUIButton[] { btnExitBoxYes, btnExitBoxNo }, EnumSounds.SMALL_BUTTON);
+        GUIHelpers.instance.AddClickFeedbackToButton(new GUIButton[] { btnExitBoxYes, btnExitBoxNo }, EnumSounds.CLICKIN_RELEASE_MENU);
 
         //lock buttons for input
         GUIManager.instance.SetControlGroupState(GUIEnums.GUIControlGroups.MAINMENUBUTTONS, false);
@@ -425,13 +425,13 @@ public class DorvovelCrossPromotion
     public void CreateScreen()
     {
         //ADD BACKGROUND
-        background = GUIManager.instance.AddAnimatedSprite(GUISheetsEnum.DORVOVEL, "back", new GUIValues(0, 0, 0, Screen.height));
+        background = GUIManager.instance.AddAnimatedSprite(GUISheetsEnum.CROSSPROMOTION, "back", new GUIValues(0, 0, 0, Screen.height));
         background.scale = new Vector2(GUIHelpers.instance.innerScale, GUIHelpers.instance.innerScale);
         background.Play("dorvovel", 0, 0);
         background.y = Screen.height - background.frameHeight;
 
         //ADD DORVOVEL
-        dorvovel = GUIManager.instance.AddAnimatedSprite(GUISheetsEnum.DORVOVEL, "dorvovel", new GUIValues(0, 0, 0, Screen.height));
+        dorvovel = GUIManager.instance.AddAnimatedSprite(GUISheetsEnum.CROSSPROMOTION, "dorvovel", new GUIValues(0, 0, 0, Screen.height));
         dorvovel.scale = new Vector2(GUIHelpers.instance.innerScale, GUIHelpers.instance.innerScale);
         dorvovel.drawLayer = 1;
         dorvovel.Play("comeco", 0, 0);
@@ -450,14 +450,14 @@ public class DorvovelCrossPromotion
         {
             balloonAnimation = "us";
         }
-        balloon = GUIManager.instance.AddAnimatedSprite(GUISheetsEnum.DORVOVEL, "balao", new GUIValues(0, 0, 0, Screen.height));
+        balloon = GUIManager.instance.AddAnimatedSprite(GUISheetsEnum.CROSSPROMOTION, "balao", new GUIValues(0, 0, 0, Screen.height));
         balloon.scale = new Vector2(GUIHelpers.instance.innerScale, GUIHelpers.instance.innerScale);
         balloon.drawLayer = 2;
         balloon.Play(balloonAnimation, 0, 0);
         balloon.y = Screen.height - balloon.frameHeight;
 
         //ADD CROSS PROMOTION BUTTON
-        btnCrossPromotion = GUIManager.instance.AddButton(GUISheetsEnum.DORVOVEL, "balao_us_0024", new GUIValues(0, 0, 0, Screen.width));
+        btnCrossPromotion = GUIManager.instance.AddButton(GUISheetsEnum.CROSSPROMOTION, "balao_us_0024", new GUIValues(0, 0, 0, Screen.width));
         btnCrossPromotion.y = balloon.y;
         // The invisible hit area runs from the balloon top to the screen bottom, as wide as one
         // frame of the character.

@@ -39,7 +39,7 @@ public class MapButtons {
 	public void CreateScreen() {
 
 		//---Coins
-		coinsBox = GUIManager.instance.AddSprite(GUISheetsEnum.GUISHEETS_STAGES,"stage_coins_box",
+		coinsBox = GUIManager.instance.AddSprite(GUISheetsEnum.MAP_SCENE_BASE_INTERFACE,"stage_coins_box",
 		                                         new GUIValues(0,Screen.width,0,0));
 		coinsBox.scale = GUIHelpers.instance.innerScale;
 		coinsBox.drawLayer = 50;
@@ -48,13 +48,13 @@ public class MapButtons {
 
 		var coins = GameCoinsManager.instance.GetTotalCoins();
 		// Always six digits with leading zeros, for example 420 becomes "000420".
-		coinsValue = GUIManager.instance.AddText(GUISheetsEnum.GUITEXT_FONT,coins.ToString("000000"),new GUIValues(0,Screen.width,0,0));	
+		coinsValue = GUIManager.instance.AddText(GUISheetsEnum.FENNOTRO_KIDS_22_MAP_SCENE_FONT,coins.ToString("000000"),new GUIValues(0,Screen.width,0,0));	
 		coinsValue.fontScale = GUIHelpers.instance.innerScale *1.2f;
 		coinsValue.x = coinsBox.x + 76 *GUIHelpers.defaultScale;
 		coinsValue.y = coinsBox.y + 39 *GUIHelpers.defaultScale;
 		coinsValue.color = Color.yellow;
 
-		btnAddCoins = GUIManager.instance.AddButton(GUISheetsEnum.GUISHEETS_STAGES,"stage_more_coins_btn",
+		btnAddCoins = GUIManager.instance.AddButton(GUISheetsEnum.MAP_SCENE_BASE_INTERFACE,"stage_more_coins_btn",
 		                                            new GUIValues(0,Screen.width,0,0));
 		btnAddCoins.controlGroup = GUIEnums.GUIControlGroups.MAP_SCENE_BASE_INTERFACE;
 		btnAddCoins.drawLayer = 51;
@@ -67,7 +67,7 @@ public class MapButtons {
 		//---
 
 		//---Lives
-		livesBox = GUIManager.instance.AddSprite(GUISheetsEnum.GUISHEETS_STAGES,"stage_stage_life",
+		livesBox = GUIManager.instance.AddSprite(GUISheetsEnum.MAP_SCENE_BASE_INTERFACE,"stage_stage_life",
 		                                          new GUIValues(0,Screen.width,0,0));
 		livesBox.scale = GUIHelpers.instance.innerScale;
 		livesBox.drawLayer = 50;
@@ -75,7 +75,7 @@ public class MapButtons {
 		livesBox.y = coinsBox.y + coinsBox.height * 1.1f;
 
 		var lives = PlayerPrefsManager.instance.GetTotalLives();
-		livesText = GUIManager.instance.AddText(GUISheetsEnum.GUITEXT_STAGES, lives.ToString(),new GUIValues(0,Screen.width,0,0));	
+		livesText = GUIManager.instance.AddText(GUISheetsEnum.FENNOTRO_KIDS_36_MAP_SCENE_FONT, lives.ToString(),new GUIValues(0,Screen.width,0,0));	
 		livesText.fontScale = GUIHelpers.instance.innerScale *1.5f;
 
 		livesText.x = livesBox.x + livesBox.width *0.16f;
@@ -91,13 +91,13 @@ public class MapButtons {
 
 		// livesTextStr was already filled by the UpdateLivesText call above, so the clock starts
 		// with the current countdown or the full-lives text rather than a blank.
-		livesClock = GUIManager.instance.AddText(GUISheetsEnum.GUITEXT_STAGES,livesTextStr ?? " ",new GUIValues(0,Screen.width,0,0));	
+		livesClock = GUIManager.instance.AddText(GUISheetsEnum.FENNOTRO_KIDS_36_MAP_SCENE_FONT,livesTextStr ?? " ",new GUIValues(0,Screen.width,0,0));	
 		livesClock.fontScale = GUIHelpers.defaultScale;
 
 		livesClock.x = livesBox.x + livesBox.width *0.23f + 45*GUIHelpers.defaultScale;
 		livesClock.y = livesBox.y + livesBox.height *0.3f + 5*GUIHelpers.defaultScale;
 
-		btnAddLives = GUIManager.instance.AddButton(GUISheetsEnum.GUISHEETS_STAGES,"stage_more_coins_btn",
+		btnAddLives = GUIManager.instance.AddButton(GUISheetsEnum.MAP_SCENE_BASE_INTERFACE,"stage_more_coins_btn",
 		                                            new GUIValues(0,Screen.width,0,0));
 		btnAddLives.controlGroup = GUIEnums.GUIControlGroups.MAP_SCENE_BASE_INTERFACE;
 		btnAddLives.drawLayer = 51;
@@ -111,7 +111,7 @@ public class MapButtons {
 
 		
 		//---Gifts
-		btnGifts = GUIManager.instance.AddButton(GUISheetsEnum.GUISHEETS_STAGES,"stage_gift_box",
+		btnGifts = GUIManager.instance.AddButton(GUISheetsEnum.MAP_SCENE_BASE_INTERFACE,"stage_gift_box",
 		                                         new GUIValues(0,Screen.width,0,0));
 		btnGifts.controlGroup = GUIEnums.GUIControlGroups.MAP_SCENE_BASE_INTERFACE;
 		btnGifts.scale = GUIHelpers.instance.innerScale;
@@ -121,7 +121,7 @@ public class MapButtons {
 		                                                 
 		btnGifts.AddCallback(GiftsClick,GUIEnums.CallbackType.CLICK);
 
-		giftsNumber = GUIManager.instance.AddText(GUISheetsEnum.GUITEXT_STAGES,"...",new GUIValues(0,Screen.width,0,0));
+		giftsNumber = GUIManager.instance.AddText(GUISheetsEnum.FENNOTRO_KIDS_36_MAP_SCENE_FONT,"...",new GUIValues(0,Screen.width,0,0));
 		giftsNumber.fontScale = GUIHelpers.instance.innerScale;
 		giftsNumber.x = btnGifts.x + btnGifts.width *0.7f;
 		giftsNumber.y = btnGifts.y + btnGifts.height *0.62f;
@@ -144,7 +144,7 @@ public class MapButtons {
 	
 
 		//---Store
-		btnStore = GUIManager.instance.AddButton(GUISheetsEnum.GUISHEETS_STAGES,"stage_powerup",
+		btnStore = GUIManager.instance.AddButton(GUISheetsEnum.MAP_SCENE_BASE_INTERFACE,"stage_powerup",
 		                                         new GUIValues(0,Screen.width,0,0));
 		btnStore.controlGroup = GUIEnums.GUIControlGroups.MAP_SCENE_BASE_INTERFACE;
 		btnStore.scale = GUIHelpers.instance.innerScale;
@@ -158,7 +158,7 @@ public class MapButtons {
 		//---
 
 		//---Keys
-		btnKey = GUIManager.instance.AddButton(GUISheetsEnum.GUISHEETS_STAGES,"total_keys",
+		btnKey = GUIManager.instance.AddButton(GUISheetsEnum.MAP_SCENE_BASE_INTERFACE,"total_keys",
 		                                       new GUIValues(0,Screen.width,0,0));
 		btnKey.controlGroup = GUIEnums.GUIControlGroups.MAP_SCENE_BASE_INTERFACE;
 		btnKey.scale = GUIHelpers.instance.innerScale;
@@ -169,7 +169,7 @@ public class MapButtons {
 		btnKey.AddCallback(KeyButtonClickHandler,GUIEnums.CallbackType.CLICK);
 
 
-		keyText = GUIManager.instance.AddText(GUISheetsEnum.GUITEXT_STAGES,KeyController.GetAvailableKeyCount().ToString(),new GUIValues(0,Screen.width,0,0),
+		keyText = GUIManager.instance.AddText(GUISheetsEnum.FENNOTRO_KIDS_36_MAP_SCENE_FONT,KeyController.GetAvailableKeyCount().ToString(),new GUIValues(0,Screen.width,0,0),
 		                                      GUIHelpers.defaultScale * 1.4f);
 
 		KeyController.OnKeyInformationUpdated += HandleOnKeyInformationUpdated;
@@ -184,7 +184,7 @@ public class MapButtons {
 		GameCoinsManager.OnCoinChanged += ChangedCoins;
 
 		//---Watermarks
-		msp = GUIManager.instance.AddSprite(GUISheetsEnum.GUISHEETS_STAGES,"msp");
+		msp = GUIManager.instance.AddSprite(GUISheetsEnum.MAP_SCENE_BASE_INTERFACE,"msp");
 		msp.drawLayer = 99;
 		msp.width *= GUIHelpers.defaultScale;
 		msp.height *= GUIHelpers.defaultScale;
@@ -192,7 +192,7 @@ public class MapButtons {
 		msp.x = 40*GUIHelpers.defaultScale;
 		msp.y = -(30*GUIHelpers.defaultScale + msp.heightTotal);
 
-		assinaturaFennotro = GUIManager.instance.AddSprite(GUISheetsEnum.GUISHEETS_STAGES,"assinatura_fennotro");
+		assinaturaFennotro = GUIManager.instance.AddSprite(GUISheetsEnum.MAP_SCENE_BASE_INTERFACE,"assinatura_fennotro");
 		assinaturaFennotro.drawLayer = 100;
 		assinaturaFennotro.width *= GUIHelpers.defaultScale;
 		assinaturaFennotro.height *= GUIHelpers.defaultScale;
@@ -247,7 +247,7 @@ public class MapButtons {
 		pop.CreateWindow(text,1,GUIEnums.TextAlign.CENTER);
 
 		if(addInviteButton){
-			var btn = GUIManager.instance.AddButton(GUISheetsEnum.GUISHEETS_SHARED_1024,Glossary.Get("key_invite_friends"));
+			var btn = GUIManager.instance.AddButton(GUISheetsEnum.POP_UP_WINDOW_MAP_SCENE,Glossary.Get("key_invite_friends"));
 			btn.AddCallback(HandleHandleGUIButtonCallbackpFunction,GUIEnums.CallbackType.CLICK);
 			btn.scale = GUIHelpers.defaultScale * 1.4f;
 			pop.AddButtonToContainer(btn);

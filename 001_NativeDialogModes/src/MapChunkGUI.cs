@@ -55,7 +55,7 @@ public class MapChunkGUI{
 		for (int i = 0; i < chunkInfo.buttonCount; i++) {
 			_buttonPosition.x = chunkPosition + (chunkInfo.buttonPosition[i].x * GUIHelpers.instance.innerScale);
 			_buttonPosition.y = (chunkInfo.buttonPosition[i].y * GUIHelpers.instance.innerScale);
-			GUIButton stageButton = GUIManager.instance.AddButton(GUISheetsEnum.MAP_SHEET, "stage_spot", new GUIValues(0,_buttonPosition.x,0,_buttonPosition.y) );
+			GUIButton stageButton = GUIManager.instance.AddButton(GUISheetsEnum.MAP_SCENE_BASE_INTERFACE, "stage_spot", new GUIValues(0,_buttonPosition.x,0,_buttonPosition.y) );
 			stageButton.controlGroup = GUIEnums.GUIControlGroups.MAP_SCENE_BASE_INTERFACE;
 			stageButton.width =  108 * GUIHelpers.instance.innerScale;
 			stageButton.height =  95 * GUIHelpers.instance.innerScale;
@@ -85,9 +85,9 @@ public class MapChunkGUI{
 						if (istars < starsCount) {
 							// Stars are created off screen and moved once their scaled size is
 							// known.
-							star = GUIManager.instance.AddSprite(GUISheetsEnum.MAP_SHEET, "stage_star_on", new GUIValues(0, Screen.width, 0, 0));
+							star = GUIManager.instance.AddSprite(GUISheetsEnum.MAP_SCENE_BASE_INTERFACE, "stage_star_on", new GUIValues(0, Screen.width, 0, 0));
 						} else {
-							star = GUIManager.instance.AddSprite(GUISheetsEnum.MAP_SHEET, "stage_star_off", new GUIValues(0, Screen.width, 0, 0));
+							star = GUIManager.instance.AddSprite(GUISheetsEnum.MAP_SCENE_BASE_INTERFACE, "stage_star_off", new GUIValues(0, Screen.width, 0, 0));
 						}
 						star.drawLayer = 1;
 						star.width  *= GUIHelpers.instance.innerScale;
@@ -110,7 +110,7 @@ public class MapChunkGUI{
 				// Gift positions are read one slot behind the stage index, clamped so the first
 				// stage still reads slot 0.
 				int p = Mathf.Clamp(i-1, 0, 999);
-				GUIButton giftButton = GUIManager.instance.AddButton(GUISheetsEnum.MAP_SHEET, "stage_gift_powerup", new GUIValues(0, Screen.width, 0, 0));
+				GUIButton giftButton = GUIManager.instance.AddButton(GUISheetsEnum.MAP_SCENE_BASE_INTERFACE, "stage_gift_powerup", new GUIValues(0, Screen.width, 0, 0));
 				giftButton.width *= GUIHelpers.instance.innerScale;
 				giftButton.height *= GUIHelpers.instance.innerScale;
 				giftButton.x = chunkPosition + (chunkInfo.giftPosition[p].x * GUIHelpers.defaultScale);
@@ -121,14 +121,14 @@ public class MapChunkGUI{
 				giftButtons.Add(giftButton);
 				scrollContainer.AddChild(giftButton);
 				
-				GUIHelpers.instance.AddClickFeedbackToButton(giftButton, EnumSounds.CLICK_SELECT);
+				GUIHelpers.instance.AddClickFeedbackToButton(giftButton, EnumSounds.STAGE_SELECTION);
 			}
 		}
 		for (int i = 0; i < chunkInfo.gateIndex.Length; i++) {
 			// A gate is drawn for every world index not yet passed, including the one currently in
 			// progress.
 			if (unlockedWorld <= chunkInfo.gateIndex[i]) {
-				GUIButton gateButton = GUIManager.instance.AddButton(GUISheetsEnum.MAP_SHEET, "stage_locked", new GUIValues(0, 0, 0, 0));
+				GUIButton gateButton = GUIManager.instance.AddButton(GUISheetsEnum.MAP_SCENE_BASE_INTERFACE, "stage_locked", new GUIValues(0, 0, 0, 0));
 				gateButton.width *= GUIHelpers.instance.innerScale;
 				gateButton.height *= GUIHelpers.instance.innerScale;
 				gateButton.x = chunkPosition + (chunkInfo.gatePosition[i].x * GUIHelpers.instance.innerScale);
@@ -245,7 +245,7 @@ public class MapChunkGUI{
 	}
 
 	private void PlayLockedSound () {
-		SoundObject lockedSound = SoundManager.instance.CreateSound (EnumSounds.LOCK, true);
+		SoundObject lockedSound = SoundManager.instance.CreateSound (EnumSounds.LOCKED, true);
 		lockedSound.Play ();
 	}
 	
@@ -271,7 +271,7 @@ public class MapChunkGUI{
 			popMessage += "\n\n\n\n";
 			giftPopUp.CreateWindow (popMessage, 1, GUIEnums.TextAlign.CENTER);
 			
-			GUIButton button = GUIManager.instance.AddButton(GUISheetsEnum.POPUP_SHEET, Glossary.Get(gift.ToString().ToUpper()));
+			GUIButton button = GUIManager.instance.AddButton(GUISheetsEnum.POP_UP_WINDOW_MAP_SCENE, Glossary.Get(gift.ToString().ToUpper()));
 			button.scale = GUIHelpers.defaultScale * 1.4f;
 			giftPopUp.AddButtonToContainer(button, -50 * GUIHelpers.defaultScale);
 			

@@ -89,7 +89,7 @@ public class MapScene : InsaneMonoBehaviour
         buttons = new MapButtons(this);
         buttons.CreateScreen();
 
-        buyCoins = new BuyCoinsScreen(GUISheetsEnum.ATLAS_UI_PACK_COINS_1, GUISheetsEnum.ATLAS_UI_PACK_COINS_4, GUISheetsEnum.ATLAS_UI_PACK_COINS_3, GUISheetsEnum.ATLAS_UI_PACK_COINS_5, GUISheetsEnum.ATLAS_UI_PACK_COINS_6);
+        buyCoins = new BuyCoinsScreen(GUISheetsEnum.FENNOTRO_KIDS_36_MAP_SCENE_FONT_LAYER2, GUISheetsEnum.COINS_LIVES_GIFTS_UPGRADES_INTERFACE_LAYER2, GUISheetsEnum.COINS_LIVES_GIFTS_UPGRADES_INTERFACE_MASKED_LAYER2, GUISheetsEnum.FENNOTRO_KIDS_22_MAP_SCENE_FONT_LAYER2, GUISheetsEnum.FENNOTRO_KIDS_36_MAP_SCENE_FONT_MASKED_LAYER2);
         gifts = new GiftsScreen(this);
         upgrades = new UpgradesScreen();
         lives = new BuyLivesScreen();
@@ -212,7 +212,7 @@ public class MapScene : InsaneMonoBehaviour
     {
         WindowInfo.OpenIfPossible(() =>
         {
-            lives.CreateScreen(GUISheetsEnum.ATLAS_UI_PACK_COINS_4, GUISheetsEnum.ATLAS_UI_PACK_COINS_1, GUISheetsEnum.ATLAS_UI_PACK_COINS_2, pUseThunderSound);
+            lives.CreateScreen(GUISheetsEnum.COINS_LIVES_GIFTS_UPGRADES_INTERFACE_LAYER2, GUISheetsEnum.FENNOTRO_KIDS_36_MAP_SCENE_FONT_LAYER2, GUISheetsEnum.FENNOTRO_KIDS_22_MAP_SCENE_FONT_LAYER2_2, pUseThunderSound);
         }, 1);
     }
 
@@ -220,7 +220,7 @@ public class MapScene : InsaneMonoBehaviour
     {
         WindowInfo.OpenIfPossible(() =>
         {
-            lifeCap.CreateScreen(GUISheetsEnum.ATLAS_UI_PACK_COINS_4, GUISheetsEnum.ATLAS_UI_PACK_COINS_1, GUISheetsEnum.ATLAS_UI_PACK_COINS_2, pUseThunderSound);
+            lifeCap.CreateScreen(GUISheetsEnum.COINS_LIVES_GIFTS_UPGRADES_INTERFACE_LAYER2, GUISheetsEnum.FENNOTRO_KIDS_36_MAP_SCENE_FONT_LAYER2, GUISheetsEnum.FENNOTRO_KIDS_22_MAP_SCENE_FONT_LAYER2_2, pUseThunderSound);
         }, 1);
     }
 

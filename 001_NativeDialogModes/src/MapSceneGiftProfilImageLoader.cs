@@ -80,7 +80,7 @@ public class MapSceneGiftProfilImageLoader : MonoBehaviour
 	
 	public void Start()
 	{
-		GUIManager.instance.sheets[(int)GUISheetsEnum.MAPSCENE_GIFT_PROFILE_IMAGE].manager.material.SetTexture("_MainTex", atlas);
+		GUIManager.instance.sheets[(int)GUISheetsEnum.FACEBOOK_MAPSCENE_GIFT_FACES_MASKED_LAYER2].manager.material.SetTexture("_MainTex", atlas);
 	}
 	
 	public void ResetInfos()
@@ -93,7 +93,7 @@ public class MapSceneGiftProfilImageLoader : MonoBehaviour
 		atlas = new Texture2D( 2, 2, TextureFormat.ARGB32, false, true );
 		_atlasSize = new Vector2(2f,2f);
 		
-		GUIManager.instance.sheets[(int)GUISheetsEnum.MAPSCENE_GIFT_PROFILE_IMAGE].manager.material.SetTexture("_MainTex", atlas);
+		GUIManager.instance.sheets[(int)GUISheetsEnum.FACEBOOK_MAPSCENE_GIFT_FACES_MASKED_LAYER2].manager.material.SetTexture("_MainTex", atlas);
 	}
 	
 	public void LoadFacebookProfileImage(string pId, bool pSaveImave = false)
@@ -170,8 +170,8 @@ public class MapSceneGiftProfilImageLoader : MonoBehaviour
 				_textureRects[i].height * _atlasSize.y);
 		}
 
-		GUIManager.instance.sheets[(int)GUISheetsEnum.MAPSCENE_GIFT_PROFILE_IMAGE].manager.material.SetTexture("_MainTex", atlas);
-		GUIManager.instance.sheets[(int)GUISheetsEnum.MAPSCENE_GIFT_PROFILE_IMAGE].manager.RefreshTexture();
+		GUIManager.instance.sheets[(int)GUISheetsEnum.FACEBOOK_MAPSCENE_GIFT_FACES_MASKED_LAYER2].manager.material.SetTexture("_MainTex", atlas);
+		GUIManager.instance.sheets[(int)GUISheetsEnum.FACEBOOK_MAPSCENE_GIFT_FACES_MASKED_LAYER2].manager.RefreshTexture();
 		OnImageLoaded();
 		
 		_loader.Dispose();

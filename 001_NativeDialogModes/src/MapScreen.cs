@@ -58,28 +58,28 @@ public class MapScreen : MonoBehaviour
 		//Create FacebookTabView
 		facebookView = new FacebookTabView();
 		facebookView.Initialize(new FacebookTabView.InitializeParams
-			{    facebookFaces = GUISheetsEnum.FACE_LIST, 
-				font = GUISheetsEnum.FONT, 
-				layout = GUISheetsEnum.LAYOUT_BTN,
-				font_layer2 = GUISheetsEnum.FONT_LAYER2,
-				layout_layer2 = GUISheetsEnum.LAYOUT_BTNS_LAYER2,
-				scoreFont = GUISheetsEnum.SCORE_TEXT,
-				layout_layer3 = GUISheetsEnum.LAYOUT_BTNS_LAYER3,
+			{    facebookFaces = GUISheetsEnum.FACEBOOK_MAPSCENE_FACES_MASKED, 
+				font = GUISheetsEnum.FACEBOOK_MAPSCENE_NAME_FONT_LAYER2, 
+				layout = GUISheetsEnum.FACEBOOK_MAPSCENE_LAYOUT,
+				font_layer2 = GUISheetsEnum.FACEBOOK_MAPSCENE_TITLE_FONT,
+				layout_layer2 = GUISheetsEnum.FACEBOOK_MAPSCENE_LAYOUT_LAYER2,
+				scoreFont = GUISheetsEnum.FACEBOOK_MAPSCENE_SCORE_FONT_MASKED,
+				layout_layer3 = GUISheetsEnum.FACEBOOK_MAPSCENE_LAYOUT_LAYER3,
 			});
 		facebookView.Create();
 		
 		//Create the two first chunks
-		var leftChunk = GUIManager.instance.AddSprite(GUISheetsEnum.GROUND_SEL1, "Stage_Selection_mesa_001");
+		var leftChunk = GUIManager.instance.AddSprite(GUISheetsEnum.MAP_BACKGROUND, "Stage_Selection_mesa_001");
 		// The 1.20 factor enlarges the ground pieces beyond the outer scale. The egg below uses
 		// the same factor so it stays aligned with them.
 		leftChunk.scale = GUIHelpers.instance.outerScale*1.20f;
 		
 		
-		var rightChunk = GUIManager.instance.AddSprite(GUISheetsEnum.GROUND_SEL1, "Stage_Selection_mesa_002", new GUIValues(0, Screen.width, 0, 0));
+		var rightChunk = GUIManager.instance.AddSprite(GUISheetsEnum.MAP_BACKGROUND, "Stage_Selection_mesa_002", new GUIValues(0, Screen.width, 0, 0));
 		rightChunk.scale = GUIHelpers.instance.outerScale*1.20f;
 		rightChunk.x = Screen.width - rightChunk.width;
 		
-		var egg = GUIManager.instance.AddSprite (GUISheetsEnum.GROUND_SEL1, "egg");
+		var egg = GUIManager.instance.AddSprite (GUISheetsEnum.MAP_BACKGROUND, "egg");
 		egg.scale = GUIHelpers.instance.outerScale*1.20f;
 		// Places the egg at the right edge of the left ground piece.
 		egg.x = leftChunk.x + leftChunk.widthTotal;
@@ -87,7 +87,7 @@ public class MapScreen : MonoBehaviour
 		
 		
 		//Add the frames at right and left to give a correct juction with the bg
-		var borderLeft = GUIManager.instance.AddSprite(GUISheetsEnum.MAP_BORDERS, "Stage_Selection_borda", new GUIValues(0, Screen.width, 0, 0));
+		var borderLeft = GUIManager.instance.AddSprite(GUISheetsEnum.MAP_BACKGROUND, "Stage_Selection_borda", new GUIValues(0, Screen.width, 0, 0));
 		borderLeft.scale = GUIHelpers.instance.innerScale;
 		borderLeft.x = -borderLeft.width/2f;
 		//y difference from the mapscroll - screen
@@ -162,13 +162,13 @@ public class MapScreen : MonoBehaviour
 		spriteList = new List<GUISprite>();
 		// The order of this list is the left-to-right order of the chunks. The layout loop and the
 		// recycling in UpdateScrollPosition both depend on it.
-		spriteList.Add(GUIManager.instance.AddSprite(GUISheetsEnum.NODE001, "chunk"));
-		spriteList.Add(GUIManager.instance.AddSprite(GUISheetsEnum.NODE002, "chunk"));
-		spriteList.Add(GUIManager.instance.AddSprite(GUISheetsEnum.NODE003, "chunk"));
-		spriteList.Add(GUIManager.instance.AddSprite(GUISheetsEnum.NODE004, "chunk"));
-		spriteList.Add(GUIManager.instance.AddSprite(GUISheetsEnum.NODE005, "chunk"));
-		spriteList.Add(GUIManager.instance.AddSprite(GUISheetsEnum.NODE006, "chunk"));
-		spriteList.Add(GUIManager.instance.AddSprite(GUISheetsEnum.NODE007, "chunk"));
+		spriteList.Add(GUIManager.instance.AddSprite(GUISheetsEnum.MAP_MATERIAL_1, "chunk"));
+		spriteList.Add(GUIManager.instance.AddSprite(GUISheetsEnum.MAP_MATERIAL_2, "chunk"));
+		spriteList.Add(GUIManager.instance.AddSprite(GUISheetsEnum.MAP_MATERIAL_3, "chunk"));
+		spriteList.Add(GUIManager.instance.AddSprite(GUISheetsEnum.MAP_MATERIAL_4, "chunk"));
+		spriteList.Add(GUIManager.instance.AddSprite(GUISheetsEnum.MAP_MATERIAL_5, "chunk"));
+		spriteList.Add(GUIManager.instance.AddSprite(GUISheetsEnum.MAP_MATERIAL_6, "chunk"));
+		spriteList.Add(GUIManager.instance.AddSprite(GUISheetsEnum.MAP_MATERIAL_7, "chunk"));
 		spriteListCount = spriteList.Count;
 		
 		//Scroll Object
@@ -277,7 +277,7 @@ public class MapScreen : MonoBehaviour
 					//Added here because map visually doesn't scroll beyond 7, so check has to be done exactly here
 					if(actualIndex == maxIndex)
 					{
-						borderRight = GUIManager.instance.AddSprite(GUISheetsEnum.MAP_BORDERS, "Stage_Selection_borda");
+						borderRight = GUIManager.instance.AddSprite(GUISheetsEnum.MAP_BACKGROUND, "Stage_Selection_borda");
 						borderRight.scale = GUIHelpers.instance.innerScale;
 
 						//Positions the border on top of the rightmost node

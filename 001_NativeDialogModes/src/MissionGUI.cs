@@ -32,7 +32,7 @@ public class MissionGUI
 		
 		box = GUIManager.instance.AddContainer("MissionBox");
 		
-		boxMiddle = GUIManager.instance.AddSprite(GUISheetsEnum.SHEET_INGAME, "objective_bar_middle", new GUIValues(0,Screen.width,0,0));
+		boxMiddle = GUIManager.instance.AddSprite(GUISheetsEnum.INGAMEINTERFACE_LAYER1, "objective_bar_middle", new GUIValues(0,Screen.width,0,0));
 		Rect uv = boxMiddle.GetUV();
         uv.x += 10;
         uv.width -= 20;
@@ -60,7 +60,7 @@ public class MissionGUI
 			break;
 		}
 		
-        boxLeft = GUIManager.instance.AddSprite(GUISheetsEnum.SHEET_INGAME, "objective_bar_left", new GUIValues(0, Screen.width, 0, 0));
+        boxLeft = GUIManager.instance.AddSprite(GUISheetsEnum.INGAMEINTERFACE_LAYER1, "objective_bar_left", new GUIValues(0, Screen.width, 0, 0));
 		boxLeft.scale = GUIHelpers.instance.innerScale;
 		boxLeft.drawLayer = 0;
 		boxLeft.y = boxMiddle.y;
@@ -75,7 +75,7 @@ public class MissionGUI
         uv.width--;
         boxLeft.SetUV(uv);
 
-        boxRight = GUIManager.instance.AddSprite(GUISheetsEnum.SHEET_INGAME, "objective_bar_right", new GUIValues(0, Screen.width, 0, 0));
+        boxRight = GUIManager.instance.AddSprite(GUISheetsEnum.INGAMEINTERFACE_LAYER1, "objective_bar_right", new GUIValues(0, Screen.width, 0, 0));
         boxRight.scale = GUIHelpers.instance.innerScale;
 		boxRight.drawLayer = 0;
 		boxRight.y = boxMiddle.y;
@@ -105,7 +105,7 @@ public class MissionGUI
 				                                                                          1,
 				                                                                          0));
 
-        timeBoxLeft = GUIManager.instance.AddSprite(GUISheetsEnum.SHEET_INGAME, "objective_bar_left");
+        timeBoxLeft = GUIManager.instance.AddSprite(GUISheetsEnum.INGAMEINTERFACE_LAYER1, "objective_bar_left");
         timeBoxLeft.width *= GUIHelpers.instance.innerScale;
         timeBoxLeft.height *= GUIHelpers.instance.innerScale;
         timeBoxLeft.drawLayer = 0;
@@ -116,7 +116,7 @@ public class MissionGUI
         timeBoxLeft.SetUV(uv);
 
 
-        timeBoxMiddle = GUIManager.instance.AddSprite(GUISheetsEnum.SHEET_INGAME, "objective_bar_middle", new GUIValues(0, timeBoxLeft.x + timeBoxLeft.widthTotal, 0, 0));
+        timeBoxMiddle = GUIManager.instance.AddSprite(GUISheetsEnum.INGAMEINTERFACE_LAYER1, "objective_bar_middle", new GUIValues(0, timeBoxLeft.x + timeBoxLeft.widthTotal, 0, 0));
 
         timeBoxMiddle.width = 140 * GUIHelpers.instance.innerScale;
         timeBoxMiddle.height *= GUIHelpers.instance.innerScale;
@@ -130,7 +130,7 @@ public class MissionGUI
 
 
 
-        GUISprite timeIcon = GUIManager.instance.AddSprite(GUISheetsEnum.SHEET_INGAME, "objective_clock", new GUIValues(0, timeBoxMiddle.x + 10 * GUIHelpers.instance.innerScale, 0, 0));
+        GUISprite timeIcon = GUIManager.instance.AddSprite(GUISheetsEnum.INGAMEINTERFACE_LAYER1, "objective_clock", new GUIValues(0, timeBoxMiddle.x + 10 * GUIHelpers.instance.innerScale, 0, 0));
         timeIcon.width *= GUIHelpers.instance.innerScale;
         timeIcon.height *= GUIHelpers.instance.innerScale;
         timeIcon.drawLayer = 1;
@@ -142,14 +142,14 @@ public class MissionGUI
         // Built from whole seconds; 95 gives "1:35", with the minutes left unpadded.
         string timeLimit = string.Format("{0}:{1}", (param / 60).ToString(), (param % 60).ToString("00"));
 
-        missionText = GUIManager.instance.AddText(GUISheetsEnum.SHEET_FONT_GUI, timeLimit, new GUIValues(0, timeIcon.x + timeIcon.widthTotal, 0, 0), GUIHelpers.instance.innerScale * 0.8f, new GUIValues(1, 0, 1, 0));
+        missionText = GUIManager.instance.AddText(GUISheetsEnum.FENNOTRO_KIDS_36_GAME, timeLimit, new GUIValues(0, timeIcon.x + timeIcon.widthTotal, 0, 0), GUIHelpers.instance.innerScale * 0.8f, new GUIValues(1, 0, 1, 0));
         missionText.tint = new Color(1, 0.894117653f, 0, 1);
 
         missionText.y = (timeBoxMiddle.heightTotal - missionText.textHeight) * 0.5f - 5f * GUIHelpers.instance.innerScale;
 
         timeBox.AddChild(missionText);
 
-        timeBoxRight = GUIManager.instance.AddSprite(GUISheetsEnum.SHEET_INGAME, "objective_bar_right", new GUIValues(0, timeBoxMiddle.x + timeBoxMiddle.widthTotal, 0, 0));
+        timeBoxRight = GUIManager.instance.AddSprite(GUISheetsEnum.INGAMEINTERFACE_LAYER1, "objective_bar_right", new GUIValues(0, timeBoxMiddle.x + timeBoxMiddle.widthTotal, 0, 0));
         timeBoxRight.scale = GUIHelpers.instance.innerScale;
         timeBoxRight.drawLayer = 0;
         timeBox.AddChild(timeBoxRight);
@@ -182,13 +182,13 @@ public class MissionGUI
 	
 	private void CreateCoinsMission( int param )
 	{
-		missionText = GUIManager.instance.AddText(GUISheetsEnum.SHEET_FONT_GUI, string.Format( "0/{0}" , param.ToString() ),new GUIValues(0,Screen.width,0,0));
+		missionText = GUIManager.instance.AddText(GUISheetsEnum.FENNOTRO_KIDS_36_GAME, string.Format( "0/{0}" , param.ToString() ),new GUIValues(0,Screen.width,0,0));
 		missionText.tint = new Color(1, 0.894117653f, 0, 1);
 		missionText.fontScale = GUIHelpers.instance.innerScale * 0.8f;
 		missionText.y = boxMiddle.y + boxMiddle.height / 2 - missionText.textHeight * 0.65f;
 		missionText.x = Screen.width / 2 - missionText.textWidth / 2;
 		
-		GUISprite coinIcon = GUIManager.instance.AddSprite(GUISheetsEnum.SHEET_INGAME, "moeda_interface", new GUIValues(0,Screen.width,0,0));
+		GUISprite coinIcon = GUIManager.instance.AddSprite(GUISheetsEnum.INGAMEINTERFACE_LAYER1, "moeda_interface", new GUIValues(0,Screen.width,0,0));
 		coinIcon.scale = GUIHelpers.instance.innerScale * 0.9f;
 		coinIcon.x = missionText.x - coinIcon.width;
 		coinIcon.y = missionText.y - coinIcon.height * 0.12f;
@@ -218,21 +218,21 @@ public class MissionGUI
 		boxMiddle.width = 300 * GUIHelpers.instance.innerScale;
 		boxMiddle.x = (Screen.width - boxMiddle.width) * 0.5f;
 		
-		GUISprite objective = GUIManager.instance.AddSprite(GUISheetsEnum.SHEET_INGAME, "objective_end",new GUIValues(0,Screen.width,0,0));
+		GUISprite objective = GUIManager.instance.AddSprite(GUISheetsEnum.INGAMEINTERFACE_LAYER1, "objective_end",new GUIValues(0,Screen.width,0,0));
 		objective.scale = GUIHelpers.instance.innerScale;
 		objective.drawLayer = 3;
 		objective.x = boxMiddle.x + boxMiddle.width - objective.width - 10 * GUIHelpers.instance.innerScale;
 		objective.y = boxMiddle.y + (boxMiddle.height - objective.height ) * 0.5f;
 		box.AddChild(objective,true);
 		
-		GUISprite objectiveCircle = GUIManager.instance.AddSprite(GUISheetsEnum.SHEET_INGAME, "objective_circle_casca",new GUIValues(0,Screen.width,0,0));
+		GUISprite objectiveCircle = GUIManager.instance.AddSprite(GUISheetsEnum.INGAMEINTERFACE_LAYER1, "objective_circle_casca",new GUIValues(0,Screen.width,0,0));
 		objectiveCircle.scale = GUIHelpers.instance.innerScale;
 		objectiveCircle.drawLayer = 3;
 		objectiveCircle.x = boxMiddle.x + 10 * GUIHelpers.instance.innerScale;
 		objectiveCircle.y = boxMiddle.y + (boxMiddle.height - objectiveCircle.height ) * 0.5f;
 		box.AddChild(objectiveCircle,true);
 		
-		cascaoIcon = GUIManager.instance.AddSprite(GUISheetsEnum.SHEET_INGAME, "objective_casca",new GUIValues(0,Screen.width,0,0));
+		cascaoIcon = GUIManager.instance.AddSprite(GUISheetsEnum.INGAMEINTERFACE_LAYER1, "objective_casca",new GUIValues(0,Screen.width,0,0));
 		cascaoIcon.scale = GUIHelpers.instance.innerScale;
 		cascaoIcon.drawLayer = 4;
 		cascaoIcon.x = objectiveCircle.x + (objectiveCircle.width - cascaoIcon.width ) * 0.5f;
@@ -242,7 +242,7 @@ public class MissionGUI
 		// Distance between the centres of the start circle and the finish icon; percentage 1 fills
 		// this full length.
 		totalLinesWidth = objective.x + objective.width * 0.5f - (objectiveCircle.x + objectiveCircle.width * 0.5f);
-		lineTrack = GUIManager.instance.AddSprite(GUISheetsEnum.SHEET_INGAME, "objective_way_line",new GUIValues(0,Screen.width,0,0));	
+		lineTrack = GUIManager.instance.AddSprite(GUISheetsEnum.INGAMEINTERFACE_LAYER1, "objective_way_line",new GUIValues(0,Screen.width,0,0));	
 		lineTrack.scale = GUIHelpers.instance.innerScale;
 		lineTrack.drawLayer = 1;
 		lineTrack.x = objectiveCircle.x + objectiveCircle.width * 0.5f;
@@ -250,7 +250,7 @@ public class MissionGUI
 		lineTrack.width = totalLinesWidth;
 		box.AddChild(lineTrack,true);
 		
-		lineFill = GUIManager.instance.AddSprite(GUISheetsEnum.SHEET_INGAME, "objective_way_yellow",new GUIValues(0,Screen.width,0,0));
+		lineFill = GUIManager.instance.AddSprite(GUISheetsEnum.INGAMEINTERFACE_LAYER1, "objective_way_yellow",new GUIValues(0,Screen.width,0,0));
 		lineFill.scale = GUIHelpers.instance.innerScale;
 		lineFill.drawLayer = 2;
 		lineFill.x = lineTrack.x;

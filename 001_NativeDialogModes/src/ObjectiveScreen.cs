@@ -51,28 +51,28 @@ public class ObjectiveScreen {
 			break;	
 		}
 		
-		missionBox = GUIManager.instance.AddSprite(GUISheetsEnum.WindowSheet, "box_missao", new GUIValues(0,Screen.width,0,0));
+		missionBox = GUIManager.instance.AddSprite(GUISheetsEnum.INGAMEINTERFACE_LAYER2, "box_missao", new GUIValues(0,Screen.width,0,0));
 		missionBox.scale = 0;
 		missionBox.drawLayer = 1;
 		
-		btnMissionClose = GUIManager.instance.AddButton(GUISheetsEnum.WindowSheet, "continue_esc_btn", new GUIValues(0,Screen.width,0,0));
+		btnMissionClose = GUIManager.instance.AddButton(GUISheetsEnum.INGAMEINTERFACE_LAYER2, "continue_esc_btn", new GUIValues(0,Screen.width,0,0));
 		btnMissionClose.scale = 0;
 		btnMissionClose.drawLayer = 2;
 		btnMissionClose.AddCallback(CloseMissionClick,GUIEnums.CallbackType.CLICK);
 		
-		missionBoxTitle = GUIManager.instance.AddText(GUISheetsEnum.Fonts, Glossary.Get("objetivo"), new GUIValues(0,Screen.width,0,0));
+		missionBoxTitle = GUIManager.instance.AddText(GUISheetsEnum.FENNOTRO_KIDS_36_GAME_LAYER2, Glossary.Get("objetivo"), new GUIValues(0,Screen.width,0,0));
 		missionBoxTitle.fontScale = 0;
 		
 		
-		missionIcon = GUIManager.instance.AddSprite(GUISheetsEnum.WindowSheet, spriteName, new GUIValues(0,Screen.width,0,0));
+		missionIcon = GUIManager.instance.AddSprite(GUISheetsEnum.INGAMEINTERFACE_LAYER2, spriteName, new GUIValues(0,Screen.width,0,0));
 		missionIcon.scale = 0;
 		missionIcon.drawLayer = 2;
 		
 		// The text box is sized from the default scale here, but UpdateScreenPosition resizes it
 		// from the current font scale on every tween step.
-		this.missionText = GUIManager.instance.AddText(GUISheetsEnum.Fonts2, missionText, new GUIValues(0,0,0,0),0,new GUIValues(0,300*GUIHelpers.defaultScale,0,100*GUIHelpers.defaultScale));
+		this.missionText = GUIManager.instance.AddText(GUISheetsEnum.FENNOTRO_24_GAME_LAYER2, missionText, new GUIValues(0,0,0,0),0,new GUIValues(0,300*GUIHelpers.defaultScale,0,100*GUIHelpers.defaultScale));
 		
-		GUIHelpers.instance.AddClickFeedbackToButton(btnMissionClose, EnumSounds.Menu);
+		GUIHelpers.instance.AddClickFeedbackToButton(btnMissionClose, EnumSounds.CLICKIN_RELEASE_GAME);
 		
 		
 		

@@ -83,7 +83,7 @@ public class Obstacle : InsaneMonoBehaviour
 		if (!hasProjection && !isSpecialCase)
 		{
 			projection = GetComponent<GUIObjectProjection> ();
-			projection.ProjectSprite (GUISheetsEnum.OBSTACULO, obstacleName);
+			projection.ProjectSprite (GUISheetsEnum.GAME_OBSTACULOS, obstacleName);
 			hasProjection = true;
 		}
 	}
@@ -174,16 +174,16 @@ public class Obstacle : InsaneMonoBehaviour
 	{
 		// The vase sprite is swapped for the debris sprite plus a one-shot destroying animation
 		// drawn just above it.
-		SoundObject _vaseBreak = SoundManager.instance.CreateSound (EnumSounds.VASE_BREAK, true);
+		SoundObject _vaseBreak = SoundManager.instance.CreateSound (EnumSounds.CRASHVASE, true);
 		_vaseBreak.Play (0f, Holoville.HOTween.EaseType.Linear, 0);
 
 		projection.RemoveProjection ();
-		projection.ProjectSprite (GUISheetsEnum.OBSTACULO, "vaso_restos");
+		projection.ProjectSprite (GUISheetsEnum.GAME_OBSTACULOS, "vaso_restos");
 		projection.spriteOffset.y = 50 * GUIHelpers.defaultScale;
 		projection.guiSprite.width = 156 * GUIHelpers.defaultScale;
 		projection.guiSprite.height = 44 * GUIHelpers.defaultScale;
 
-		projection.ProjectAnimatedSprite (GUISheetsEnum.OBSTACULO, "vase", "destroying", 24);
+		projection.ProjectAnimatedSprite (GUISheetsEnum.GAME_OBSTACULOS, "vase", "destroying", 24);
 		projection.animationOffset.x += 50 * GUIHelpers.defaultScale;
 		projection.animationOffset.y += 80 * GUIHelpers.defaultScale;
 		projection.guiAnimation.drawLayer = projection.guiSprite.drawLayer + 1;

@@ -20,7 +20,7 @@ public class PauseBackgroundGUI
 	public void CreateGUI(float maxX)
 	{
 		this.maxX = maxX;
-		backgroundBox = GUIManager.instance.AddSprite(GUISheetsEnum.WindowSheet,"paused_big_box",new GUIValues(0,Screen.width,0,0));
+		backgroundBox = GUIManager.instance.AddSprite(GUISheetsEnum.INGAMEINTERFACE_LAYER2,"paused_big_box",new GUIValues(0,Screen.width,0,0));
 		backgroundBox.drawLayer = 2;
 		backgroundBox.scale = GUIHelpers.instance.innerScale;  
 		

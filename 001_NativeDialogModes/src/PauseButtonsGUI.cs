@@ -34,7 +34,7 @@ public class PauseButtonsGUI
 		//Creates Buttons
 		buttons = new GUIButton[buttonNames.Length];
 		for(int i = 0; i<buttonNames.Length;i++) {
-			buttons[i] = GUIManager.instance.AddButton(GUISheetsEnum.WindowSheet,buttonNames[i],new GUIValues(0,Screen.width,0,0));
+			buttons[i] = GUIManager.instance.AddButton(GUISheetsEnum.INGAMEINTERFACE_LAYER2,buttonNames[i],new GUIValues(0,Screen.width,0,0));
 			buttons[i].scale = 0;
 			buttons[i].alpha = 0;
 
@@ -45,7 +45,7 @@ public class PauseButtonsGUI
 			
 			//Adds a click feedback except on the sound button
 			if(buttonNames[i]!="paused_sound_on")
-				GUIHelpers.instance.AddClickFeedbackToButton(buttons[i],EnumSounds.Menu);
+				GUIHelpers.instance.AddClickFeedbackToButton(buttons[i],EnumSounds.CLICKIN_RELEASE_GAME);
 			
 			//Animate on
 			HOTween.To(buttons[i],0.3f,positionSet.Delay(0.05f + 0.05f*i));
@@ -160,7 +160,7 @@ public class PauseButtonsGUI
 			spriteName = "paused_sound_off";
 		}
 	
-		sender.normalState.SetUV(GUIManager.instance.sheets[GUISheetsEnum.WindowSheet.GetHashCode()].GetTextureRect(spriteName).uvRect);
+		sender.normalState.SetUV(GUIManager.instance.sheets[GUISheetsEnum.INGAMEINTERFACE_LAYER2.GetHashCode()].GetTextureRect(spriteName).uvRect);
 	}
 	
 	/// <summary>

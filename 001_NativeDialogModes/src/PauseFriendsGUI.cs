@@ -17,7 +17,7 @@ public class PauseFriendsGUI
 	{
 		Debug.Log ("PauseFriendsGUI::CreateGUI");
 		
-		background = GUIManager.instance.AddSprite(GUISheetsEnum.WindowSheet,"facebook_record_background",new GUIValues(0,Screen.width,0,0));
+		background = GUIManager.instance.AddSprite(GUISheetsEnum.INGAMEINTERFACE_LAYER2,"facebook_record_background",new GUIValues(0,Screen.width,0,0));
 		background.ShrinkUV(5);
 		background.drawLayer = 1;
 		

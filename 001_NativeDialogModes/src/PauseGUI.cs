@@ -27,17 +27,17 @@ public class PauseGUI
 
 	public void CreateGUI()
 	{
-		alpha = GUIManager.instance.AddSprite(GUISheetsEnum.SHEET18, "black_overlay", new GUIValues(0, 0, 0, 0) , new GUIValues(1, 0, 1, 0));
+		alpha = GUIManager.instance.AddSprite(GUISheetsEnum.INGAMEINTERFACE_LAYER2, "black_overlay", new GUIValues(0, 0, 0, 0) , new GUIValues(1, 0, 1, 0));
 		alpha.ShrinkUV(5); //Espaï¿½o de seguranï¿½a porque zoom out da tela em andamento causa flicker nas bordas
 		
 		FacebookTabView.InitializeParams initParams = new FacebookTabView.InitializeParams();
-		initParams.layout = GUISheetsEnum.SHEET19;
-		initParams.facebookFaces = GUISheetsEnum.SHEET20;
-		initParams.layout_layer2 = GUISheetsEnum.SHEET21;
-		initParams.scoreFont = GUISheetsEnum.SHEET23;
-		initParams.font = GUISheetsEnum.SHEET22;
-		initParams.font_layer2 = GUISheetsEnum.SHEET25;
-		initParams.layout_layer3 = GUISheetsEnum.SHEET24;
+		initParams.layout = GUISheetsEnum.FACEBOOKLAYOUTINGAME;
+		initParams.facebookFaces = GUISheetsEnum.FACEBOOKFACESINGAME;
+		initParams.layout_layer2 = GUISheetsEnum.FACEBOOKLAYOUT_LAYER2;
+		initParams.scoreFont = GUISheetsEnum.FACEBOOK_FENNOTRO_KIDS_22_GAME_SCOREFONT;
+		initParams.font = GUISheetsEnum.FACEBOOK_FENNOTRO_KIDS_22_GAME_FONT;
+		initParams.font_layer2 = GUISheetsEnum.FACEBOOK_FENNOTRO_KIDS_22_GAME_HEADERFONT;
+		initParams.layout_layer3 = GUISheetsEnum.FACEBOOKLAYOUT_LAYER3;
 		facebookView = new FacebookTabView();
 		facebookView.Initialize(initParams);
 		
@@ -54,14 +54,14 @@ public class PauseGUI
 		// Buttons are placed from the background box, so the background must be created first.
 		buttonsGUI.CreateGUI(backgroundGUI.GetBoxX(), backgroundGUI.GetBoxY());
 		
-		currentLevelText = GUIManager.instance.AddText(GUISheetsEnum.SHEET27, Glossary.Get("fase") + " " + LevelManager.levelNumber.ToString("00") + " ", new GUIValues(0f, xPosition * 0.5f, 0f, -50f * GUIHelpers.defaultScale), GUIHelpers.defaultScale);
+		currentLevelText = GUIManager.instance.AddText(GUISheetsEnum.FENNOTRO_KIDS_70_GAME_LAYER2, Glossary.Get("fase") + " " + LevelManager.levelNumber.ToString("00") + " ", new GUIValues(0f, xPosition * 0.5f, 0f, -50f * GUIHelpers.defaultScale), GUIHelpers.defaultScale);
 		// Shifts the text left by half its width, so the x set above becomes its center.
 		currentLevelText.x -=  (currentLevelText.textWidth/2);
 		// Relative tween: the title drops 130 scaled units from its start at -50, ending about 80
 		// scaled units below the top.
 		HOTween.To(currentLevelText, 0.5f, new TweenParms().Prop("y", 130f * GUIHelpers.defaultScale,true).Ease(EaseType.EaseOutBack));
 		
-		SoundObject sound = SoundManager.instance.CreateSound(EnumSounds.PANEL_LEVEL_SELECT,true);
+		SoundObject sound = SoundManager.instance.CreateSound(EnumSounds.BELLS_SCREEN_GAME,true);
 		sound.Play();
 	}
 	

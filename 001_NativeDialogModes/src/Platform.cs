@@ -94,7 +94,7 @@ public class Platform {
 	}
 	
 	GUISprite Create(string info) {
-		GUISprite sprite = GUIManager.instance.AddSprite(GUISheetsEnum.SHEET_CORE, info);
+		GUISprite sprite = GUIManager.instance.AddSprite(GUISheetsEnum.GAME_OBSTACULOS, info);
 		sprite.ShrinkUV(1);
 		return sprite;
 	}

@@ -43,18 +43,18 @@ public class PopUpWindow {
 		// the current scene.
 		switch(Application.loadedLevelName) {
 			case "MenuScene":
-				atlasSheet 	= GUISheetsEnum.MENU;
-				fontSheet 	= GUISheetsEnum.FONTS_MENU;
+				atlasSheet 	= GUISheetsEnum.MAINMENUGUIATLAS;
+				fontSheet 	= GUISheetsEnum.MAINMENUTEXT;
 			break;
 			
 			case "MapScene":
-				atlasSheet 	= GUISheetsEnum.MAP;
-				fontSheet 	= GUISheetsEnum.FONTS_MAP;
+				atlasSheet 	= GUISheetsEnum.POP_UP_WINDOW_MAP_SCENE;
+				fontSheet 	= GUISheetsEnum.POP_UP_WINDOW_FONT_MAP_SCENE;
 			break;
 			
 			case "GameScene":
-				atlasSheet 	= GUISheetsEnum.HUD;
-				fontSheet 	= GUISheetsEnum.FONTS_HUD;
+				atlasSheet 	= GUISheetsEnum.INGAMEINTERFACE_LAYER4;
+				fontSheet 	= GUISheetsEnum.FENNOTRO_KIDS_22_GAME_LAYER4;
 			break;
 		}
 		created = true;
@@ -153,7 +153,7 @@ public class PopUpWindow {
 		}
 		
 		GUIHelpers.instance.AddClickFeedbackToButton(closeButton);
-		GUIHelpers.instance.AddClickFeedbackToButton(blackScreen, EnumSounds.Silence);
+		GUIHelpers.instance.AddClickFeedbackToButton(blackScreen, EnumSounds.NONE);
 	}
 	
 	void BlackScreenClick(GUIButton pButton, object pParam) {

@@ -38,14 +38,14 @@ public class PowerUpCard
 		// SelectPowerUp use this value.
 		powerPrice = PowerUpsLevelValues.Cost[type];
 		
-		background = GUIManager.instance.AddButton(GUISheetsEnum.SHEET12, "power_up_buying_holder_green", new GUIValues(0,0,0,0));
+		background = GUIManager.instance.AddButton(GUISheetsEnum.GAME_POWERUPSCREEN, "power_up_buying_holder_green", new GUIValues(0,0,0,0));
 		background.scale = GUIHelpers.instance.innerScale;
 		background.drawLayer = 1;
 		screenPosition = new Vector2(x + (background.width / 2),y + (background.height / 2));
 		background.controlGroup = GUIEnums.GUIControlGroups.GAME_SCENE_POWER_UP_SCREEN;
 		background.AddCallback(SelectPowerUp);
 		
-		btnInfo = GUIManager.instance.AddButton(GUISheetsEnum.SHEET12, "power_up_info", new GUIValues(0,0,0,0));
+		btnInfo = GUIManager.instance.AddButton(GUISheetsEnum.GAME_POWERUPSCREEN, "power_up_info", new GUIValues(0,0,0,0));
 		btnInfo.drawLayer = 2;
 		btnInfo.scale = 0f;
 		btnInfo.controlGroup = GUIEnums.GUIControlGroups.GAME_SCENE_POWER_UP_SCREEN;
@@ -58,7 +58,7 @@ public class PowerUpCard
 			case PowerUpsEnum.Headstart:
 			case PowerUpsEnum.Magnet:
 			case PowerUpsEnum.DoubleJump:
-				passiveIcon = GUIManager.instance.AddSprite(GUISheetsEnum.SHEET12, "powers_inativos");
+				passiveIcon = GUIManager.instance.AddSprite(GUISheetsEnum.GAME_POWERUPSCREEN, "powers_inativos");
 				passiveIcon.drawLayer = 2;
 				passiveIcon.scale = 0f;
 				break;
@@ -90,7 +90,7 @@ public class PowerUpCard
 		}
 		
 		itemName = GUIManager.instance.AddText(
-				GUISheetsEnum.SHEET16,
+				GUISheetsEnum.FENNOTRO_24_GAME,
 				stringName,
 				new GUIValues(0,0,0,0),
 				1f,
@@ -102,15 +102,15 @@ public class PowerUpCard
 		itemName.fontScale = 0f;
 		itemName.alpha = 0f;
 		
-		coinBack = GUIManager.instance.AddSprite(GUISheetsEnum.SHEET12, "price_holder");
+		coinBack = GUIManager.instance.AddSprite(GUISheetsEnum.GAME_POWERUPSCREEN, "price_holder");
 		coinBack.drawLayer = 2;
 		coinBack.scale = 0f;
 		
-		coinIcon = GUIManager.instance.AddSprite(GUISheetsEnum.SHEET12, "coin_price");
+		coinIcon = GUIManager.instance.AddSprite(GUISheetsEnum.GAME_POWERUPSCREEN, "coin_price");
 		coinIcon.drawLayer = 3;
 		coinIcon.scale = 0f;
 		
-		coinValue = GUIManager.instance.AddText(GUISheetsEnum.SHEET16, powerPrice.ToString(), new GUIValues(0,0,0,0),0.1f, new GUIValues(0, 100 * GUIHelpers.defaultScale, 0, 40 * GUIHelpers.defaultScale), GUIEnums.TextAlign.CENTER);
+		coinValue = GUIManager.instance.AddText(GUISheetsEnum.FENNOTRO_24_GAME, powerPrice.ToString(), new GUIValues(0,0,0,0),0.1f, new GUIValues(0, 100 * GUIHelpers.defaultScale, 0, 40 * GUIHelpers.defaultScale), GUIEnums.TextAlign.CENTER);
 		coinValue.drawLayer = 3;
 		coinValue.fontScale = 0f;
 		coinValue.alpha = 0f;
@@ -213,24 +213,24 @@ public class PowerUpCard
 		switch(power)
 		{
 			case PowerUpsEnum.BulletTime:
-				itemPicture = GUIManager.instance.AddSprite(GUISheetsEnum.SHEET12, "bulletime_powerup");
+				itemPicture = GUIManager.instance.AddSprite(GUISheetsEnum.GAME_POWERUPSCREEN, "bulletime_powerup");
 				break;
 			case PowerUpsEnum.DoubleJump:
-				itemPicture = GUIManager.instance.AddSprite(GUISheetsEnum.SHEET12, "puloduplo_powerup");
+				itemPicture = GUIManager.instance.AddSprite(GUISheetsEnum.GAME_POWERUPSCREEN, "puloduplo_powerup");
 				break;
 			case PowerUpsEnum.Headstart:
-				itemPicture = GUIManager.instance.AddSprite(GUISheetsEnum.SHEET12, "headstart_powerup");
+				itemPicture = GUIManager.instance.AddSprite(GUISheetsEnum.GAME_POWERUPSCREEN, "headstart_powerup");
 				break;
 			case PowerUpsEnum.Magnet:
-				itemPicture = GUIManager.instance.AddSprite(GUISheetsEnum.SHEET12, "magnetismo_powerup");
+				itemPicture = GUIManager.instance.AddSprite(GUISheetsEnum.GAME_POWERUPSCREEN, "magnetismo_powerup");
 				break;
 			case PowerUpsEnum.Skate:
-				itemPicture = GUIManager.instance.AddSprite(GUISheetsEnum.SHEET12, "imortalidade_powerup");
+				itemPicture = GUIManager.instance.AddSprite(GUISheetsEnum.GAME_POWERUPSCREEN, "imortalidade_powerup");
 				break;
 			// An unknown type falls back to the generic picture, so itemPicture is never null
 			// after this.
 			default:
-				itemPicture = GUIManager.instance.AddSprite(GUISheetsEnum.SHEET12, "power_up_buying_item");
+				itemPicture = GUIManager.instance.AddSprite(GUISheetsEnum.GAME_POWERUPSCREEN, "power_up_buying_item");
 				break;
 		}
 		itemPicture.drawLayer = 2;
@@ -364,11 +364,11 @@ public class PowerUpCard
 		// id.
 		WindowInfo.OpenIfPossible(()=>{
 			
-			infoOverlay = GUIManager.instance.AddButton(GUISheetsEnum.SHEET18, "black_overlay", new GUIValues(0,0,0,0), new GUIValues(1,0,1,0));
+			infoOverlay = GUIManager.instance.AddButton(GUISheetsEnum.INGAMEINTERFACE_LAYER2, "black_overlay", new GUIValues(0,0,0,0), new GUIValues(1,0,1,0));
 			infoOverlay.normalState.ShrinkUV(5);
 			infoOverlay.AddCallback(InfoClose);
 			
-			infoBackground = GUIManager.instance.AddButton(GUISheetsEnum.SHEET18, "box_description_info", new GUIValues(0,Screen.width,0,0));
+			infoBackground = GUIManager.instance.AddButton(GUISheetsEnum.INGAMEINTERFACE_LAYER2, "box_description_info", new GUIValues(0,Screen.width,0,0));
 			infoBackground.drawLayer = 1;
 			infoBackground.scale = GUIHelpers.instance.innerScale;
 			// Centered in the space left of a 320-scaled-unit strip on the right side of the
@@ -380,7 +380,7 @@ public class PowerUpCard
 			string txt = Glossary.Get("descricao_"+thisType.ToString());
 			
 			infoText = GUIManager.instance.AddText(
-			GUISheetsEnum.SHEET31, 
+			GUISheetsEnum.FENNOTRO_24_GAME_LAYER2, 
 			txt,
 			new GUIValues(0f, infoBackground.x + infoBackground.width * 0.05f, 0f, infoBackground.y),
 			GUIHelpers.instance.innerScale * 1.2f,

@@ -98,7 +98,7 @@ public class PowerUpsGUI
 			else
 				spriteName = "slot_powerup";
 			
-			powerUps[i] = GUIManager.instance.AddButton(GUISheetsEnum.GUIDynamicRoot,spriteName, new GUIValues(0,Screen.width,0,0));
+			powerUps[i] = GUIManager.instance.AddButton(GUISheetsEnum.INGAMEINTERFACE_LAYER1,spriteName, new GUIValues(0,Screen.width,0,0));
 			powerUps[i].scale = GUIHelpers.instance.innerScale * 0.75f;
 			powerUps[i].x = x + powerUps[i].width / 2;
 			powerUps[i].y = Screen.height * 0.13f;
@@ -110,7 +110,7 @@ public class PowerUpsGUI
 			
 			if(PowerUpsController.instance.HasPowerUp(i)) {
 				powerUps[i].AddCallback(PowerUpClick,GUIEnums.CallbackType.CLICK);
-				GUIHelpers.instance.AddClickFeedbackToButton(powerUps[i],EnumSounds.Null);
+				GUIHelpers.instance.AddClickFeedbackToButton(powerUps[i],EnumSounds.NONE);
 			}
 			
 			// The centre is recorded at full scale, before the scale is reset to zero, so

@@ -24,7 +24,7 @@ public class PowerUpsScreen {
 	private bool clickPlay;
 
 	public PowerUpsScreen() {
-		this.buyCoinsScreen = new BuyCoinsScreen( GUISheetsEnum.popUp_Buy_Coins, GUISheetsEnum.popUp_Buy_Coins_l2, GUISheetsEnum.popup_Buy_Coins_l3, GUISheetsEnum.popUp_Buy_Coins_Buttons, GUISheetsEnum.popUp_Infinity_coins);
+		this.buyCoinsScreen = new BuyCoinsScreen( GUISheetsEnum.FENNOTRO_KIDS_36_GAME_LAYER3, GUISheetsEnum.INGAMEINTERFACE_LAYER3, GUISheetsEnum.INGAMEINTERFACE_LAYER3_MASKED, GUISheetsEnum.FENNOTRO_KIDS_22_GAME_LAYER3, GUISheetsEnum.FENNOTRO_KIDS_36_GAME_LAYER3_MASKED);
 	}
 
 	public void CreateGUI(ObjectiveEnum mission, int mValue) {
@@ -34,30 +34,30 @@ public class PowerUpsScreen {
 		actualMission = mission;
 		missionValue = mValue;
 		container = GUIManager.instance.AddContainer("PowerUpsScreen", new GUIValues(0f, 0f, -1f, 0f));
-		GUISheetsEnum powerUpsIndexSheet = GUISheetsEnum.powerUpsIndex;
+		GUISheetsEnum powerUpsIndexSheet = GUISheetsEnum.GAME_POWERUPSCREEN;
 		powerUpsHolder = GUIManager.instance.AddSprite(powerUpsIndexSheet, "power_up_holder");
 		powerUpsHolder.scale = GUIHelpers.instance.innerScale * 0.9f;
 		powerUpsHolder.x = screenMaxX / 2 - powerUpsHolder.width / 2;
 		powerUpsHolder.y = Screen.height * .17f;
 
-		levelNumberText = GUIManager.instance.AddText( GUISheetsEnum.powerUpsFont, Glossary.Get("fase") + " " + LevelManager.levelNumber.ToString("00") + " ", new GUIValues(0f,0f,0f,0f));
+		levelNumberText = GUIManager.instance.AddText( GUISheetsEnum.FENNOTRO_KIDS_70_GAME, Glossary.Get("fase") + " " + LevelManager.levelNumber.ToString("00") + " ", new GUIValues(0f,0f,0f,0f));
 		levelNumberText.fontScale = GUIHelpers.instance.innerScale;
 		levelNumberText.x = (screenMaxX / 2) - (levelNumberText.textWidth / 2);
 		levelNumberText.y = Screen.height * 0.05f;
 
-		titleText = GUIManager.instance.AddText( GUISheetsEnum.powerUpsFontLayer2, Glossary.Get("escolha_pup"), new GUIValues(0f, 0f, 0f, 0f));
+		titleText = GUIManager.instance.AddText( GUISheetsEnum.FENNOTRO_KIDS_36_GAME, Glossary.Get("escolha_pup"), new GUIValues(0f, 0f, 0f, 0f));
 		titleText.fontScale = GUIHelpers.instance.innerScale * 0.9f;
 		titleText.x = powerUpsHolder.x + powerUpsHolder.width * 0.42f;
 		titleText.y = powerUpsHolder.y + powerUpsHolder.height * 0.05f;
 
 		string coinsStr = GameCoinsManager.instance.GetTotalCoins().ToString("000000");
-		this.coinsText = GUIManager.instance.AddText( GUISheetsEnum.powerUpsFontLayer3, coinsStr, new GUIValues(0f, 0f, 0f, 0f));
+		this.coinsText = GUIManager.instance.AddText( GUISheetsEnum.FENNOTRO_24_GAME, coinsStr, new GUIValues(0f, 0f, 0f, 0f));
 		this.coinsText.fontScale = GUIHelpers.instance.innerScale;
 		this.coinsText.tint = new Color(1f, 228 / 255f, 0f);
 		this.coinsText.x = powerUpsHolder.x + powerUpsHolder.width * 0.1f;
 		this.coinsText.y = powerUpsHolder.y + powerUpsHolder.height * 0.06f;
 
-		btnBuyCoins = GUIManager.instance.AddButton( GUISheetsEnum.powerUpsIndex, "buy_coins");
+		btnBuyCoins = GUIManager.instance.AddButton( GUISheetsEnum.GAME_POWERUPSCREEN, "buy_coins");
 		btnBuyCoins.drawLayer = 1;
 		btnBuyCoins.scale = GUIHelpers.instance.innerScale * 0.9f;
 		btnBuyCoins.x = this.powerUpsHolder.x + this.powerUpsHolder.width * .34f;
@@ -135,8 +135,8 @@ public class PowerUpsScreen {
 		btnPlay.controlGroup = GUIEnums.GUIControlGroups.GAME_SCENE_POWER_UP_SCREEN;
 		btnPlay.AddCallback( ButtonOkClick, GUIEnums.CallbackType.CLICK );
 
-		GUIHelpers.instance.AddClickFeedbackToButton( btnPlay, EnumSounds.PowerUp_Start );
-		GUIHelpers.instance.AddClickFeedbackToButton(new GUIButton[]{btnBuyCoins, btnMenu, btnMission}, EnumSounds.PowerUp_Press);
+		GUIHelpers.instance.AddClickFeedbackToButton( btnPlay, EnumSounds.CLICKIN_RELEASE_GAME );
+		GUIHelpers.instance.AddClickFeedbackToButton(new GUIButton[]{btnBuyCoins, btnMenu, btnMission}, EnumSounds.CLICKIN_RELEASE_GAME);
 
 		this.container.AddChild(this.powerUpsHolder, false);
 		this.container.AddChild( this.levelNumberText, false );
@@ -154,13 +154,13 @@ public class PowerUpsScreen {
 
 		this.CreateActivePowerUps();
 		FacebookTabView.InitializeParams fbParams = new FacebookTabView.InitializeParams(){
-				layout = GUISheetsEnum.mainMenuFacebookLayout,
-				facebookFaces = GUISheetsEnum.mainMenuFacebookFaces ,
-				layout_layer2 = GUISheetsEnum.mainMenuFacebookLayout_layer2,
-				scoreFont = GUISheetsEnum.mainMenuFacebookFont_layer3,
-				font = GUISheetsEnum.mainMenuFacebookFont,
-				font_layer2 = GUISheetsEnum.mainMenuFacebookFont_layer2,
-				layout_layer3 = GUISheetsEnum.mainMenuFacebookLayout_layer3
+				layout = GUISheetsEnum.FACEBOOKLAYOUTINGAME,
+				facebookFaces = GUISheetsEnum.FACEBOOKFACESINGAME ,
+				layout_layer2 = GUISheetsEnum.FACEBOOKLAYOUT_LAYER2,
+				scoreFont = GUISheetsEnum.FACEBOOK_FENNOTRO_KIDS_22_GAME_SCOREFONT,
+				font = GUISheetsEnum.FACEBOOK_FENNOTRO_KIDS_22_GAME_FONT,
+				font_layer2 = GUISheetsEnum.FACEBOOK_FENNOTRO_KIDS_22_GAME_HEADERFONT,
+				layout_layer3 = GUISheetsEnum.FACEBOOKLAYOUT_LAYER3
 		};
 		this.facebookView = new FacebookTabView();
 		this.facebookView.Initialize(fbParams);
@@ -311,7 +311,7 @@ public class PowerUpsScreen {
 		}else {
 			WindowInfo.OpenIfPossible(delegate() {
 				this.buyLivesScreen = new BuyLivesScreen();
-				this.buyLivesScreen.CreateScreen(GUISheetsEnum.popUp_Buy, GUISheetsEnum.popUp_Buy_Buttons, GUISheetsEnum.popUp_Infinity_Lives, true);
+				this.buyLivesScreen.CreateScreen(GUISheetsEnum.INGAMEINTERFACE_LAYER3, GUISheetsEnum.FENNOTRO_KIDS_36_GAME_LAYER3, GUISheetsEnum.FENNOTRO_KIDS_22_GAME_LAYER3, true);
 				this.buyLivesScreen.OnCloseWindow += OnCloseBuyLivesScreen;
 			}, 2);
 		}
@@ -325,12 +325,12 @@ public class PowerUpsScreen {
 		if(FaceParseConnection.instance.loggedIn) {
 			if (GameLivesManager.LIFE_CAP == 5) {
 				this.buyLifeCapScreen = new BuyLifecapScreen();
-				this.buyLifeCapScreen.CreateScreen(GUISheetsEnum.popUp_Buy, GUISheetsEnum.popUp_Buy_Buttons, GUISheetsEnum.popUp_Infinity_Lives, false);
+				this.buyLifeCapScreen.CreateScreen(GUISheetsEnum.INGAMEINTERFACE_LAYER3, GUISheetsEnum.FENNOTRO_KIDS_36_GAME_LAYER3, GUISheetsEnum.FENNOTRO_KIDS_22_GAME_LAYER3, false);
 			}
 		}else {
 			if (GameLivesManager.LIFE_CAP == 5) {
 				this.buyLifeCapScreen = new BuyLifecapScreen();
-				this.buyLifeCapScreen.CreateScreen(GUISheetsEnum.popUp_Buy, GUISheetsEnum.popUp_Buy_Buttons, GUISheetsEnum.popUp_Infinity_Lives, false);
+				this.buyLifeCapScreen.CreateScreen(GUISheetsEnum.INGAMEINTERFACE_LAYER3, GUISheetsEnum.FENNOTRO_KIDS_36_GAME_LAYER3, GUISheetsEnum.FENNOTRO_KIDS_22_GAME_LAYER3, false);
 			}
 		}
 	}
@@ -375,30 +375,30 @@ public class PowerUpsScreen {
 
 		// The full-screen overlay has an empty touch handler, so it absorbs taps meant for
 		// elements behind the pop-up.
-		this.missionOverlay = GUIManager.instance.AddButton( GUISheetsEnum.popUp_Buy, "black_overlay", new GUIValues(0f, 0f, 0f, 0f), new GUIValues(1f, 0f, 1f, 0f));
+		this.missionOverlay = GUIManager.instance.AddButton( GUISheetsEnum.INGAMEINTERFACE_LAYER3, "black_overlay", new GUIValues(0f, 0f, 0f, 0f), new GUIValues(1f, 0f, 1f, 0f));
 		this.missionOverlay.normalState.ShrinkUV(1);
 		this.missionOverlay.AddCallback(delegate(GUIButton sender, object parameters) { }, GUIEnums.CallbackType.CLICK);
 
-		this.missionBox = GUIManager.instance.AddSprite( GUISheetsEnum.popUp_Buy, "box_missao", new GUIValues(0f, (float)Screen.width, 0f, 0f));
+		this.missionBox = GUIManager.instance.AddSprite( GUISheetsEnum.INGAMEINTERFACE_LAYER3, "box_missao", new GUIValues(0f, (float)Screen.width, 0f, 0f));
 		// Pop-up elements start at zero scale and grow by tweening. Their positions depend on
 		// their current size, so the tween re-centres them on every update.
 		this.missionBox.scale = 0f;
 		this.missionBox.drawLayer = 1;
 
-		this.missionBoxTitle = GUIManager.instance.AddText(GUISheetsEnum.mainMenuFacebookFont, Glossary.Get("objetivo"), new GUIValues(0f, (float)Screen.width, 0f, 0f));
+		this.missionBoxTitle = GUIManager.instance.AddText(GUISheetsEnum.FACEBOOK_FENNOTRO_KIDS_22_GAME_FONT, Glossary.Get("objetivo"), new GUIValues(0f, (float)Screen.width, 0f, 0f));
 		this.missionBoxTitle.fontScale = 0f;
 
-		this.missionIcon = GUIManager.instance.AddSprite(GUISheetsEnum.popUp_Buy, missionSprite, new GUIValues(0f, (float)Screen.width, 0f, 0f));
+		this.missionIcon = GUIManager.instance.AddSprite(GUISheetsEnum.INGAMEINTERFACE_LAYER3, missionSprite, new GUIValues(0f, (float)Screen.width, 0f, 0f));
 		this.missionIcon.scale = 0;
 		this.missionIcon.drawLayer = 2;
 
-		this.missionText = GUIManager.instance.AddText(GUISheetsEnum.popUp_Infinity_Lives, missionDescription, new GUIValues(0f, 0f, 0f, 0f), 0f, new GUIValues(0f, 0f, 0f, 0f));
+		this.missionText = GUIManager.instance.AddText(GUISheetsEnum.FENNOTRO_KIDS_22_GAME_LAYER3, missionDescription, new GUIValues(0f, 0f, 0f, 0f), 0f, new GUIValues(0f, 0f, 0f, 0f));
 
-		this.btnMissionClose = GUIManager.instance.AddButton(GUISheetsEnum.popUp_Buy, "continue_esc_btn", new GUIValues(0f, (float)Screen.width, 0f, 0f));
+		this.btnMissionClose = GUIManager.instance.AddButton(GUISheetsEnum.INGAMEINTERFACE_LAYER3, "continue_esc_btn", new GUIValues(0f, (float)Screen.width, 0f, 0f));
 		this.btnMissionClose.scale = 0f;
 		this.btnMissionClose.drawLayer = 2;
 		this.btnMissionClose.AddCallback( CloseMissionPopUp, GUIEnums.CallbackType.CLICK);
-		GUIHelpers.instance.AddClickFeedbackToButton(this.btnMissionClose, EnumSounds.PowerUp_Press);
+		GUIHelpers.instance.AddClickFeedbackToButton(this.btnMissionClose, EnumSounds.CLICKIN_RELEASE_GAME);
 
 		// Animation
 		float duration = 0.2f;
@@ -416,7 +416,7 @@ public class PowerUpsScreen {
 		HOTween.To( this.missionText, duration, parms.NewProp("fontScale", GUIHelpers.instance.innerScale) );
 		HOTween.To( this.missionBoxTitle, duration, parms.NewProp("fontScale", GUIHelpers.instance.innerScale * 1.5f).OnComplete( UpdateMissionPopUpPosition ) );
 
-		SoundManager.instance.CreateSound(EnumSounds.PowerUp_Info, true).Play();
+		SoundManager.instance.CreateSound(EnumSounds.BELLS_SCREEN_GAME, true).Play();
 	}
 
 	private void UpdateMissionPopUpPosition() {
@@ -486,7 +486,7 @@ public class PowerUpsScreen {
 		// balance check, so the caller must make sure the player can afford the price.
 		// NotEnoughtCoins is the public route to the buy-coins screen.
 		if(this.powerUpsSelected == 3 || Stash.powerUps.items.IndexOf(power) != -1) { return; }
-		SoundManager.instance.CreateSound(EnumSounds.PowerUp_Select, true).Play();
+		SoundManager.instance.CreateSound(EnumSounds.BUY_GAME, true).Play();
 		GameCoinsManager.instance.RemoveCoins(price);
 		// AddPowerUpButtonGUI reads powerUpsSelected as the slot index and then increments it. The
 		// GUI and the stash list must therefore grow together to keep the slot index equal to the
@@ -513,7 +513,7 @@ public class PowerUpsScreen {
 		// The remove button is positioned relative to the icon: 0.7 of the icon's width across and
 		// 0.2 of its height down. Its percent offsets are zeroed so that only these absolute x and
 		// y values apply.
-		this.btnRemovePowerUp[this.powerUpsSelected] = GUIManager.instance.AddButton( GUISheetsEnum.powerUpsIndex, "remove_power_up", new GUIValues(1f, 0f, 1f, 0f));
+		this.btnRemovePowerUp[this.powerUpsSelected] = GUIManager.instance.AddButton( GUISheetsEnum.GAME_POWERUPSCREEN, "remove_power_up", new GUIValues(1f, 0f, 1f, 0f));
 		this.btnRemovePowerUp[this.powerUpsSelected].scale = GUIHelpers.instance.innerScale * 0.9f;
 		this.btnRemovePowerUp[this.powerUpsSelected].y = this.activePowerUps[this.powerUpsSelected].y + this.activePowerUps[this.powerUpsSelected].height * .2f;
 		this.btnRemovePowerUp[this.powerUpsSelected].x = this.activePowerUps[this.powerUpsSelected].x + this.activePowerUps[this.powerUpsSelected].width * .7f;
@@ -610,7 +610,7 @@ public class PowerUpsScreen {
 				break;
 		}
 
-		icon = GUIManager.instance.AddButton( GUISheetsEnum.powerUpsIndex,  spriteName , new GUIValues(1f, 0f, 1f, 0f));
+		icon = GUIManager.instance.AddButton( GUISheetsEnum.GAME_POWERUPSCREEN,  spriteName , new GUIValues(1f, 0f, 1f, 0f));
 		icon.scale = GUIHelpers.instance.innerScale * 0.9f;
 		icon.y = this.powerUpsHolder.y + this.powerUpsHolder.height * .25f;
 		icon.x = this.powerUpsHolder.x + this.powerUpsHolder.width * .07f + this.powerUpsHolder.width * .33f * positionIndex;

@@ -34,11 +34,11 @@ public class PowerUp
 		
 		// The holder is placed relative to the player, 127 and 100 units offset scaled by
 		// defaultScale.
-		durationHolder = GUIManager.instance.AddSprite(GUISheetsEnum.SPECTATOR, "power_up_bar_holder", new GUIValues(0f, cascaoPosition.x + 127f*GUIHelpers.defaultScale, 0f, cascaoPosition.y + 100f*GUIHelpers.defaultScale));
+		durationHolder = GUIManager.instance.AddSprite(GUISheetsEnum.INGAMEINTERFACE_LAYER1, "power_up_bar_holder", new GUIValues(0f, cascaoPosition.x + 127f*GUIHelpers.defaultScale, 0f, cascaoPosition.y + 100f*GUIHelpers.defaultScale));
 		durationHolder.drawLayer = 1;
 		durationHolder.scale = GUIHelpers.defaultScale;
 		
-		durationBar = GUIManager.instance.AddSprite(GUISheetsEnum.SPECTATOR, "power_up_bar_fill", new GUIValues(0f, durationHolder.xTotal + 7f*GUIHelpers.defaultScale, 0f, durationHolder.yTotal + 6f*GUIHelpers.defaultScale));
+		durationBar = GUIManager.instance.AddSprite(GUISheetsEnum.INGAMEINTERFACE_LAYER1, "power_up_bar_fill", new GUIValues(0f, durationHolder.xTotal + 7f*GUIHelpers.defaultScale, 0f, durationHolder.yTotal + 6f*GUIHelpers.defaultScale));
 		durationBar.drawLayer = 2;
 		durationBar.scale = GUIHelpers.defaultScale;
 		durationBar.width = 140f*GUIHelpers.defaultScale;

@@ -42,7 +42,7 @@ public class RainController : InsaneMonoBehaviour
         float lastX = -200;
         for(int i = 0; i < rainAnimation.Length; i++)
         {
-            rainAnimation[i] = GUIManager.instance.AddAnimatedSprite(GUISheetsEnum.CHUVA, "chuva", new GUIValues(0 , lastX));
+            rainAnimation[i] = GUIManager.instance.AddAnimatedSprite(GUISheetsEnum.GAME_CHUVA, "chuva", new GUIValues(0 , lastX));
             rainAnimation[i].scale = Vector2.one * GUIHelpers.instance.innerScale / 0.66f;
             rainAnimation[i].drawLayer = 1;
             rainAnimation[i].Play("chuva");
@@ -54,7 +54,7 @@ public class RainController : InsaneMonoBehaviour
         shadeClouds = new GUISprite[3];
         for(int i = 0; i < shadeClouds.Length; i++)
         {
-            shadeClouds[i] = GUIManager.instance.AddSprite(GUISheetsEnum.GAME_2, "nuvem_shade");
+            shadeClouds[i] = GUIManager.instance.AddSprite(GUISheetsEnum.GAME_NUVENS, "nuvem_shade");
             shadeClouds[i].scale = GUIHelpers.instance.innerScale / 0.66f;
 
             // The direction flips for each shade cloud, so neighbouring clouds sway in opposite
@@ -89,7 +89,7 @@ public class RainController : InsaneMonoBehaviour
 
             for(int i = 0; i < clouds.Length/2; i++)
             {
-                clouds[i+o] = GUIManager.instance.AddSprite(GUISheetsEnum.GAME_2, "nuvem_chuva");
+                clouds[i+o] = GUIManager.instance.AddSprite(GUISheetsEnum.GAME_NUVENS, "nuvem_chuva");
                 clouds[i+o].drawLayer = shadeClouds.Length + i + o + 10;
                 clouds[i+o].scale = GUIHelpers.instance.innerScale / 0.66f;
 
@@ -210,7 +210,7 @@ public class RainController : InsaneMonoBehaviour
 
         for(int i = 0; i < rainDrops.Length; i ++)
         {
-            rainDrops[i] = GUIManager.instance.AddAnimatedSprite(GUISheetsEnum.GAME_2, "gotas", new GUIValues(0, 0));
+            rainDrops[i] = GUIManager.instance.AddAnimatedSprite(GUISheetsEnum.GAME_NUVENS, "gotas", new GUIValues(0, 0));
             rainDrops[i].scale = Vector2.one * GUIHelpers.instance.innerScale / 0.66f;
             UpdateRainDropPosition(rainDrops[i]);
             rainDrops[i].OnAnimationLoop = UpdateRainDropPosition;

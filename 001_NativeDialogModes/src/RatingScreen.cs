@@ -75,10 +75,10 @@ public class RatingScreen
 		{
 
 				GUISheetsEnum guiSheet = (Application.loadedLevelName == "MapScene" ? 
-						GUISheetsEnum.MapMenuObjs : GUISheetsEnum.HuddleMenuObjs);
+						GUISheetsEnum.RATE_SCREEN : GUISheetsEnum.RATING_SCREEN_GAME);
 
 				GUISheetsEnum guiSheetText = (Application.loadedLevelName == "MapScene" ? 
-						GUISheetsEnum.MapMenuText : GUISheetsEnum.HuddleMenuText);
+						GUISheetsEnum.POP_UP_WINDOW_FONT_MAP_SCENE : GUISheetsEnum.FENNOTRO_KIDS_22_GAME_LAYER4);
 
 				//screen
 				boxRating = GUIManager.instance.AddSprite (guiSheet, "box_rating");

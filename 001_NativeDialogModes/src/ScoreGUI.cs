@@ -39,7 +39,7 @@ public class ScoreGUI
 	{
 		//Calcula o valor da estrela
 		
-		scoreFront = GUIManager.instance.AddSprite(GUISheetsEnum.HUDSheet, "progress_bar_score", new GUIValues(0,Screen.width,0,0));
+		scoreFront = GUIManager.instance.AddSprite(GUISheetsEnum.INGAMEINTERFACE_LAYER1, "progress_bar_score", new GUIValues(0,Screen.width,0,0));
 		scoreFront.scale = GUIHelpers.instance.innerScale;
 		scoreFront.y = Screen.height * 0.01f;
 		// Starts two bar widths off the left edge; the relative tween below slides everything in
@@ -48,13 +48,13 @@ public class ScoreGUI
 		scoreFront.drawLayer = 2;
 		
 		
-		scoreBack = GUIManager.instance.AddSprite(GUISheetsEnum.HUDSheet, "progress_bar_empty", new GUIValues(0,Screen.width,0,0));
+		scoreBack = GUIManager.instance.AddSprite(GUISheetsEnum.INGAMEINTERFACE_LAYER1, "progress_bar_empty", new GUIValues(0,Screen.width,0,0));
 		scoreBack.scale = GUIHelpers.instance.innerScale;
 		scoreBack.x = scoreFront.x + scoreBack.width * 0.01f; 
 		scoreBack.y = scoreFront.y + scoreFront.height - scoreBack.height * 1.125f;
 		scoreBack.drawLayer = 0;
 		
-		scoreFill = GUIManager.instance.AddSprite(GUISheetsEnum.HUDSheet, "progress_bar_fill", new GUIValues(0,Screen.width,0,0));
+		scoreFill = GUIManager.instance.AddSprite(GUISheetsEnum.INGAMEINTERFACE_LAYER1, "progress_bar_fill", new GUIValues(0,Screen.width,0,0));
 		scoreFill.scale = GUIHelpers.instance.innerScale;
 		scoreFill.x = scoreBack.x + scoreBack.width * 0.01f;
 		scoreFill.y = scoreBack.y + scoreFill.height * 0.05f;
@@ -67,7 +67,7 @@ public class ScoreGUI
 		
 		float offsetX = scoreFront.x + scoreFront.width * 0.26f;
 		for(int i = 0; i < stars.Length; i++) {
-			stars[i] = GUIManager.instance.AddSprite(GUISheetsEnum.HUDSheet, "star_off", new GUIValues(0,Screen.width,0,0));		  
+			stars[i] = GUIManager.instance.AddSprite(GUISheetsEnum.INGAMEINTERFACE_LAYER1, "star_off", new GUIValues(0,Screen.width,0,0));		  
 			stars[i].scale = GUIHelpers.instance.innerScale;
 			stars[i].x = offsetX;
 			stars[i].y = scoreFront.y + scoreFront.height - stars[i].height * 0.55f;
@@ -77,11 +77,11 @@ public class ScoreGUI
 		}
 		
 		starsSounds = new SoundObject[3];
-		starsSounds[0] = SoundManager.instance.CreateSound(EnumSounds.LevelPointMedal1);
-		starsSounds[1] = SoundManager.instance.CreateSound(EnumSounds.LevelPointMedal2);
-		starsSounds[2] = SoundManager.instance.CreateSound(EnumSounds.LevelPointMedal3);
+		starsSounds[0] = SoundManager.instance.CreateSound(EnumSounds.STAR_1);
+		starsSounds[1] = SoundManager.instance.CreateSound(EnumSounds.STAR_2);
+		starsSounds[2] = SoundManager.instance.CreateSound(EnumSounds.STAR_3);
 		
-		scoreText = GUIManager.instance.AddText(GUISheetsEnum.NumbersScore,"00000000",
+		scoreText = GUIManager.instance.AddText(GUISheetsEnum.FENNOTRO_24_GAME,"00000000",
 			new GUIValues(0,scoreFront.x,0,scoreFront.y + 5 * GUIHelpers.instance.innerScale),GUIHelpers.instance.innerScale);
 		
 		
@@ -166,7 +166,7 @@ public class ScoreGUI
 		GUIManager.instance.RemoveSprite(stars[starIndex]);
 		stars[starIndex] = null;
 	
-		stars[starIndex] = GUIManager.instance.AddSprite(GUISheetsEnum.HUDSheet, "star_on", position);
+		stars[starIndex] = GUIManager.instance.AddSprite(GUISheetsEnum.INGAMEINTERFACE_LAYER1, "star_on", position);
 		stars[starIndex].scale = GUIHelpers.instance.innerScale;
 		stars[starIndex].drawLayer = 3;
 		

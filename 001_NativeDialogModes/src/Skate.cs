@@ -94,7 +94,7 @@ public class Skate : PowerUp
 
     void CreateGUI()
     {
-        skyLayer = GUIManager.instance.AddSprite(GUISheetsEnum.GAME, "efeito_skate", new GUIValues(0, 0, 0, 0), new GUIValues(1, 0, 1, 0));
+        skyLayer = GUIManager.instance.AddSprite(GUISheetsEnum.POWERUPS, "efeito_skate", new GUIValues(0, 0, 0, 0), new GUIValues(1, 0, 1, 0));
         skyLayer.ShrinkUV(2);
         skyLayer.drawLayer = 1;
     }

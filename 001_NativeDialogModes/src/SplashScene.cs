@@ -62,11 +62,11 @@ public class SplashScene : InsaneMonoBehaviour
     {
         // Positions are an anchor fraction plus a pixel offset; -512 and -384 center the 1024x768
         // art on screen.
-        GUISprite center = GUIManager.instance.AddSprite(GUISheetsEnum.SPLASH_SCREENS, "splash_screen_iPad",
+        GUISprite center = GUIManager.instance.AddSprite(GUISheetsEnum.SPLASHCENTER, "splash_screen_iPad",
                     new GUIValues(0.5f, -512.0f * gameScale, 0.5f, -384.0f * gameScale),
                     new GUIValues(0.0f, 1024.0f * gameScale, 0.0f, 768.0f * gameScale));
 
-        GUISprite rightTab = GUIManager.instance.AddSprite(GUISheetsEnum.SPLASH_SCREENS_TABS, "splash_screen_neutro_dir",
+        GUISprite rightTab = GUIManager.instance.AddSprite(GUISheetsEnum.SPLASHWIDESCREENBORDERS, "splash_screen_neutro_dir",
                     new GUIValues(0.0f, 0.0f, 0.0f, 0.0f),
                     new GUIValues(0.0f, 200.0f * gameScale, 0.0f, 768.0f * gameScale));
         // The side tabs are placed against the edges of the centered art to fill wider screens.
@@ -75,7 +75,7 @@ public class SplashScene : InsaneMonoBehaviour
 
 
         //Left side tab
-        GUISprite leftTab = GUIManager.instance.AddSprite(GUISheetsEnum.SPLASH_SCREENS_TABS, "splash_screen_neutro_esq",
+        GUISprite leftTab = GUIManager.instance.AddSprite(GUISheetsEnum.SPLASHWIDESCREENBORDERS, "splash_screen_neutro_esq",
             new GUIValues(0.0f, 0.0f, 0.0f, 0.0f),
             new GUIValues(0.0f, 200.0f * gameScale, 0.0f, 768.0f * gameScale));
         leftTab.x = center.xTotal - leftTab.widthTotal;
@@ -91,7 +91,7 @@ public class SplashScene : InsaneMonoBehaviour
 
     void ShowInsaneLogo()
     {
-        logoInsane = GUIManager.instance.AddSprite(GUISheetsEnum.ATLAS_MENU, "insane_logo",
+        logoInsane = GUIManager.instance.AddSprite(GUISheetsEnum.SPLASHLOGOS, "insane_logo",
                     new GUIValues(0.5f, -251f * gameScale, 0.5f, -171f * gameScale),
                     new GUIValues(0.0f, 502f * gameScale, 0.0f, 342f * gameScale));
 
@@ -151,7 +151,7 @@ public class SplashScene : InsaneMonoBehaviour
     {
         GUIManager.instance.RemoveSprite(logoInsane);
 
-        logoBidu = GUIManager.instance.AddSprite(GUISheetsEnum.ATLAS_MENU, "logo_mso",
+        logoBidu = GUIManager.instance.AddSprite(GUISheetsEnum.SPLASHLOGOS, "logo_mso",
                     new GUIValues(0.5f, -214f * gameScale, 0.5f, -214f * gameScale),
                     new GUIValues(0.0f, 429f * gameScale, 0.0f, 429f * gameScale));
 

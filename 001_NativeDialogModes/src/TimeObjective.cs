@@ -38,7 +38,7 @@ public class TimeObjective
 		currentTime = timerDuration;
 		initialized = true;
 		
-		countDownText = GUIManager.instance.AddText(GUISheetsEnum.HUD, "5", new GUIValues(0.5f, 0f, 0.5f, 0f), GUIHelpers.defaultScale * 3f, new GUIValues(1f, 0f, 1f, 0f), GUIEnums.TextAlign.CENTER);
+		countDownText = GUIManager.instance.AddText(GUISheetsEnum.FENNOTRO_KIDS_70_GAME, "5", new GUIValues(0.5f, 0f, 0.5f, 0f), GUIHelpers.defaultScale * 3f, new GUIValues(1f, 0f, 1f, 0f), GUIEnums.TextAlign.CENTER);
 		countDownText.alpha = 0;
 		// Offsets by half the text size so the number is centred on the anchor point.
 		countDownText.x = -countDownText.textWidth*0.5f; 

@@ -23,7 +23,7 @@ public class TutorialGUI
 		if(handSprite != null)
 			EndTutorial();
 		
-		handSprite = GUIManager.instance.AddSprite(GUISheetsEnum.TUTORIAL_COMMANDS_SHEET, "mao_game", pPosition);
+		handSprite = GUIManager.instance.AddSprite(GUISheetsEnum.INGAMEINTERFACE_LAYER1, "mao_game", pPosition);
 
 		// The hand's rest size is 70% of its 199x237 art at the default scale, matching the "up"
 		// pose the tweens return to.

@@ -49,7 +49,7 @@ public class UnlockWorldScreen {
 		onScreen = true;
 		
 		blackScreen = GUIManager.instance.AddButton(
-		                                            GUISheetsEnum.LAYOUT_BTN_LAYER5,
+		                                            GUISheetsEnum.COINS_LIVES_GIFTS_UPGRADES_INTERFACE_LAYER3,
 		                                            "black_out_overlay",
 		                                            new GUIValues(0,0,0,0),
 		                                            new GUIValues(1, 0, 1, 0) // full screen width and height
@@ -66,7 +66,7 @@ public class UnlockWorldScreen {
 		container = GUIManager.instance.AddContainer("UnlockWorldContainer",new GUIValues(0,0,1,0));
 		
 		background = GUIManager.instance.AddButton(
-		                                           GUISheetsEnum.LAYOUT_BTN_LAYER5,
+		                                           GUISheetsEnum.COINS_LIVES_GIFTS_UPGRADES_INTERFACE_LAYER3,
 		                                           "prox_etapa_holder",
 		                                           new GUIValues(0.5f,0,0.5f,0));			// Screen percent and offset
 		
@@ -84,7 +84,7 @@ public class UnlockWorldScreen {
 		
 		// X Button
 		
-		closeButton = GUIManager.instance.AddButton(GUISheetsEnum.LAYOUT_BTN_LAYER5,
+		closeButton = GUIManager.instance.AddButton(GUISheetsEnum.COINS_LIVES_GIFTS_UPGRADES_INTERFACE_LAYER3,
 		                                            "close_btn",
 		                                            new GUIValues(0.5f, 0, 0.5f, 0)
 		                                            );
@@ -97,9 +97,9 @@ public class UnlockWorldScreen {
 		
 		container.AddChild(closeButton, false);
 
-		GUIHelpers.instance.AddClickFeedbackToButton(closeButton, EnumSounds.GUI_CLICK);
+		GUIHelpers.instance.AddClickFeedbackToButton(closeButton, EnumSounds.CLICKIN_RELEASE_MAP);
 		
-		desbloquearSprite = GUIManager.instance.AddSprite (GUISheetsEnum.LAYOUT_BTN_LAYER5, Glossary.Get("unlockScreen_desbloquear_title"), new GUIValues(0.5f, 0, 0.5f, 0));
+		desbloquearSprite = GUIManager.instance.AddSprite (GUISheetsEnum.COINS_LIVES_GIFTS_UPGRADES_INTERFACE_LAYER3, Glossary.Get("unlockScreen_desbloquear_title"), new GUIValues(0.5f, 0, 0.5f, 0));
 		
 		desbloquearSprite.scale = GUIHelpers.defaultScale;
 		desbloquearSprite.x = background.x + (background.width - desbloquearSprite.width) * 0.5f;
@@ -112,7 +112,7 @@ public class UnlockWorldScreen {
 		bool showIAPOption = IAPManager.instance.VerifyProductPurchase(GetIAPProduct());
 
 		// IAP text
-		GUITextObject iapGateText = GUIManager.instance.AddText (GUISheetsEnum.FONT_BLACK,
+		GUITextObject iapGateText = GUIManager.instance.AddText (GUISheetsEnum.FENNOTRO_24_MAP_SCENE_FONT_LAYER3,
 		                                              Glossary.Get("unlock_other_levels"),
 		                                              new GUIValues(0,refPos.x + 230 *GUIHelpers.defaultScale, 0, refPos.y + 215*GUIHelpers.defaultScale),
 		                                              1.5f*GUIHelpers.defaultScale,
@@ -120,7 +120,7 @@ public class UnlockWorldScreen {
 		                                              GUIEnums.TextAlign.CENTER);
 		container.AddChild(iapGateText);
 
-		GUITextObject textToUnlockGate = GUIManager.instance.AddText (GUISheetsEnum.FONT_BLACK,
+		GUITextObject textToUnlockGate = GUIManager.instance.AddText (GUISheetsEnum.FENNOTRO_24_MAP_SCENE_FONT_LAYER3,
 		                                                              Glossary.Get("unlock_to_open"),
 		                                                              new GUIValues(0,refPos.x + 230 *GUIHelpers.defaultScale, 0, refPos.y + 295*GUIHelpers.defaultScale),
 		                                                              1*GUIHelpers.defaultScale,
@@ -130,7 +130,7 @@ public class UnlockWorldScreen {
 		
 		
 		
-		var unlockIAPButton = GUIManager.instance.AddButton(GUISheetsEnum.LAYOUT_BTN_LAYER5,
+		var unlockIAPButton = GUIManager.instance.AddButton(GUISheetsEnum.COINS_LIVES_GIFTS_UPGRADES_INTERFACE_LAYER3,
 		                                                     Glossary.Get("btn_unlock_iap"),
 		                                                     new GUIValues(0,refPos.x + 395 *GUIHelpers.defaultScale, 0, refPos.y + 345*GUIHelpers.defaultScale),
 		                                                     new GUIValues(0, 194 *GUIHelpers.defaultScale, 0, 86*GUIHelpers.defaultScale));
@@ -148,14 +148,14 @@ public class UnlockWorldScreen {
 
 
 
-		var ouButton = GUIManager.instance.AddButton(GUISheetsEnum.LAYOUT_BTN_LAYER5,
+		var ouButton = GUIManager.instance.AddButton(GUISheetsEnum.COINS_LIVES_GIFTS_UPGRADES_INTERFACE_LAYER3,
 		                                            Glossary.Get("text_or"),
 		                                            new GUIValues(0,refPos.x + 370 *GUIHelpers.defaultScale, 0, refPos.y + 395*GUIHelpers.defaultScale),
 		                                            new GUIValues(0, 175 *GUIHelpers.defaultScale, 0, 152*GUIHelpers.defaultScale));
 		container.AddChild(ouButton);
 
 
-		GUITextObject useOneText = GUIManager.instance.AddText (GUISheetsEnum.FONT_BLACK,
+		GUITextObject useOneText = GUIManager.instance.AddText (GUISheetsEnum.FENNOTRO_24_MAP_SCENE_FONT_LAYER3,
 		                                                        Glossary.Get("use_one"),
 		                                                        new GUIValues(0,refPos.x + 250 *GUIHelpers.defaultScale, 0, refPos.y + 530*GUIHelpers.defaultScale),
 		                                                        1.5f*GUIHelpers.defaultScale,
@@ -165,7 +165,7 @@ public class UnlockWorldScreen {
 		
 		
 		
-		var numberOfKeys = GUIManager.instance.AddText (GUISheetsEnum.FONT_BLACK,
+		var numberOfKeys = GUIManager.instance.AddText (GUISheetsEnum.FENNOTRO_24_MAP_SCENE_FONT_LAYER3,
 		                                                Mathf.Clamp(KeyController.GetAvailableKeyCount (),0,99).ToString (),
 		                                                new GUIValues(0, refPos.x + 190*GUIHelpers.defaultScale, 0, refPos.y + 570*GUIHelpers.defaultScale),
 		                                                1.5f*GUIHelpers.defaultScale,
@@ -173,7 +173,7 @@ public class UnlockWorldScreen {
 		                                                GUIEnums.TextAlign.CENTER);
 		container.AddChild(numberOfKeys);
 		
-		var keyIcon = GUIManager.instance.AddSprite (GUISheetsEnum.LAYOUT_BTN_LAYER5,
+		var keyIcon = GUIManager.instance.AddSprite (GUISheetsEnum.COINS_LIVES_GIFTS_UPGRADES_INTERFACE_LAYER3,
 		                                             "key_icon",
 		                                             new GUIValues(0, refPos.x + 480 * GUIHelpers.defaultScale,0, refPos.y + 550*GUIHelpers.defaultScale),
 		                                             new GUIValues(0, 70 *GUIHelpers.defaultScale, 0, 30*GUIHelpers.defaultScale));
@@ -181,7 +181,7 @@ public class UnlockWorldScreen {
 
 
 
-		var unlockKeyButton = GUIManager.instance.AddButton(GUISheetsEnum.LAYOUT_BTN_LAYER5,
+		var unlockKeyButton = GUIManager.instance.AddButton(GUISheetsEnum.COINS_LIVES_GIFTS_UPGRADES_INTERFACE_LAYER3,
 		                                                    Glossary.Get ("key_use_btn"),
 		                                                    new GUIValues(0,refPos.x + 370 *GUIHelpers.defaultScale, 0, refPos.y + 580*GUIHelpers.defaultScale),
 		                                                    new GUIValues(0, 239 *GUIHelpers.defaultScale, 0, 64*GUIHelpers.defaultScale));
@@ -332,7 +332,7 @@ public class UnlockWorldScreen {
 		// A closed popup must not reload the scene, even if an unlock set this flag earlier.
 		willReloadScene = false;
 		
-		var clickFchange = SoundManager.instance.CreateSound(EnumSounds.GUI_CLOSE, true);
+		var clickFchange = SoundManager.instance.CreateSound(EnumSounds.WHOOSH, true);
 		clickFchange.Play();
 		
 		HOTween.To(	blackScreen,

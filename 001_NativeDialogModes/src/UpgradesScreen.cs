@@ -98,7 +98,7 @@ public class UpgradesScreen
 		this.mainScreen = mainScreen;
 
 		/* Overlay */
-		overlay = GUIManager.instance.AddButton(GUISheetsEnum.NotEnoughCoins, "black_overlay", new GUIValues(0,0,0,0), new GUIValues(1,0,1,0));
+		overlay = GUIManager.instance.AddButton(GUISheetsEnum.COINS_LIVES_GIFTS_UPGRADES_INTERFACE_LAYER2, "black_overlay", new GUIValues(0,0,0,0), new GUIValues(1,0,1,0));
 		overlay.normalState.ShrinkUV(5);
 		// The click handler on the overlay makes it take clicks aimed at whatever lies underneath.
 		overlay.AddCallback(delegate(GUIButton a, object b)
@@ -107,7 +107,7 @@ public class UpgradesScreen
 		}, GUIEnums.CallbackType.CLICK);
 
 		/* Background */
-		background = GUIManager.instance.AddSprite(GUISheetsEnum.NotEnoughCoins, "upgrades_box", new GUIValues(0f, Screen.width, 0f, 0f));
+		background = GUIManager.instance.AddSprite(GUISheetsEnum.COINS_LIVES_GIFTS_UPGRADES_INTERFACE_LAYER2, "upgrades_box", new GUIValues(0f, Screen.width, 0f, 0f));
 		background.drawLayer = 1;
 		
 		background.scale = GUIHelpers.instance.innerScale;
@@ -115,24 +115,24 @@ public class UpgradesScreen
 		background.y = Screen.height / 2 - background.heightTotal / 2;
 		
 		/* Coins Text */
-		coinsText = GUIManager.instance.AddText(GUISheetsEnum.Font_Yellow2, totalCoinsInDB.ToString("000000"), new GUIValues(0, background.xTotal + (65f * GUIHelpers.defaultScale), 0, background.yTotal + (30f * GUIHelpers.defaultScale)), GUIHelpers.instance.innerScale, new GUIValues(1,0,1,0), GUIEnums.TextAlign.LEFT);
+		coinsText = GUIManager.instance.AddText(GUISheetsEnum.FENNOTRO_KIDS_22_MAP_SCENE_FONT_LAYER2, totalCoinsInDB.ToString("000000"), new GUIValues(0, background.xTotal + (65f * GUIHelpers.defaultScale), 0, background.yTotal + (30f * GUIHelpers.defaultScale)), GUIHelpers.instance.innerScale, new GUIValues(1,0,1,0), GUIEnums.TextAlign.LEFT);
 		coinsText.color = Color.yellow;
 
 		/* Title */
-		title = GUIManager.instance.AddText(GUISheetsEnum.Font_White, Glossary.Get("loja"), new GUIValues(0f, Screen.width, 0f, 0f));
+		title = GUIManager.instance.AddText(GUISheetsEnum.FENNOTRO_KIDS_36_MAP_SCENE_FONT_LAYER2, Glossary.Get("loja"), new GUIValues(0f, Screen.width, 0f, 0f));
 		title.fontScale = GUIHelpers.instance.innerScale;
 		title.x = background.xTotal + background.widthTotal * 0.86f;
 		title.y = background.yTotal + background.heightTotal * 0.085f;
 
 		/* Close Button */
-		btnClose = GUIManager.instance.AddButton(GUISheetsEnum.NotEnoughCoins, "close_btn", new GUIValues(0f, Screen.width, 0f, 0f));
+		btnClose = GUIManager.instance.AddButton(GUISheetsEnum.COINS_LIVES_GIFTS_UPGRADES_INTERFACE_LAYER2, "close_btn", new GUIValues(0f, Screen.width, 0f, 0f));
 		btnClose.drawLayer = 2;
 		btnClose.controlGroup = GUIEnums.GUIControlGroups.MAP_SCENE_WINDOW_INTERFACE;
 		btnClose.scale = GUIHelpers.instance.innerScale;
 		btnClose.x = background.xTotal + background.widthTotal - btnClose.width*0.6f;
 		btnClose.y = background.yTotal + (background.heightTotal * 0.05f) - (btnClose.height*0.4f);
 		btnClose.AddCallback(CloseClick, GUIEnums.CallbackType.CLICK);
-		GUIHelpers.instance.AddClickFeedbackToButton(btnClose, EnumSounds.ButtonClose);
+		GUIHelpers.instance.AddClickFeedbackToButton(btnClose, EnumSounds.CLICKIN_RELEASE_MAP);
 
 		cardsScrollContainer = GUIManager.instance.AddScrollObject("UpgradesScreenScroll", new GUIValues(0f, background.xTotal + (background.widthTotal * 0.05f), 0f, background.yTotal + (background.heightTotal * 0.18f)), new GUIValues(0f, background.widthTotal*0.92f, 0f, background.heightTotal*0.8f), false);
 		cardsScrollContainer.type = ScrollType.X;
@@ -182,7 +182,7 @@ public class UpgradesScreen
 		pTweenParms.Id("screenCreation");
 		HOTween.To(screenContainer, 0.4f, pTweenParms);
 
-		SoundObject sound = SoundManager.instance.CreateSound(EnumSounds.PageOpen);
+		SoundObject sound = SoundManager.instance.CreateSound(EnumSounds.BELLS_SCREEN);
 		sound.Play();
 	}
 	
@@ -235,7 +235,7 @@ public class UpgradesScreen
 		// being removed.
 		cardsScrollContainer.Locked(true);
 
-		SoundObject sound = SoundManager.instance.CreateSound(EnumSounds.PageClosed);
+		SoundObject sound = SoundManager.instance.CreateSound(EnumSounds.WHOOSH);
 		sound.Play();
 
 		GUIManager.instance.RemoveButton(overlay);

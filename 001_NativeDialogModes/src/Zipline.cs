@@ -33,11 +33,11 @@ public class Zipline : InsaneMonoBehaviour {
 		
 		rotationSin = Mathf.Sin(Mathf.Deg2Rad * angleRotation);
 		rotationCos = Mathf.Cos(Mathf.Deg2Rad * angleRotation);
-		leftSide = GUIManager.instance.AddSprite(GUISheetsEnum.SHEET_CORE, "roldana_cidade_esquerda");
+		leftSide = GUIManager.instance.AddSprite(GUISheetsEnum.GAME_OBSTACULOS, "roldana_cidade_esquerda");
 		leftSide.drawLayer = 1;
 		leftSide.scale = GUIHelpers.instance.innerScale;
 		
-		rightSide = GUIManager.instance.AddSprite(GUISheetsEnum.SHEET_CORE, "roldana_cidade_direita");
+		rightSide = GUIManager.instance.AddSprite(GUISheetsEnum.GAME_OBSTACULOS, "roldana_cidade_direita");
 		rightSide.drawLayer = 1;
 		rightSide.scale = GUIHelpers.instance.innerScale;
 		
@@ -49,7 +49,7 @@ public class Zipline : InsaneMonoBehaviour {
 		// 0 and the loop carries on up to the new length. Example: 600 px of length with 50 px
 		// tiles gives floor(12)+1 = 13 tiles.
 		for(int i = 0 ; i < lineLength; i++) {
-			line[i] = GUIManager.instance.AddSprite(GUISheetsEnum.SHEET_CORE, "corda_tile_cidade");
+			line[i] = GUIManager.instance.AddSprite(GUISheetsEnum.GAME_OBSTACULOS, "corda_tile_cidade");
 			
 			line[i].scale = GUIHelpers.instance.innerScale;
 			
@@ -64,14 +64,14 @@ public class Zipline : InsaneMonoBehaviour {
 		
 		leftRope = new GUISprite[5];
 		for(int i = 0; i < leftRope.Length; i++) {
-			leftRope[i] = GUIManager.instance.AddSprite(GUISheetsEnum.SHEET_CORE, "corda_tile_esquerda");
+			leftRope[i] = GUIManager.instance.AddSprite(GUISheetsEnum.GAME_OBSTACULOS, "corda_tile_esquerda");
 			leftRope[i].scale = GUIHelpers.instance.innerScale;
 			leftRope[i].drawLayer = 1;
 		}
 		
 		rightRope = new GUISprite[5];
 		for(int i = 0; i < rightRope.Length; i++) {
-			rightRope[i] = GUIManager.instance.AddSprite(GUISheetsEnum.SHEET_CORE, "corda_tile_direita");
+			rightRope[i] = GUIManager.instance.AddSprite(GUISheetsEnum.GAME_OBSTACULOS, "corda_tile_direita");
 			rightRope[i].scale = GUIHelpers.instance.innerScale;
 			rightRope[i].drawLayer = 1;
 		}
@@ -118,7 +118,7 @@ public class Zipline : InsaneMonoBehaviour {
 			// Riding is refused while on the skate or using Anjinho.
 			if(!cascao.usingSkate && !GameController.instance.usingAnjinho) {
 				cascao.StartZipline();				
-				SoundManager.instance.CreateSound(EnumSounds.ZIPLINE_START, true).Play();
+				SoundManager.instance.CreateSound(EnumSounds.TIROLESA, true).Play();
 				zipping = true;
 				ScoreController.instance.AddZiplineScore();
 			}

@@ -4,7 +4,7 @@
 /// </summary>
 public enum EnumSounds
 {
-	//Gameplay Sounds
+	//GameScene (Scenes.Game): 1-47; NONE plays nothing
 	NONE = 0,
 	ANGELSONG,
 	BACKGROUND_GAMEPLAY,
@@ -57,7 +57,7 @@ public enum EnumSounds
 	TIROLESA,
 	WHOOSH_GAMESCENE,
 	
-	//Map Scene Sounds
+	//MapScene (Scenes.Map): 1-7
 	BELLS_SCREEN = 1,
 	BUY,
 	CLICKIN_RELEASE_MAP,
@@ -66,7 +66,7 @@ public enum EnumSounds
 	THUNDER_MAPSCENE,
 	WHOOSH,
 	
-	//Main Menu Sounds
+	//MenuScene (Scenes.Menu): 1-3
 	CLICKIN_RELEASE_MENU = 1,
 	KICKBALL,
 	MENUBIRDS_LOOP_02,

@@ -798,9 +798,7 @@ public class GUIManager : MonoBehaviour
     public void ChangeText(GUITextObject pTextObject, string pText, int pSheet, int pDrawLayer)
     {
         int i;
-        // Arrays are sized from the old text. CreateTextLine and the loop below index them by the
-        // new text, which therefore must not be longer than the previous one.
-        int charCount = pTextObject.text.Length;
+        int charCount = pText.Length;
 
         Sprite[] s = new Sprite[charCount];
 

@@ -530,9 +530,9 @@ public class GUIScrollObject : GUIContainer
     {
         DefineContentSize();
 
-        // If content is smaller than the view, the clamp's lower bound is above its upper bound.
-        x = Mathf.Clamp(scrollPosition.x + pX, scrollPosition.x + scrollSize.xTotal - contentSize.x, scrollPosition.x);
-        y = Mathf.Clamp(scrollPosition.y + pY, scrollPosition.y + scrollSize.yTotal - contentSize.y, scrollPosition.y);
+        // Content smaller than the view cannot move, so the lower bound is never above the origin.
+        x = Mathf.Clamp(scrollPosition.x + pX, Mathf.Min(scrollPosition.x + scrollSize.xTotal - contentSize.x, scrollPosition.x), scrollPosition.x);
+        y = Mathf.Clamp(scrollPosition.y + pY, Mathf.Min(scrollPosition.y + scrollSize.yTotal - contentSize.y, scrollPosition.y), scrollPosition.y);
 
         xPercent = 0f;
         yPercent = 0f;

@@ -4,12 +4,12 @@
 /// </summary>
 public enum GUISheetsEnum
 {
-	//LoadingScene
+	//LoadingScene (Scenes.Loading): 0-1
 	LOADINGSCREEN = 0,
 	LOADINGTEXT,
 
 	
-	//Map Scene
+	//MapScene (Scenes.Map): 0-31
 	MAP_BACKGROUND = 0,
 	MAP_MATERIAL_1,
 	MAP_MATERIAL_2,
@@ -47,12 +47,12 @@ public enum GUISheetsEnum
 	RATE_SCREEN,
 	POP_UP_WINDOW_FONT_MAP_SCENE,
 	
-	//SplashScreen
+	//SplashScene (Scenes.Splash): 0-2
 	SPLASHCENTER = 0,
 	SPLASHWIDESCREENBORDERS,
 	SPLASHLOGOS,
 	
-	//GameScene
+	//GameScene (Scenes.Game): 0-38
 	CENARIO_LAYER1 = 0,
 	CENARIO_LAYER2,
 	CENARIO_LAYER3,
@@ -95,8 +95,9 @@ public enum GUISheetsEnum
 	INGAMEINTERFACE_LAYER4,
 	RATING_SCREEN_GAME,
 	FENNOTRO_KIDS_22_GAME_LAYER4,
+	POWERUPS,
 	
-	//MainMenuScene
+	//MenuScene (Scenes.Menu): 0-5
 	MAINMENUSCREEN = 0,
 	MAINMENUCASCAO,
 	CROSSPROMOTION,

@@ -28,6 +28,7 @@ public class InsaneInputManager : InsaneMonoBehaviour
 
 	public override void Awake()
 	{
+		base.Awake();
 		shakingDeceleration = new Vector3(2f, 2f, 2f);
 		sqrMagnitudeForShake = 1f;
 		sqrMagnitudeForStopShake = 0.8f;
@@ -35,6 +36,7 @@ public class InsaneInputManager : InsaneMonoBehaviour
 
 	public override void Update()
 	{
+		base.Update();
 		UpdateShake();
 
 		//--

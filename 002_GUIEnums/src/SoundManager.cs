@@ -130,7 +130,8 @@ public class SoundManager : InsaneMonoBehaviour {
 	}
 	
 	/// <summary>
-	/// Returns null when sounds are disabled or no channel is free; callers must handle null.
+	/// Returns null when sounds are disabled, no channel is free or the sound was queued; callers
+	/// must handle null.
 	/// </summary>
 	public AudioSource GetAudioSource (SoundObject obj ) {
 		
@@ -156,9 +157,9 @@ public class SoundManager : InsaneMonoBehaviour {
 			if(clipCount >= obj.maxChannels) {
 				
 				if(obj.isLoop) {
-					// Falls through to take a free channel anyway, so a queued loop may still play
-					// now.
+					// Waits in the queue until a channel playing this clip is released.
 					AddToQueue(obj);
+					return null;
 				} else {
 					
 					var oldestAudioSource = RefreshOldestSource(clipIndeces); 	

@@ -45,9 +45,10 @@ namespace UnityEngine
 				if (loop) return length > 0 ? pos % length : 0;
 				if (pos >= length)
 				{
+					// It stays at its end (timeSamples == samples) until played, stopped or moved.
 					m_Playing = false;
-					m_StartSample = 0;
-					return 0;
+					m_StartSample = length;
+					return length;
 				}
 				return pos;
 			}
@@ -81,7 +82,7 @@ namespace UnityEngine
 		public void Play()
 		{
 			if (clip == null) return;
-			int start = m_Playing ? 0 : m_StartSample;
+			int start = m_Playing || (clip != null && m_StartSample >= clip.samples) ? 0 : m_StartSample;
 			m_Playing = true;
 			m_StartSample = start;
 			m_StartTime = Time.time;

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (UnityEngine): Input (keys, mouse, touches set by the host for the next frame), Touch, TouchPhase, KeyCode.
+// Stand-in for the Unity engine (UnityEngine): Input (keys and the text they type, mouse, touches and acceleration set by the host for the next frame), Touch, TouchPhase, KeyCode.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -61,6 +61,8 @@ namespace UnityEngine
 		static bool nextButton, button, lastButton;
 		static Touch[] nextTouches;
 		static Touch[] touches = new Touch[0];
+		static Vector3 nextAcceleration, accel;
+		static string typed = "";
 
 		public static bool multiTouchEnabled = true;
 
@@ -73,6 +75,8 @@ namespace UnityEngine
 			nextButton = button = lastButton = false;
 			nextTouches = null;
 			touches = new Touch[0];
+			nextAcceleration = accel = Vector3.zero;
+			typed = "";
 		}
 
 		internal static void SetKey(KeyCode key, bool held)
@@ -89,6 +93,8 @@ namespace UnityEngine
 
 		internal static void SetTouches(Touch[] list) { nextTouches = list; }
 
+		internal static void SetAcceleration(Vector3 value) { nextAcceleration = value; }
+
 		// The host's input becomes the current frame's.
 		internal static void BeginFrame()
 		{
@@ -97,6 +103,16 @@ namespace UnityEngine
 			lastButton = button;
 			button = nextButton;
 			mouse = nextMouse;
+			accel = nextAcceleration;
+			// Keys that went down this frame type their character: printable ASCII, "\b" and "\n".
+			typed = "";
+			foreach (KeyCode k in keys)
+			{
+				if (lastKeys.Contains(k)) continue;
+				if (k == KeyCode.Backspace) typed += "\b";
+				else if (k == KeyCode.Return) typed += "\n";
+				else if ((int)k >= 32 && (int)k < 127) typed += (char)(int)k;
+			}
 			if (nextTouches != null)
 			{
 				touches = nextTouches;
@@ -125,8 +141,8 @@ namespace UnityEngine
 		public static int touchCount { get { return touches.Length; } }
 		public static Touch GetTouch(int index) { return touches[index]; }
 
-		public static Vector3 acceleration { get { return Vector3.zero; } }
+		public static Vector3 acceleration { get { return accel; } }
 		public static float GetAxis(string axisName) { return 0f; }
-		public static string inputString { get { return ""; } }
+		public static string inputString { get { return typed; } }
 	}
 }

@@ -89,6 +89,9 @@ namespace UnityEngine
 		// Stationary, Ended/Canceled go away.
 		public static void SetTouches(params Touch[] touches) { Input.SetTouches(touches); }
 
+		// Input.acceleration (in g) from the next frame on.
+		public static void SetAcceleration(Vector3 acceleration) { Input.SetAcceleration(acceleration); }
+
 		public static void SendApplicationPause(bool paused) { Runtime.Broadcast("OnApplicationPause", paused); }
 
 		public static void SendApplicationQuit() { Runtime.Broadcast("OnApplicationQuit"); }

@@ -1,7 +1,7 @@
 namespace GUIEnums {	
 	/// <summary>
 	/// Unlike the sheet and sound enums, values never restart, running from DEFAULT 0 to
-	/// ENDGAMESCREEN 7.
+	/// ENDGAMESCREEN 8.
 	/// </summary>
 	public enum GUIControlGroups 
 	{
@@ -14,9 +14,9 @@ namespace GUIEnums {
 		MAP_SCENE_BASE_INTERFACE,
 		MAP_SCENE_WINDOW_INTERFACE,
 		MAP_SCENE_FACEBOOK_INTERFACE,
-		INGAMEINPUT,
 		
 		//GameScene
+		INGAMEINPUT,
 		PAUSEGAME,
 		GAME_SCENE_POWER_UP_SCREEN,
 		ENDGAMESCREEN
