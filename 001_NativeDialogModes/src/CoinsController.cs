@@ -119,7 +119,7 @@ public class CoinsController : InsaneMonoBehaviour
     {
         if(coinSprite == null)
         {
-            coinSprite = GUIManager.instance.AddSprite(GUISheetsEnum.GAME_MOEDA,"moeda_interface", new GUIValues());
+            coinSprite = GUIManager.instance.AddSprite(GUISheetsEnum.INGAMEINTERFACE_LAYER1,"moeda_interface", new GUIValues());
             coinSprite.scale = GUIHelpers.instance.innerScale;
             
             screenPos = Camera.main.WorldToScreenPoint(transform.position);

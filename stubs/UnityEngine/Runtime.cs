@@ -590,7 +590,7 @@ namespace UnityEngine
 			{
 				for (int j = i + 1; j < n; j++)
 				{
-					if (ReferenceEquals(live[i].gameObject, live[j].gameObject)) continue;
+					if (ReferenceEquals(live[i].transform.root, live[j].transform.root)) continue;
 					Vector3 d = centers[i] - centers[j];
 					Vector3 h = halves[i] + halves[j];
 					if (Math.Abs(d.x) <= h.x && Math.Abs(d.y) <= h.y && Math.Abs(d.z) <= h.z) now.Add((live[i], live[j]));
