@@ -20,12 +20,10 @@ public static class Program
 		string line;
 		while (!EngineHost.QuitRequested && (line = Console.ReadLine()) != null)
 		{
-			string[] a = line.Trim().Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
-			if (a.Length == 0 || a[0].StartsWith("#")) continue;
-			if (a[0] == "quit") break;
+			if (line.Trim() == "quit") break;
 			try
 			{
-				Run(a);
+				Command(line);
 			}
 			catch (Exception e)
 			{
@@ -35,8 +33,11 @@ public static class Program
 		return 0;
 	}
 
-	static void Run(string[] a)
+	// One typed command (README, "Start"); the tests drive the game through this too.
+	public static void Command(string line)
 	{
+		string[] a = line.Trim().Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
+		if (a.Length == 0 || a[0].StartsWith("#")) return;
 		switch (a[0])
 		{
 			case "wait":
