@@ -39,7 +39,8 @@ namespace UnityEngine
 		public static bool isLoadingLevel { get { return s_IsLoadingLevel; } }
 		public static bool isEditor { get { return false; } }
 		public static bool isPlaying { get { return true; } }
-		public static NetworkReachability internetReachability { get { return NetworkReachability.NotReachable; } }
+		// Online, so the code reaches the local stand-ins (billing, Facebook, Parse); WWW to http still fails.
+		public static NetworkReachability internetReachability { get { return NetworkReachability.ReachableViaCarrierDataNetwork; } }
 		public static SystemLanguage systemLanguage { get { return SystemLanguage.English; } }
 		public static int targetFrameRate = -1;
 

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
 using UnityEngine;
 
 // Starts the game the way the player does (its scene builders, a fresh data folder) and drives it
@@ -12,6 +13,8 @@ public static class Play
 	{
 		EngineHost.Reset();
 		Holoville.HOTween.HOTween.Kill();
+		// A new process: MainThread makes its helper object again.
+		typeof(MainThread).GetField("initialized", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
 		string folder = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
 		Directory.CreateDirectory(folder);
 		EngineHost.SetDataPath(folder);
