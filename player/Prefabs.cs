@@ -91,7 +91,8 @@ static class Prefabs
 		}
 		else if (id.StartsWith("Zip"))
 		{
-			Obstacle line = MakeObstacle(go, "Zipline", "Untagged", new Vector3(x + 3f, 1f, 0f), new Vector3(6f, 0.2f, 1f));
+			// thick enough that the rider, hung 1.15 below its centre (Zipline.Update), stays on it
+			Obstacle line = MakeObstacle(go, "Zipline", "Untagged", new Vector3(x + 3f, 1f, 0f), new Vector3(6f, 0.5f, 1f));
 			line.gameObject.AddComponent<Zipline>();
 		}
 		else if (id.StartsWith("Platform"))

@@ -169,9 +169,15 @@ public class BaseRandomLevel : BaseLevel
             objectiveValue = Mathf.RoundToInt(totalCoins * .7f);
         }
 
-        // This comparer returns random, inconsistent results, so the order it produces is not a
-        // uniform shuffle. It never returns 0.
-        _infoList.Sort(RandomComparer);
+        // Shuffled in place: a sort with a random comparer can throw on .NET, whose sort checks
+        // that the comparisons agree.
+        for (i = _infoList.Count - 1; i > 0; i--)
+        {
+            _index = UnityEngine.Random.Range(0, i + 1);
+            _info = _infoList[i];
+            _infoList[i] = _infoList[_index];
+            _infoList[_index] = _info;
+        }
 
         return _infoList.ToArray();
     }
@@ -255,10 +261,5 @@ public class BaseRandomLevel : BaseLevel
         _info.pointsNoCoin = pItemInfo.pointsNoCoin;
 
         return _info;
-    }
-
-    int RandomComparer(ChunkInfo pItem1, ChunkInfo pItem2)
-    {
-        return UnityEngine.Random.value > .5f ? -1 : 1;
     }
 }

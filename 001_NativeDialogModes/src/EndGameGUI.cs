@@ -42,8 +42,10 @@ public class EndGameGUI
         else
         {
             // Unity adds "(Clone)" to the names of instantiated objects. Removing it logs the
-            // plain level name. This needs at least one chunk to exist.
-            string levelName = ChunksController.instance.chunks[0].gameObject.name.Replace("(Clone)", string.Empty);
+            // plain level name. Once the last chunk has gone (a timed run that ends at the finish
+            // line) there is no name to log.
+            Chunk[] chunks = ChunksController.instance.chunks;
+            string levelName = chunks.Length > 0 ? chunks[0].gameObject.name.Replace("(Clone)", string.Empty) : string.Empty;
             GA.API.Design.NewEvent("EndLevelv2:Fail:" + levelName);
         }
 

@@ -205,7 +205,8 @@ public class GesturesManager
 			}
 		}
 
-		if( !GameController.instance.gamePaused )
+		// A tutorial pause stops the game loop too, but waits for the player's action
+		if( !GameController.instance.gamePaused || CascaoController.tutorialPaused )
 		{
 			bool mAction = false;
 			if( Input.GetKeyDown( KeyCode.Space ) || Input.GetKeyDown( KeyCode.JoystickButton0 ) || Input.GetAxis( "6th axis" ) == -1 )	// A XBOX  6th AXIS jumpe para baixo quando usar nifty store

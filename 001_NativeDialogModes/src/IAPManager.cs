@@ -448,6 +448,9 @@ public class IAPManager : MonoBehaviour
 				// Mark the purchase as it's bought
 				products[ mProductEnum ].purchased = true;
 				PlayerPrefsX.SetBool( "IAP_" + mProductEnum.ToString(), true );
+				// VerifyProductPurchase reads the inventory list once it has one
+				if( iapPurchases != null )
+					iapPurchases.Add( purchase );
 			}
 
 			// Log price to GA

@@ -77,10 +77,11 @@ public class UnlockWorldScreen {
 		// The panel gets a push handler that does nothing, so tapping on it does not act like a
 		// tap outside.
 		background.AddCallback(DoNothing, GUIEnums.CallbackType.CLICK);
-		container.AddChild(background, false);
 		
+		// Read before the panel joins the container: the elements placed from it are container children too
 		Vector2 refPos = new Vector2(background.xTotal - 300 * GUIHelpers.defaultScale,
 		                             background.yTotal - 60 * GUIHelpers.defaultScale);
+		container.AddChild(background, false);
 		
 		// X Button
 		

@@ -544,6 +544,7 @@ namespace UnityEngine
 			RunCoroutines(false);
 			Triggers();
 			CallStarted("LateUpdate");
+			ProcessDestroys();      // as in Unity: objects destroyed this frame are gone before end-of-frame coroutines
 			RunCoroutines(true);
 			ProcessDestroys();
 			LoadPendingLevel();

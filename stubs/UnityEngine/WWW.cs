@@ -1,5 +1,6 @@
-// Stand-in for the Unity engine (UnityEngine): WWW. file:// URLs are read for real at once; any other URL fails
-// with error "no network" (there is no network).
+// Stand-in for the Unity engine (UnityEngine): WWW. file:// URLs are read for real; a Facebook profile picture
+// (graph.facebook.com/<id>/picture, part of the Facebook stand-in) is a blank 64x64 PNG; any other URL fails with
+// error "no network" (there is no network). As in Unity, a request is done from the next frame on.
 using System;
 using System.IO;
 using System.Text;
@@ -10,6 +11,7 @@ namespace UnityEngine
 	{
 		byte[] m_Bytes = new byte[0];
 		string m_Error;
+		readonly int m_Frame = Runtime.frameCount;
 
 		public WWW(string url)
 		{
@@ -19,10 +21,11 @@ namespace UnityEngine
 				if (File.Exists(path)) m_Bytes = File.ReadAllBytes(path);
 				else m_Error = "Couldn't open file " + path;
 			}
+			else if (url != null && url.Contains("graph.facebook.com/") && url.Contains("/picture")) m_Bytes = new Texture2D(64, 64).EncodeToPNG();
 			else m_Error = "no network";
 		}
 
-		public bool isDone { get { return true; } }
+		public bool isDone { get { return Runtime.frameCount > m_Frame; } }
 		public string error { get { return m_Error; } }
 		public string text { get { return m_Error != null ? "" : Encoding.UTF8.GetString(m_Bytes); } }
 

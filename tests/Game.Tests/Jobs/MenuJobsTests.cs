@@ -2,7 +2,6 @@ using System;
 using System.Globalization;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
@@ -11,30 +10,6 @@ using Xunit;
 public class MenuJobsTests
 {
 	static readonly string[] Reminders = { "AnjinhoEm3Dias", "ComeBackToGame7", "ComeBackToGame14", "ComeBackToGame21", "ComeBackToGame28" };
-
-	// A start in a new process: the game's MainThread helper from an earlier start is gone with
-	// EngineHost.Reset, so MainThread must make a new one.
-	static string Start(Action pPrefs = null)
-	{
-		NewProcess();
-		return Play.Start(pPrefs);
-	}
-
-	static void NewProcess()
-	{
-		typeof(MainThread).GetField("initialized", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
-	}
-
-	// A second start of the game on the same data folder.
-	static void Restart(string pFolder)
-	{
-		NewProcess();
-		EngineHost.Reset();
-		Holoville.HOTween.HOTween.Kill();
-		EngineHost.SetDataPath(pFolder);
-		SceneBuilders.Register();
-		EngineHost.LoadFirstScene();
-	}
 
 	static bool Shows(string pWhat)
 	{
@@ -64,13 +39,13 @@ public class MenuJobsTests
 	[Fact]
 	public void G1_SplashSchedulesTheFiveRemindersAndASecondStartReplacesThem()
 	{
-		string folder = Start();
+		string folder = Play.Start();
 		MenuReached();
 		string[] first = Reminders.Select(ReminderId).ToArray();
 		Assert.All(first, id => Assert.True(ELANManager.scheduled.ContainsKey(int.Parse(id))));
 		Assert.Contains("(in 259", ELANManager.scheduled[int.Parse(ReminderId("AnjinhoEm3Dias"))]);
 
-		Restart(folder);
+		Play.Start(null, folder);
 		MenuReached();
 		string[] second = Reminders.Select(ReminderId).ToArray();
 		for (int i = 0; i < Reminders.Length; i++)
@@ -85,7 +60,7 @@ public class MenuJobsTests
 	[Fact]
 	public void G2_PlayOnAFreshFolderGoesToLevel1WithoutThePowerUpScreen()
 	{
-		Start();
+		Play.Start();
 		MenuReached();
 		Tap("play_btn_enus");
 		Assert.True(Play.Until(() => Application.loadedLevelName == "GameScene" && Shows("pause_btn")));
@@ -98,7 +73,7 @@ public class MenuJobsTests
 	[Fact]
 	public void G3_SoundToggleFlipsTheStateAndIconAndHoldsOnTheNextStart()
 	{
-		string folder = Start();
+		string folder = Play.Start();
 		MenuReached();
 		Tap("sound_on");
 		Play.Do("wait 0.5");
@@ -107,7 +82,7 @@ public class MenuJobsTests
 		Assert.True(Shows("sound_off"));
 		Assert.False(Shows("sound_on"));
 
-		Restart(folder);
+		Play.Start(null, folder);
 		MenuReached();
 		Assert.True(Shows("sound_off"));
 		Assert.False(SoundManager.instance.soundsEnabled);
@@ -118,7 +93,7 @@ public class MenuJobsTests
 	public void G4_RestorePurchasesUnlocksNothingUnpaidAndAnOwnedUnlockRaisesTheWorld()
 	{
 		const string sku = "br.com.symerix.cascao.unlock_content2";
-		Start();
+		Play.Start();
 		MenuReached();
 		Tap("restore_purchase");
 		Play.Do("wait 1");
@@ -129,7 +104,7 @@ public class MenuJobsTests
 			// Bought on this install, then restored on a new one.
 			GoogleIAB.PayForTest(sku);
 			IAPManager.instance.BuyProduct(ProductsEnum.UNLOCK_2);
-			Start();
+			Play.Start();
 			MenuReached();
 			Assert.Equal(1, PlayerPrefsManager.instance.GetWorldProgress());
 			Tap("restore_purchase");
@@ -146,7 +121,7 @@ public class MenuJobsTests
 	[Fact]
 	public void G5_EscapeOpensTheExitBoxAndYesQuits()
 	{
-		Start();
+		Play.Start();
 		MenuReached();
 		Play.Do("key Escape", "wait 1");
 		Assert.True(Shows("quit_box"));
@@ -158,7 +133,7 @@ public class MenuJobsTests
 	[Fact]
 	public void G6_CrossPromotionBannerSendsTheEventAndOpensTheStorePage()
 	{
-		Start();
+		Play.Start();
 		MenuReached();
 		TextWriter console = Console.Out;
 		StringWriter output = new StringWriter();
@@ -180,7 +155,7 @@ public class MenuJobsTests
 	[Fact]
 	public void FirstRunGoesToTheGameAndLaterRunsToTheMap()
 	{
-		string folder = Start();
+		string folder = Play.Start();
 		MenuReached();
 		Play.Do("key Return", "wait 0.3", "key Escape", "wait 0.5");
 		Assert.False(Shows("quit_box"));
@@ -188,7 +163,7 @@ public class MenuJobsTests
 		Assert.True(Play.Until(() => Application.loadedLevelName == "GameScene"));
 		Assert.Equal(1, LevelManager.levelNumber);
 
-		Restart(folder);
+		Play.Start(null, folder);
 		MenuReached();
 		Tap("play_btn_enus");
 		Assert.True(Play.Until(() => Application.loadedLevelName == "MapScene"));
@@ -200,7 +175,7 @@ public class MenuJobsTests
 	[Fact]
 	public void ExitBoxTogglesAndLocksTheMenu()
 	{
-		Start();
+		Play.Start();
 		MenuReached();
 		Play.Do("key Escape", "wait 1");
 		Assert.True(Shows("quit_box"));
@@ -226,7 +201,7 @@ public class MenuJobsTests
 	{
 		Func<double, int> startAfter = days =>
 		{
-			Start(() => PlayerPrefsManager.instance.SetString("LastOpenedDate", DateTimeUtils.StringFromDate(DateTime.Now.AddDays(3 - days))));
+			Play.Start(() => PlayerPrefsManager.instance.SetString("LastOpenedDate", DateTimeUtils.StringFromDate(DateTime.Now.AddDays(3 - days))));
 			Play.Do("wait 0.2");
 			return PlayerPrefsManager.instance.GetAnjinhos();
 		};
@@ -234,7 +209,7 @@ public class MenuJobsTests
 		Assert.Equal(4, startAfter(3));
 		Assert.Equal(4, startAfter(10));
 
-		Start();
+		Play.Start();
 		Play.Do("wait 0.2");
 		Assert.Equal(3, PlayerPrefsManager.instance.GetAnjinhos());
 		DateTime next = DateTimeUtils.DateFromString(PlayerPrefsManager.instance.GetString("LastOpenedDate"));
