@@ -115,7 +115,6 @@ public class GooglePurchase
 	public enum GooglePurchaseState
 	{
 		Purchased,
-		Canceled,
 		Refunded
 	}
 

@@ -53,7 +53,6 @@ namespace Parse
 
 		public object this[string key]
 		{
-			get { lock (ParseStore.sync) return fields[key]; }
 			set { lock (ParseStore.sync) fields[key] = Normalize(value); }
 		}
 
@@ -205,7 +204,6 @@ namespace Parse
 
 		public string Username
 		{
-			get { string name; TryGetValue("username", out name); return name; }
 			set { this["username"] = value; }
 		}
 

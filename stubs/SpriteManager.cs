@@ -1,5 +1,5 @@
 // Stand-in for the SpriteManager sprite-batching script (SpriteManager, Sprite): it keeps each sprite's
-// size, UV, colour, draw layer and visibility and converts atlas pixels to UV; it renders nothing.
+// size, UV, colour and visibility and converts atlas pixels to UV; it renders nothing.
 using UnityEngine;
 
 public class SpriteManager : MonoBehaviour
@@ -65,8 +65,6 @@ public class Sprite
 	public Vector3 v3;
 	public Vector3 v4;
 
-	public int drawLayer { get; private set; }
-
 	// Set by the manager's HideSprite/RemoveSprite, cleared by ShowSprite.
 	public bool hidden { get; internal set; }
 
@@ -83,7 +81,6 @@ public class Sprite
 
 	public void SetDrawLayer(int layer)
 	{
-		drawLayer = layer;
 	}
 
 	public void SetSizeXY(float width, float height)

@@ -45,12 +45,6 @@ namespace Holoville.HOTween
 	/// <summary>What a TweenCallbackWParms receives.</summary>
 	public class TweenEvent
 	{
-		public object[] parms { get; private set; }
-
-		internal TweenEvent(object[] p_parms)
-		{
-			parms = p_parms;
-		}
 	}
 
 	/// <summary>Settings of a tween. HOTween.To copies them, so later changes only affect tweens made afterwards.</summary>
@@ -66,7 +60,6 @@ namespace Holoville.HOTween
 		internal TweenDelegate.TweenCallback onStepComplete;
 		internal TweenDelegate.TweenCallback onUpdate;
 		internal TweenDelegate.TweenCallbackWParms onUpdateWParms;
-		internal object[] onUpdateParms;
 
 		public TweenParms Prop(string p_propName, object p_endVal) { return Prop(p_propName, p_endVal, false); }
 
@@ -96,7 +89,6 @@ namespace Holoville.HOTween
 		public TweenParms OnUpdate(TweenDelegate.TweenCallbackWParms p_function, params object[] p_funcParms)
 		{
 			onUpdateWParms = p_function;
-			onUpdateParms = p_funcParms;
 			return this;
 		}
 	}
@@ -136,7 +128,6 @@ namespace Holoville.HOTween
 			onStepComplete = p_parms.onStepComplete;
 			onUpdate = p_parms.onUpdate;
 			onUpdateWParms = p_parms.onUpdateWParms;
-			onUpdateParms = p_parms.onUpdateParms;
 			foreach (TweenProp p in p_parms.props) {
 				props.Add(new TweenProp { name = p.name, value = p.value, relative = p.relative });
 			}
@@ -456,7 +447,6 @@ namespace Holoville.HOTween.Core
 		internal TweenDelegate.TweenCallback onStepComplete;
 		internal TweenDelegate.TweenCallback onUpdate;
 		internal TweenDelegate.TweenCallbackWParms onUpdateWParms;
-		internal object[] onUpdateParms;
 
 		/// <summary>Length of one loop.</summary>
 		internal abstract float Duration { get; }
@@ -523,7 +513,7 @@ namespace Holoville.HOTween.Core
 		void CallUpdate()
 		{
 			if (onUpdate != null) onUpdate();
-			if (onUpdateWParms != null) onUpdateWParms(new TweenEvent(onUpdateParms));
+			if (onUpdateWParms != null) onUpdateWParms(new TweenEvent());
 		}
 
 		/// <summary>Jumps to the end and calls OnUpdate and OnComplete; infinite loops are left alone.</summary>

@@ -13,22 +13,19 @@ namespace UnityEngine
 	public enum SystemLanguage
 	{
 		English,
-		Portuguese,
-		Unknown
+		Portuguese
 	}
 
 	public static class Application
 	{
 		internal static string s_PersistentDataPath = "";
 		internal static string s_LoadedLevelName = "";
-		internal static int s_LoadedLevel = -1;
 		internal static bool s_IsLoadingLevel;
 		internal static bool s_QuitRequested;
 
 		internal static void Reset()
 		{
 			s_LoadedLevelName = "";
-			s_LoadedLevel = -1;
 			s_IsLoadingLevel = false;
 			s_QuitRequested = false;
 			targetFrameRate = -1;
@@ -107,7 +104,6 @@ namespace UnityEngine
 
 	public static class QualitySettings
 	{
-		internal static int s_Level;
-		public static void SetQualityLevel(int index) { s_Level = index; }
+		public static void SetQualityLevel(int index) { }
 	}
 }

@@ -9,8 +9,6 @@ namespace UnityEngine
 
 		int m_Samples;
 
-		public AudioClip() { }
-
 		// For the host (scene builders): a clip of that many samples at 44100 Hz.
 		public AudioClip(string name, int samples)
 		{
@@ -75,14 +73,13 @@ namespace UnityEngine
 
 		public float time
 		{
-			get { return Position / (float)AudioClip.Frequency; }
 			set { timeSamples = (int)(value * AudioClip.Frequency); }
 		}
 
 		public void Play()
 		{
 			if (clip == null) return;
-			int start = m_Playing || (clip != null && m_StartSample >= clip.samples) ? 0 : m_StartSample;
+			int start = m_Playing || m_StartSample >= clip.samples ? 0 : m_StartSample;
 			m_Playing = true;
 			m_StartSample = start;
 			m_StartTime = Time.time;

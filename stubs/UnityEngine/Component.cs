@@ -18,7 +18,6 @@ namespace UnityEngine
 		public string tag
 		{
 			get { return m_GameObject.tag; }
-			set { m_GameObject.tag = value; }
 		}
 
 		public bool CompareTag(string tag) { return m_GameObject.tag == tag; }

@@ -9,7 +9,7 @@ namespace UnityEngine
 {
 	public sealed class Camera : Behaviour
 	{
-		public float fieldOfView { get; set; } = 60f;
+		public float fieldOfView { get; } = 60f;
 		public float nearClipPlane { get; set; } = 0.3f;
 		public bool orthographic { get; set; }
 		public float orthographicSize { get; set; } = 5f;
@@ -56,7 +56,6 @@ namespace UnityEngine
 	public class Renderer : Component
 	{
 		public bool enabled { get; set; } = true;
-		public Material material { get; set; }
 	}
 
 	public class MeshRenderer : Renderer { }
@@ -96,8 +95,6 @@ namespace UnityEngine
 	public class Material : Object
 	{
 		readonly Dictionary<string, Texture> textures = new Dictionary<string, Texture>();
-		readonly Dictionary<string, float> floats = new Dictionary<string, float>();
-		readonly Dictionary<string, Vector4> vectors = new Dictionary<string, Vector4>();
 
 		public Material() { }
 
@@ -119,14 +116,12 @@ namespace UnityEngine
 		}
 
 		public void SetTexture(string propertyName, Texture texture) { textures[propertyName] = texture; }
-		public void SetFloat(string propertyName, float value) { floats[propertyName] = value; }
-		public void SetVector(string propertyName, Vector4 vector) { vectors[propertyName] = vector; }
+		public void SetFloat(string propertyName, float value) { }
+		public void SetVector(string propertyName, Vector4 vector) { }
 	}
 
 	public enum TextureFormat
 	{
-		Alpha8 = 1,
-		RGB24 = 3,
 		RGBA32 = 4,
 		ARGB32 = 5
 	}
@@ -188,7 +183,7 @@ namespace UnityEngine
 		public Rect[] PackTextures(Texture2D[] textures, int padding, int maximumAtlasSize, bool makeNoLongerReadable)
 		{
 			int size = 1;
-			int[] xs = null, ys = null;
+			int[] xs, ys;
 			while (true)
 			{
 				if (TryPack(textures, padding, size, out xs, out ys) || size >= maximumAtlasSize) break;

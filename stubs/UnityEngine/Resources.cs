@@ -10,8 +10,6 @@ namespace UnityEngine
 	{
 		string m_Text = "";
 
-		public TextAsset() { }
-
 		// For the host (scene builders), which sets inspector TextAssets.
 		public TextAsset(string text) { m_Text = text ?? ""; }
 

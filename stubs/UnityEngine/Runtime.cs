@@ -94,8 +94,6 @@ namespace UnityEngine
 
 		public static void SendApplicationPause(bool paused) { Runtime.Broadcast("OnApplicationPause", paused); }
 
-		public static void SendApplicationQuit() { Runtime.Broadcast("OnApplicationQuit"); }
-
 		// Set by Application.Quit().
 		public static bool QuitRequested { get { return Application.s_QuitRequested; } }
 
@@ -640,7 +638,6 @@ namespace UnityEngine
 				if (!root.m_KeepOnLoad) DestroyGameObject(root);
 			ProcessDestroys();
 			overlaps.RemoveWhere(p => p.Item1.m_Destroyed || p.Item2.m_Destroyed);
-			Application.s_LoadedLevel = index;
 			Application.s_LoadedLevelName = scene.Key;
 			hold++;
 			try

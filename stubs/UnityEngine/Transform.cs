@@ -18,7 +18,6 @@ namespace UnityEngine
 		// Setting the parent keeps the world position, rotation and scale, as Unity does.
 		public Transform parent
 		{
-			get { return m_Parent; }
 			set
 			{
 				if (ReferenceEquals(m_Parent, value)) return;
@@ -70,7 +69,6 @@ namespace UnityEngine
 		public Vector3 eulerAngles
 		{
 			get { return rotation.eulerAngles; }
-			set { rotation = Quaternion.Euler(value.x, value.y, value.z); }
 		}
 
 		internal Vector3 lossyScale

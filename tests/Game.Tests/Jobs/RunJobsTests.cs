@@ -275,6 +275,28 @@ public class RunJobsTests
 		Assert.Empty(EngineHost.Exceptions);
 	}
 
+	// G26: with no Anjinho left and a video on offer, the end screen offers one for watching it.
+	[Fact]
+	public void G26_WithNoAnjinhoTheEndScreenOffersOneForAVideo()
+	{
+		AdColony.videoAvailableForTest = true;
+		try
+		{
+			RunLevel(1, () => PlayerPrefsManager.instance.SetAnjinho(0));
+			Assert.True(RunCatchingBigCoins(() => ObjectivesController.instance.gameEnded, 60));
+			Assert.True(Play.Until(() => Shows("button \"video_mais_anjinho_enus\""), 10));
+			Play.Do("wait 1");
+			TapButton("video_mais_anjinho_enus");
+			Play.Do("wait 1");
+			Assert.Equal(1, Pref("Anjinho"));
+		}
+		finally
+		{
+			AdColony.videoAvailableForTest = false;
+		}
+		Assert.Empty(EngineHost.Exceptions);
+	}
+
 	[Fact]
 	public void G25_PauseByButtonEscapeOrTheAppGoingAwayThenResumeSoundRestartAndMenu()
 	{
