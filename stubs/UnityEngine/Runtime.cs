@@ -4,6 +4,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
+using System.Threading.Tasks;
 
 #pragma warning disable SYSLIB0050 // Unity's serialization rules read [NonSerialized] and [Serializable]
 
@@ -525,9 +526,37 @@ namespace UnityEngine
 		#endregion
 
 		#region Frame
+		// The game's task continuations (ContinueWith on the Parse stand-in's tasks) made during a frame
+		// run on this loop at the start of the next one, so a run is repeatable.
+		sealed class FrameTaskScheduler : TaskScheduler
+		{
+			readonly List<Task> queued = new List<Task>();
+
+			protected override void QueueTask(Task task) { lock (queued) queued.Add(task); }
+			protected override bool TryExecuteTaskInline(Task task, bool taskWasPreviouslyQueued) { return !taskWasPreviouslyQueued && TryExecuteTask(task); }
+			protected override IEnumerable<Task> GetScheduledTasks() { lock (queued) return queued.ToArray(); }
+
+			public void RunQueued()
+			{
+				Task[] tasks;
+				lock (queued) { tasks = queued.ToArray(); queued.Clear(); }
+				foreach (Task task in tasks) TryExecuteTask(task);
+			}
+		}
+
+		static readonly FrameTaskScheduler frameTasks = new FrameTaskScheduler();
+
 		internal static void Step()
 		{
+			Task frame = new Task(Frame);
+			frame.RunSynchronously(frameTasks);
+			frame.GetAwaiter().GetResult();
+		}
+
+		static void Frame()
+		{
 			Input.BeginFrame();
+			frameTasks.RunQueued();
 
 			foreach (MonoBehaviour b in behaviours.ToArray())
 			{
