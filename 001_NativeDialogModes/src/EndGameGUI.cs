@@ -190,8 +190,8 @@ public class EndGameGUI
 
 
         //add level number text
-        GUITextObject levelText = GUIManager.instance.AddText(GUISheetsEnum.FENNOTRO_KIDS_36_GAME, string.Format("{0} {1}", Glossary.Get("fase"), (LevelManager.levelNumber + 1).ToString("00")), new GUIValues(0, Screen.width, 0, 0));
-        // The shown level is one-based and padded to two digits, so index 0 shows as "01".
+        GUITextObject levelText = GUIManager.instance.AddText(GUISheetsEnum.FENNOTRO_KIDS_36_GAME, string.Format("{0} {1}", Glossary.Get("fase"), LevelManager.levelNumber.ToString("00")), new GUIValues(0, Screen.width, 0, 0));
+        // levelNumber is one-based, padded to two digits: level 1 shows as "01".
         levelText.fontScale = GUIHelpers.instance.innerScale;
         levelText.x = realWidth / 2 - levelText.textWidth / 2;
         levelText.y = Screen.height * 0.15f;

@@ -259,6 +259,7 @@ public class RunJobsTests
 		Assert.True(RunCatchingBigCoins(() => ObjectivesController.instance.gameEnded, 60));   // level 1 runs to the finish line
 		int score = ScoreController.instance.actualScore, coins = CoinsController.instance.numberOfCoins, stars = ObjectivesController.instance.inGameGUI.score.numberOfStars;
 		Assert.True(Play.Until(() => Shows("\"YOU REACHED THE GOAL\""), 10));
+		Assert.True(Play.Until(() => Shows("text \"LEVEL 01\""), 5));
 		Assert.True(stars > 0);
 		Assert.True(Shows("FENNOTRO_24_GAME_LAYER2 text \"" + score + "\""));
 		Assert.Equal(stars, Play.Screen().Count(l => l.Contains("sprite \"estrela\"")));
