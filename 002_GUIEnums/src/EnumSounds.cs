@@ -4,7 +4,7 @@
 /// </summary>
 public enum EnumSounds
 {
-	//GameScene (Scenes.Game): 1-47; NONE plays nothing
+	//Gameplay Sounds
 	NONE = 0,
 	ANGELSONG,
 	BACKGROUND_GAMEPLAY,
@@ -57,7 +57,7 @@ public enum EnumSounds
 	TIROLESA,
 	WHOOSH_GAMESCENE,
 	
-	//MapScene (Scenes.Map): 1-7
+	//Map Scene Sounds
 	BELLS_SCREEN = 1,
 	BUY,
 	CLICKIN_RELEASE_MAP,
@@ -66,7 +66,7 @@ public enum EnumSounds
 	THUNDER_MAPSCENE,
 	WHOOSH,
 	
-	//MenuScene (Scenes.Menu): 1-3
+	//Main Menu Sounds
 	CLICKIN_RELEASE_MENU = 1,
 	KICKBALL,
 	MENUBIRDS_LOOP_02,

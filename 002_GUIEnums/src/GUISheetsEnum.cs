@@ -4,12 +4,12 @@
 /// </summary>
 public enum GUISheetsEnum
 {
-	//LoadingScene (Scenes.Loading): 0-1
+	//LoadingScene
 	LOADINGSCREEN = 0,
 	LOADINGTEXT,
 
 	
-	//MapScene (Scenes.Map): 0-31
+	//Map Scene
 	MAP_BACKGROUND = 0,
 	MAP_MATERIAL_1,
 	MAP_MATERIAL_2,
@@ -47,12 +47,12 @@ public enum GUISheetsEnum
 	RATE_SCREEN,
 	POP_UP_WINDOW_FONT_MAP_SCENE,
 	
-	//SplashScene (Scenes.Splash): 0-2
+	//SplashScreen
 	SPLASHCENTER = 0,
 	SPLASHWIDESCREENBORDERS,
 	SPLASHLOGOS,
 	
-	//GameScene (Scenes.Game): 0-38
+	//GameScene
 	CENARIO_LAYER1 = 0,
 	CENARIO_LAYER2,
 	CENARIO_LAYER3,
@@ -97,7 +97,7 @@ public enum GUISheetsEnum
 	FENNOTRO_KIDS_22_GAME_LAYER4,
 	POWERUPS,
 	
-	//MenuScene (Scenes.Menu): 0-5
+	//MainMenuScene
 	MAINMENUSCREEN = 0,
 	MAINMENUCASCAO,
 	CROSSPROMOTION,

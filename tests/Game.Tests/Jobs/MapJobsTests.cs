@@ -3,6 +3,7 @@ using System.Globalization;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static Play;
 
 // The map and its screens (issue 9): map, gifts, unlock world, keys, shops, lives, upgrades, power-up
 // screen, rating prompt; played from the Menu's Play button on a data folder with a run behind it.
@@ -27,75 +28,12 @@ public class MapJobsTests
 		Play.Do("wait 1");
 	}
 
-	static bool Shows(string pName)
-	{
-		return Play.Screen().Any(l => l.Contains("\"" + pName + "\""));
-	}
-
-	// Taps the pIndex-th visible element called pName, where it is on top (placeholder art makes many
-	// buttons overlap).
-	static void Tap(string pName, int pIndex = 0)
-	{
-		Play.Do(TapCommand(pName, pIndex));
-	}
-
-	static string TapCommand(string pName, int pIndex = 0)
-	{
-		string line = Play.Screen().Where(l => l.Contains("\"" + pName + "\"")).ElementAt(pIndex);
-		Rect r = Rect(line);
-		Vector2 point = new Vector2(r.x + r.width / 2, r.y + r.height / 2);
-		for (int i = 1; i < 10; i++)
-			for (int j = 1; j < 10; j++)
-			{
-				Vector2 p = new Vector2(r.x + r.width * i / 10f, r.y + r.height * j / 10f);
-				GUIButton top = GUIManager.instance.GetObjectOnTouch(p, GUIEnums.CallbackType.BEGAN);
-				if (top != null && top.normalState.name == pName && Mathf.Abs(top.normalState.xTotal - r.x) < 1f)
-				{
-					point = p;
-					i = j = 10;
-				}
-			}
-		return string.Format(CultureInfo.InvariantCulture, "tap {0} {1}", point.x, point.y);
-	}
-
 	// Taps the pIndex-th element called pName counted from the left.
 	static void TapFromLeft(string pName, int pIndex)
 	{
 		var lines = Play.Screen().Where(l => l.Contains("\"" + pName + "\"")).ToList();
 		string line = lines.OrderBy(l => Field(l, "x")).ElementAt(pIndex);
 		Tap(pName, lines.IndexOf(line));
-	}
-
-	static Rect Rect(string pLine)
-	{
-		return new Rect(Field(pLine, "x"), Field(pLine, "y"), Field(pLine, "w"), Field(pLine, "h"));
-	}
-
-	static float Field(string pLine, string pName)
-	{
-		string part = pLine.Split(' ').First(p => p.StartsWith(pName + "="));
-		return float.Parse(part.Substring(pName.Length + 1), CultureInfo.InvariantCulture);
-	}
-
-	static bool ShowsText(string pText)
-	{
-		return Play.Screen().Any(l => l.Contains(" text \"") && l.ToUpperInvariant().Contains(pText.ToUpperInvariant().Replace("\n", "\\N")));
-	}
-
-	static int Count(string pName)
-	{
-		return Play.Screen().Count(l => l.Contains("\"" + pName + "\""));
-	}
-
-	// What the pCommands print (the audio stand-in prints "Sound: play <clip>").
-	static string Heard(params string[] pCommands)
-	{
-		var was = Console.Out;
-		var sw = new System.IO.StringWriter();
-		Console.SetOut(sw);
-		try { Play.Do(pCommands); }
-		finally { Console.SetOut(was); }
-		return sw.ToString();
 	}
 
 	static string Ago(double pSeconds)
@@ -165,14 +103,14 @@ public class MapJobsTests
 		EngineHost.SendApplicationPause(false);
 		Play.Do("wait 0.5");
 		Assert.Equal(5, GameLivesManager.instance.totalLives);
-		string heard = Heard(TapCommand(Glossary.Get("buyLivesScreen_buy_button")), "wait 1");
+		string heard = Printed(() => { Tap(Glossary.Get("buyLivesScreen_buy_button")); Do("wait 1"); });
 		Assert.True(ShowsText(Glossary.Get("vidas_no_maximo")));
 		Assert.DoesNotContain("GoogleIAB purchase", heard);
 
 		ToMap(() => { Prefs.SetProgress(3); Prefs.SetTotalLives(0); });
 		Tap("stage_spot", 3);
 		Play.Do("wait 1.5");
-		GoogleIAB.PayForTest("br.com.symerix.cascao.liferefil");
+		GoogleIAB.PayForTest(Sku(ProductsEnum.LIFE_REFIL));
 		Tap(Glossary.Get("buyLivesScreen_buy_button"));
 		Play.Do("wait 1");
 		Assert.True(ShowsText(Glossary.Get("compra_vida_refil_sucesso")));
@@ -252,7 +190,7 @@ public class MapJobsTests
 		Tap("close_btn", 1);
 		Play.Do("wait 1");
 
-		GoogleIAB.PayForTest("br.com.symerix.cascao.coins1");
+		GoogleIAB.PayForTest(Sku(ProductsEnum.COINS_1));
 		Tap(Glossary.Get("buyCoinsScreen_buy_button"), 0);
 		Play.Do("wait 1");
 		Assert.True(ShowsText(Glossary.Get("compra_coins_sucesso")));
@@ -330,7 +268,7 @@ public class MapJobsTests
 	public void G9_TheGateOpensUnlockWorldAndAPaidUnlockOpensTheNextWorld()
 	{
 		ToMap(() => Prefs.SetProgress(10));
-		Assert.Contains("Sound: play LOCKED", Heard(TapCommand("stage_locked")));
+		Assert.Contains("Sound: play LOCKED", Printed(() => Tap("stage_locked")));
 		Play.Do("wait 1");
 		Assert.True(ShowsText(Glossary.Get("unlock_to_open")));
 
@@ -341,7 +279,7 @@ public class MapJobsTests
 		Tap("close_btn", Count("close_btn") - 1);
 		Play.Do("wait 1");
 
-		GoogleIAB.PayForTest("br.com.symerix.cascao.unlock_content1");
+		GoogleIAB.PayForTest(Sku(ProductsEnum.UNLOCK_1));
 		try
 		{
 			Tap(Glossary.Get("btn_unlock_iap"));
@@ -355,7 +293,7 @@ public class MapJobsTests
 		}
 		finally
 		{
-			GoogleIAB.consumeProduct("br.com.symerix.cascao.unlock_content1");
+			GoogleIAB.consumeProduct(Sku(ProductsEnum.UNLOCK_1));
 		}
 	}
 
@@ -394,7 +332,7 @@ public class MapJobsTests
 		Tap("close_btn", Count("close_btn") - 1);
 		Play.Do("wait 1");
 
-		GoogleIAB.PayForTest("br.com.symerix.cascao.lifecap1");
+		GoogleIAB.PayForTest(Sku(ProductsEnum.LIFE_CAP_1));
 		try
 		{
 			Tap(Glossary.Get("buyLivesScreen_buy_button"));
@@ -407,7 +345,7 @@ public class MapJobsTests
 		}
 		finally
 		{
-			GoogleIAB.consumeProduct("br.com.symerix.cascao.lifecap1");
+			GoogleIAB.consumeProduct(Sku(ProductsEnum.LIFE_CAP_1));
 		}
 	}
 
@@ -663,7 +601,7 @@ public class MapJobsTests
 		Assert.Equal(PlayerPrefsManager.RatingState.DONT_ASK, Prefs.GetRatingState());
 
 		Assert.True(RatingShown(15, PlayerPrefsManager.RatingState.NOT_RATED, 60));
-		string heard = Heard(TapCommand(Glossary.Get("btn_yes")), "wait 1");
+		string heard = Printed(() => { Tap(Glossary.Get("btn_yes")); Do("wait 1"); });
 		Assert.Contains("OpenURL: market://details?id=", heard);
 		Assert.Equal(PlayerPrefsManager.RatingState.RATED, Prefs.GetRatingState());
 		Assert.False(ShowsText(Glossary.Get("dar_estrelas")));

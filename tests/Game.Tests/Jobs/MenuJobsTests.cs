@@ -5,30 +5,17 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
+using static Play;
 
 // Jobs G1-G6: splash and main menu, from the player's scenes and commands.
 public class MenuJobsTests
 {
 	static readonly string[] Reminders = { "AnjinhoEm3Dias", "ComeBackToGame7", "ComeBackToGame14", "ComeBackToGame21", "ComeBackToGame28" };
 
-	static bool Shows(string pWhat)
-	{
-		return Play.Screen().Any(l => l.Contains("\"" + pWhat + "\""));
-	}
-
 	static void MenuReached()
 	{
 		Assert.True(Play.Until(() => Application.loadedLevelName == "MenuScene" && Shows("play_btn_enus")));
 		Play.Do("wait 0.5");
-	}
-
-	// Taps the middle of the visible button named pName.
-	static void Tap(string pName)
-	{
-		string line = Play.Screen().First(l => l.Contains("button \"" + pName + "\""));
-		Match m = Regex.Match(line, @"x=(\S+) y=(\S+) w=(\S+) h=(\S+)");
-		Func<int, float> f = i => float.Parse(m.Groups[i].Value, CultureInfo.InvariantCulture);
-		Play.Do(string.Format(CultureInfo.InvariantCulture, "tap {0} {1}", f(1) + f(3) / 2, f(2) + f(4) / 2));
 	}
 
 	static string ReminderId(string pName)
@@ -92,9 +79,9 @@ public class MenuJobsTests
 	[Fact]
 	public void G4_RestorePurchasesUnlocksNothingUnpaidAndAnOwnedUnlockRaisesTheWorld()
 	{
-		const string sku = "br.com.symerix.cascao.unlock_content2";
 		Play.Start();
 		MenuReached();
+		string sku = Sku(ProductsEnum.UNLOCK_2);
 		Tap("restore_purchase");
 		Play.Do("wait 1");
 		Assert.Equal(1, PlayerPrefsManager.instance.GetWorldProgress());

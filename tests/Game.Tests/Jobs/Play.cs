@@ -1,7 +1,9 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Runtime.CompilerServices;
 using UnityEngine;
@@ -71,5 +73,80 @@ public static class Play
 	public static List<string> Screen()
 	{
 		return ScreenDump.Lines();
+	}
+
+	#region Screen
+	// pPart as it is when it holds a quote (a sheet, kind or text part), else the name in quotes, so a
+	// bare name matches whole.
+	static string Part(string pPart)
+	{
+		return pPart.Contains("\"") ? pPart : "\"" + pPart + "\"";
+	}
+
+	public static bool Shows(string pPart)
+	{
+		return Screen().Any(l => l.Contains(Part(pPart)));
+	}
+
+	public static bool ShowsText(string pText)
+	{
+		return Screen().Any(l => l.Contains(" text \"") && l.ToUpperInvariant().Contains(pText.ToUpperInvariant().Replace("\n", "\\N")));
+	}
+
+	public static int Count(string pPart)
+	{
+		return Screen().Count(l => l.Contains(Part(pPart)));
+	}
+
+	// Taps the pIndex-th visible element whose line holds pPart, where it is on top (placeholder art
+	// makes many buttons overlap).
+	public static void Tap(string pPart, int pIndex = 0)
+	{
+		string line = Screen().Where(l => l.Contains(Part(pPart))).ElementAt(pIndex);
+		string name = line.Split('"')[1];
+		Rect r = Rect(line);
+		Vector2 point = new Vector2(r.x + r.width / 2, r.y + r.height / 2);
+		for (int i = 1; i < 10; i++)
+			for (int j = 1; j < 10; j++)
+			{
+				Vector2 p = new Vector2(r.x + r.width * i / 10f, r.y + r.height * j / 10f);
+				GUIButton top = GUIManager.instance.GetObjectOnTouch(p, GUIEnums.CallbackType.BEGAN);
+				if (top != null && top.normalState.name == name && Mathf.Abs(top.normalState.xTotal - r.x) < 1f)
+				{
+					point = p;
+					i = j = 10;
+				}
+			}
+		Do(string.Format(CultureInfo.InvariantCulture, "tap {0} {1}", point.x, point.y));
+	}
+
+	public static Rect Rect(string pLine)
+	{
+		return new Rect(Field(pLine, "x"), Field(pLine, "y"), Field(pLine, "w"), Field(pLine, "h"));
+	}
+
+	public static float Field(string pLine, string pName)
+	{
+		string part = pLine.Split(' ').First(p => p.StartsWith(pName + "="));
+		return float.Parse(part.Substring(pName.Length + 1), CultureInfo.InvariantCulture);
+	}
+	#endregion
+
+	// What pDo prints (the audio stand-in prints "Sound: play <clip>", FB.AppRequest the request).
+	public static string Printed(Action pDo)
+	{
+		TextWriter was = Console.Out;
+		StringWriter sw = new StringWriter();
+		Console.SetOut(sw);
+		try { pDo(); }
+		finally { Console.SetOut(was); }
+		return sw.ToString();
+	}
+
+	// The store's product id, as IAPManager holds it.
+	public static string Sku(ProductsEnum pProduct)
+	{
+		object products = typeof(IAPManager).GetField("products", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(IAPManager.instance);
+		return ((Dictionary<ProductsEnum, InsaneIAPProduct>)products)[pProduct].productId;
 	}
 }

@@ -5,6 +5,7 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
+using static Play;
 
 // The run (issue 10): a level played from the Game scene as the player builds it.
 public class RunJobsTests
@@ -37,24 +38,8 @@ public class RunJobsTests
 	{
 		Assert.True(Play.Until(() => Shows("button \"continue_esc_btn\""), 5));
 		Play.Do("wait 1.5");
-		TapButton("continue_esc_btn");
+		Tap("continue_esc_btn");
 		Assert.True(Play.Until(() => GameController.instance.gameStarted, 2));
-	}
-
-	static bool Shows(string pPart)
-	{
-		return Play.Screen().Any(l => l.Contains(pPart));
-	}
-
-	static readonly Regex rect = new Regex("x=(\\S+) y=(\\S+) w=(\\S+) h=(\\S+)");
-
-	// Taps the middle of the first visible button with that sprite name.
-	static void TapButton(string pName)
-	{
-		string line = Play.Screen().First(l => l.Contains("button \"" + pName + "\""));
-		Match m = rect.Match(line);
-		float[] v = Enumerable.Range(1, 4).Select(i => float.Parse(m.Groups[i].Value, CultureInfo.InvariantCulture)).ToArray();
-		Play.Do(string.Format(CultureInfo.InvariantCulture, "tap {0} {1}", v[0] + v[2] / 2, v[1] + v[3] / 2));
 	}
 
 	static Transform Runner { get { return GameObject.FindGameObjectWithTag("Player").transform; } }
@@ -111,12 +96,6 @@ public class RunJobsTests
 			PlayerPrefs.SetInt("stashVersion", 1);
 			PlayerPrefsX.SetIntArray("PowerUps", pPowerUps.Select(p => (int)p).ToArray());
 		};
-	}
-
-	static string Sku(ProductsEnum pProduct)
-	{
-		object products = typeof(IAPManager).GetField("products", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(IAPManager.instance);
-		return ((Dictionary<ProductsEnum, InsaneIAPProduct>)products)[pProduct].productId;
 	}
 
 	static int Pref(string pKey) { return PlayerPrefsManager.instance.GetInt(pKey, -1); }
@@ -222,7 +201,7 @@ public class RunJobsTests
 		Assert.Equal(4, Pref("lives"));
 		Assert.Equal(-1, Pref("Level4Score"));
 		Play.Do("wait 1");
-		TapButton("btn_recomecar");                                                     // Retry: the same level again
+		Tap("btn_recomecar");                                                     // Retry: the same level again
 		Assert.True(Play.Until(() => Application.loadedLevelName == "LoadingScene", 2));
 		Assert.True(Play.Until(() => Application.loadedLevelName == "GameScene", 5));
 		Assert.Equal(5, LevelManager.levelNumber);
@@ -236,7 +215,7 @@ public class RunJobsTests
 		Assert.True(Play.Until(() => Shows("button \"continue_continuar_btn\""), 10));
 		Play.Do("wait 0.5");
 		Assert.True(Shows("FENNOTRO_KIDS_36_GAME_LAYER2 text \"3\""));                 // Anjinhos held
-		TapButton("continue_continuar_btn");
+		Tap("continue_continuar_btn");
 		Assert.Equal(2, Pref("Anjinho"));
 		Assert.True(Play.Until(() => !GameController.instance.gameEnded && GameController.instance.speed == 10f, 3));
 		Assert.False(Shows("continue_box"));
@@ -270,7 +249,7 @@ public class RunJobsTests
 		Assert.Equal(stars, Pref("Level0Stars"));
 		Assert.Equal(1, Pref("_progress"));
 		Play.Do("wait 1");
-		TapButton("btn_next");
+		Tap("btn_next");
 		Assert.True(Play.Until(() => Application.loadedLevelName == "MapScene", 5));
 		Assert.Equal(2, LevelManager.levelNumber);
 		Assert.Empty(EngineHost.Exceptions);
@@ -287,7 +266,7 @@ public class RunJobsTests
 			Assert.True(RunCatchingBigCoins(() => ObjectivesController.instance.gameEnded, 60));
 			Assert.True(Play.Until(() => Shows("button \"video_mais_anjinho_enus\""), 10));
 			Play.Do("wait 1");
-			TapButton("video_mais_anjinho_enus");
+			Tap("video_mais_anjinho_enus");
 			Play.Do("wait 1");
 			Assert.Equal(1, Pref("Anjinho"));
 		}
@@ -303,18 +282,18 @@ public class RunJobsTests
 	{
 		RunLevel(1);
 		Play.Do("wait 1");
-		TapButton("pause_btn");
+		Tap("pause_btn");
 		Assert.True(GameController.instance.gamePaused);
 		Play.Do("wait 1");
 		Assert.True(Shows("\"LEVEL 01 \"") && Shows("sprite \"black_overlay\""));
 		float x = ChunksController.instance.chunks[0].transform.position.x;
-		TapButton("paused_sound_on");                                                   // sound off: stored, icon swapped
+		Tap("paused_sound_on");                                                   // sound off: stored, icon swapped
 		Assert.Equal(0, Pref("SoundEnabled"));
 		Assert.False(SoundManager.instance.soundsEnabled);
 		GUISheet sheet = GUIManager.instance.sheets[(int)GUISheetsEnum.INGAMEINTERFACE_LAYER2];
 		Assert.Equal(sheet.GetTextureRect("paused_sound_off").uvRect, GUIManager.instance.guiButtons.First(b => b != null && b.normalState.name == "paused_sound_on").normalState.GetUV());
 		Assert.Equal(x, ChunksController.instance.chunks[0].transform.position.x);       // the world stands still
-		TapButton("paused_resume");
+		Tap("paused_resume");
 		Assert.False(GameController.instance.gamePaused);
 		Play.Do("wait 1");
 		Assert.True(ChunksController.instance.chunks[0].transform.position.x < x - 5f);
@@ -327,15 +306,15 @@ public class RunJobsTests
 		EngineHost.SendApplicationPause(false);
 		Play.Do("wait 1");
 		Assert.True(GameController.instance.gamePaused && Shows("button \"paused_retry\""));
-		TapButton("paused_retry");
+		Tap("paused_retry");
 		Assert.True(Play.Until(() => Application.loadedLevelName == "LoadingScene", 2));
 		Assert.True(Play.Until(() => Application.loadedLevelName == "GameScene", 5));
 		Assert.True(Play.Until(() => Shows("button \"jogar_btn_eng\""), 5));
 		Play.Do("wait 2");
-		TapButton("jogar_btn_eng");
+		Tap("jogar_btn_eng");
 		CloseObjective();
 		Play.Do("key Escape", "wait 1");
-		TapButton("paused_menu");
+		Tap("paused_menu");
 		Assert.True(Play.Until(() => Application.loadedLevelName == "MapScene", 5));
 		Assert.Empty(EngineHost.Exceptions);
 	}
@@ -357,7 +336,7 @@ public class RunJobsTests
 		Assert.Equal(1000f, shown[0].transform.position.x);
 		Assert.Same(shown[1], ChunksController.instance.chunks[0]);
 		Chunk first = shown[0];
-		Assert.True(Play.Until(() => first.gameObject.activeSelf || ObjectivesController.instance.gameEnded, 120));   // the loop brings it back
+		Assert.True(Play.Until(() => first.gameObject.activeSelf, 120));   // the loop brings it back
 		Assert.Empty(EngineHost.Exceptions);
 	}
 
@@ -372,7 +351,7 @@ public class RunJobsTests
 		Play.Do("key W");                                                               // slot 2: Skate
 		Assert.True(Cascao.usingSkate);
 		Assert.Equal(new[] { (int)PowerUpsEnum.BulletTime }, PlayerPrefsManager.instance.GetStash());
-		TapButton("slot_bulletime");                                                    // slot 3: BulletTime stops the skate
+		Tap("slot_bulletime");                                                    // slot 3: BulletTime stops the skate
 		Assert.False(Cascao.usingSkate);
 		Assert.True(ChunksController.instance.myTimeScale < 1f);
 		Assert.Empty(PlayerPrefsManager.instance.GetStash());
@@ -578,7 +557,7 @@ public class RunJobsTests
 		Assert.True(Play.Until(() => Shows("button \"continue_continuar_btn\""), 10));
 		Play.Do("wait 0.5");
 		Assert.True(Shows("FENNOTRO_KIDS_36_GAME_LAYER2 text \"0\""));
-		TapButton("continue_continuar_btn");                                            // buy one: unpaid
+		Tap("continue_continuar_btn");                                            // buy one: unpaid
 		Assert.True(Play.Until(() => Shows("\"THE RAIN CAUGHT SMUDGE\""), 15));
 		Assert.Equal(0, Pref("Anjinho"));
 
@@ -586,7 +565,7 @@ public class RunJobsTests
 		Assert.True(Play.Until(() => Shows("button \"continue_continuar_btn\""), 10));
 		Play.Do("wait 0.5");
 		GoogleIAB.PayForTest(Sku(ProductsEnum.ANJINHO));
-		TapButton("continue_continuar_btn");                                            // bought: three, one spent at once
+		Tap("continue_continuar_btn");                                            // bought: three, one spent at once
 		Assert.Equal(2, Pref("Anjinho"));
 		Assert.True(Play.Until(() => !GameController.instance.gameEnded && GameController.instance.speed == 10f, 3));
 		Assert.Empty(EngineHost.Exceptions);

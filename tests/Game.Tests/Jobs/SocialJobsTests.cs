@@ -5,6 +5,7 @@ using System.Linq;
 using System.Text.Json.Nodes;
 using UnityEngine;
 using Xunit;
+using static Play;
 
 // Facebook, social gifts and cloud progress (issue 11), played from the Map on a data folder with a run
 // behind it. The account file (facebook-account.json) is Ana (100) with friends Bia, Caio and Edu, who
@@ -71,8 +72,6 @@ public class SocialJobsTests : IDisposable
 		Play.Start(() =>
 		{
 			FB.Logout();
-			// Not the first Map visit of this process: no life-cap offer in the way.
-			typeof(MapScene).GetField("isFirstRun", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, false);
 			if (pAccount != null) File.WriteAllText(Path.Combine(Application.persistentDataPath, "facebook-account.json"), pAccount);
 			File.WriteAllText(Path.Combine(Application.persistentDataPath, "parse-store.json"), pServer.ToJsonString());
 			PlayerPrefs.SetInt("FirstTimeRunning", 1);
@@ -98,44 +97,6 @@ public class SocialJobsTests : IDisposable
 		Assert.True(Play.Until(() => Shows("Bia") && Shows("DISCONNECT")));
 	}
 
-	static bool Shows(string pName)
-	{
-		return Play.Screen().Any(l => l.Contains("\"" + pName + "\""));
-	}
-
-	static bool ShowsText(string pText)
-	{
-		return Play.Screen().Any(l => l.Contains(" text \"") && l.Contains(pText));
-	}
-
-	static int Count(string pPart)
-	{
-		return Play.Screen().Count(l => l.Contains(pPart));
-	}
-
-	// Taps the pIndex-th visible element whose line holds pPart, at a point no other visible button covers.
-	static void Tap(string pPart, int pIndex = 0)
-	{
-		var lines = Play.Screen();
-		string line = lines.Where(l => l.Contains(pPart)).ElementAt(pIndex);
-		var others = lines.Where(l => l != line && l.Contains(" button \"")).Select(Rect).ToList();
-		Rect r = Rect(line);
-		Vector2 point = new Vector2(r.x + r.width / 2, r.y + r.height / 2);
-		for (int i = 1; i < 10 && others.Any(o => o.Contains(point)); i++)
-			for (int j = 1; j < 10; j++)
-			{
-				point = new Vector2(r.x + r.width * i / 10f, r.y + r.height * j / 10f);
-				if (!others.Any(o => o.Contains(point))) break;
-			}
-		Play.Do(string.Format(CultureInfo.InvariantCulture, "tap {0} {1}", point.x, point.y));
-	}
-
-	static Rect Rect(string pLine)
-	{
-		Func<string, float> field = name => float.Parse(pLine.Split(' ').First(p => p.StartsWith(name + "=")).Substring(name.Length + 1), CultureInfo.InvariantCulture);
-		return new Rect(field("x"), field("y"), field("w"), field("h"));
-	}
-
 	// The rows of one class in the server file (null while the file is being written).
 	static JsonObject Rows(string pClass)
 	{
@@ -154,17 +115,6 @@ public class SocialJobsTests : IDisposable
 	{
 		JsonObject rows = Rows("Progress");
 		return rows == null ? null : rows.Select(r => r.Value as JsonObject).FirstOrDefault(r => (string)r["player"]["objectId"] == "me");
-	}
-
-	// What the pCommands print (FB.AppRequest prints the request it sends).
-	static string Printed(Action pDo)
-	{
-		var was = Console.Out;
-		var sw = new StringWriter();
-		Console.SetOut(sw);
-		try { pDo(); }
-		finally { Console.SetOut(was); }
-		return sw.ToString();
 	}
 
 	// G29: connect on the Map: login, "me", the Parse user made, the first-connect bonus, activePlayer,

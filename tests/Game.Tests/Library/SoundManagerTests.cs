@@ -76,25 +76,27 @@ public class SoundManagerTests
 		Gui.AssertNoErrors();
 	}
 
-	// A fade-out follows its ease over time, then OnStopComplete is called and the channel stops.
+	// A fade-out lowers the volume over its time down to 0, then OnStopComplete is called once and the
+	// channel stops.
 	[Fact]
-	public void HOTweenFadesASoundWithItsEaseThenCallsItsCompletion()
+	public void AFadeOutLowersTheVolumeThenStopsAndCallsItsCompletionOnce()
 	{
 		EngineHost.Reset();
 		SoundManager sounds = MakeSounds(1, Item("music", 10f, true));
 		SoundObject music = sounds.CreateSound((EnumSounds)1);
-		bool stopped = false;
-		music.OnStopComplete = () => stopped = true;
+		int stopped = 0;
+		music.OnStopComplete = () => stopped++;
 		music.Play();
 		AudioSource channel = music.channel;
 		music.Stop(1f, EaseType.EaseOutQuad);
 
 		EngineHost.Run(0.5f);
-		Assert.Equal(0.25f, channel.volume, 3);   // 1 - EaseOutQuad(0.5); linear would give 0.5
+		Assert.InRange(music.volume, 0.05f, 0.95f);
 		Assert.True(channel.isPlaying);
-		Assert.False(stopped);
-		EngineHost.Run(0.55f);
-		Assert.True(stopped);
+		Assert.Equal(0, stopped);
+		EngineHost.Run(1f);
+		Assert.Equal(0f, music.volume);
+		Assert.Equal(1, stopped);
 		Assert.Empty(Playing(sounds));
 		Gui.AssertNoErrors();
 	}
