@@ -741,6 +741,7 @@ public class FacebookTabView
 		
 		sendingGift = new PopUpWindow();
 		sendingGift.CreateWindow(Glossary.Get("enviando_gift"), 1, GUIEnums.TextAlign.CENTER);
+		FB.AppRequest(Glossary.Get("te_enviei_um_presente"), ids, null, null, 1, string.Empty, Glossary.Get("escolha_amigos_titulo"), SendGiftsClickHandler);
     }
 
     void SendGiftsClickHandler(FBResult result = null)

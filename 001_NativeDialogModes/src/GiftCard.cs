@@ -216,7 +216,7 @@ public class GiftCard {
 
         }
 
-
+        Stash.powerUps.Save();
 
         // Set even when the card is gone, so the claimed state is recorded.
         this.isSendBackGift = true;

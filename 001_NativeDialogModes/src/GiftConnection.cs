@@ -45,6 +45,15 @@ public class GiftConnection
     
     public static void GetRemoteGifts ()
     {
+        // Gifts belong to the signed-in user: without one there are none, and the list of an
+        // account that logged out is dropped.
+        if (ParseUser.CurrentUser == null)
+        {
+            gifts = new List<GiftObjectData> ();
+            hasGifts = false;
+            return;
+        }
+
         // Gifts load once; after success hasGifts stays true, so later calls return without a
         // query.
         if (isDownloading || hasGifts)

@@ -243,6 +243,62 @@ public class SocialJobsTests : IDisposable
 		Assert.Empty(EngineHost.Exceptions);
 	}
 
+	// G30 after a connect in the session: the gifts waiting for Ana load; a claimed power-up is kept over a
+	// restart; the ranking panel's gift button sends (Bia gets one, then none within the hour); a logout
+	// drops the list.
+	[Fact]
+	public void G30_GiftsLoadAfterAConnectAndThePanelsGiftButtonSends()
+	{
+		JsonObject server = Server(true, false);
+		int[] kinds = { (int)GiftType.CASH, (int)GiftType.LIFE, (int)GiftType.MAGNET };
+		for (int i = 0; i < 3; i++)
+		{
+			Row(server, "Gift", "g" + i, new JsonObject { ["Index"] = kinds[i] });
+			Row(server, "GiftRelation", "r" + i, new JsonObject { ["From"] = Pointer("_User", "caio"), ["To"] = Pointer("_User", "me"), ["Gift"] = Pointer("Gift", "g" + i), ["Used"] = false });
+		}
+		ToMap(Account, server);
+		Assert.False(GiftConnection.hasGifts);
+		Tap("2k_coins_btn");
+		Assert.True(Play.Until(() => Shows("DISCONNECT") && ShowsText("EARNED 2000 COINS")));
+		Tap("close_btn");
+		Assert.True(Play.Until(() => GiftConnection.hasGifts && !GiftConnection.isDownloading));
+		Assert.Equal(3, GiftConnection.gifts.Count);
+		Assert.True(ShowsText("3"));
+
+		Tap("presente_facebook", 0);
+		Assert.True(Play.Until(() => ShowsText("Gifts sent!") && !ShowsText("Sending gift")));
+		Assert.Single(Rows("GiftRelation"), r => (string)r.Value["From"]["objectId"] == "me");
+		Tap("close_btn");
+
+		Tap("stage_gift_box");
+		Assert.True(Play.Until(() => Count("friend_box") == 3));
+		Play.Do("wait 1");
+		Tap("friend_box", 2);
+		Assert.True(Play.Until(() => Stash.powerUps.items.Contains(PowerUpsEnum.Magnet)));
+
+		string folder = Application.persistentDataPath;
+		Play.Start(null, folder);
+		Assert.True(Play.Until(() => Shows("play_btn_enus"), 40f));
+		Play.Do("wait 1");
+		Tap("play_btn_enus");
+		Assert.True(Play.Until(() => Application.loadedLevelName == "MapScene" && Shows("presente_facebook") && GiftConnection.hasGifts, 40f));
+		Assert.Contains(PowerUpsEnum.Magnet, Stash.powerUps.items);
+		Assert.Equal(2, GiftConnection.gifts.Count);
+
+		int rows = Rows("GiftRelation").Count;
+		Tap("presente_facebook", 0);
+		Assert.True(Play.Until(() => Shows("close_btn") && !ShowsText("Sending gift")));
+		Assert.Equal(rows, Rows("GiftRelation").Count);
+		Tap("close_btn");
+
+		Tap("LAYOUT_LAYER2 button \"facebook_titulo_holder\"");
+		Assert.True(Play.Until(() => Application.loadedLevelName == "MapScene" && Shows("2k_coins_btn")));
+		Assert.Empty(GiftConnection.gifts);
+		Tap("stage_gift_box");
+		Assert.True(Play.Until(() => ShowsText("you have to sign in")));
+		Assert.Empty(EngineHost.Exceptions);
+	}
+
 	// G31: the server is ahead, so connecting merges and reloads the Map; leaving the power-up screen
 	// (a scene change that asks for it) saves and uploads; a second device then gets the merged row.
 	[Fact]
