@@ -71,6 +71,12 @@ public static class Program
 				EngineHost.SetKey(Key(a[1]), false);
 				EngineHost.Step();
 				break;
+			case "background":
+				EngineHost.SendApplicationPause(true);
+				EngineHost.Step();
+				EngineHost.SendApplicationPause(false);
+				EngineHost.Step();
+				break;
 			case "screen":
 				foreach (string l in ScreenDump.Lines()) Console.WriteLine(l);
 				break;

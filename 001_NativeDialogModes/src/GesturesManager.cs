@@ -195,6 +195,8 @@ public class GesturesManager
 				if (GameController.instance.gamePaused) 
 				{
 					Debug.Log ("RESUME");
+					GUIManager.instance.SetControlGroupState( GUIEnums.GUIControlGroups.PAUSEGAME, false );
+					GUIManager.instance.SetControlGroupState( GUIEnums.GUIControlGroups.INGAMEINPUT, true );
 					GameController.instance.ResumeGame();
 				} 
 				else 
@@ -205,8 +207,7 @@ public class GesturesManager
 			}
 		}
 
-		// A tutorial pause stops the game loop too, but waits for the player's action
-		if( !GameController.instance.gamePaused || CascaoController.tutorialPaused )
+		if( !GameController.instance.gamePaused )
 		{
 			bool mAction = false;
 			if( Input.GetKeyDown( KeyCode.Space ) || Input.GetKeyDown( KeyCode.JoystickButton0 ) || Input.GetAxis( "6th axis" ) == -1 )	// A XBOX  6th AXIS jumpe para baixo quando usar nifty store

@@ -101,7 +101,6 @@ public class InsaneTimer : MonoBehaviour {
 			if (cycles > 0) {
 				startTime = startTime.AddSeconds(cycles * pTotalSeconds);
 				PlayerPrefsManager.instance.SetString(FormatKey(key), DateTimeUtils.StringFromDate(startTime));
-				OnComplete(cycles);
 			}
 		} else {
 			// No saved start means a fresh timer, so now becomes the start.
@@ -114,6 +113,9 @@ public class InsaneTimer : MonoBehaviour {
 		// Starting at 1 makes the first Update fire OnTick at once.
 		oneSecond = 1;
 
+		if (cycles > 0) {
+			OnComplete(cycles);
+		}
 		return cycles;
 	}
 
@@ -139,6 +141,7 @@ public class InsaneTimer : MonoBehaviour {
 			PlayerPrefsManager.instance.SetString(FormatKey(key), DateTimeUtils.StringFromDate(startDate));
 
 			elapsedTime = 0;
+			remainingTime = totalTime;
 			OnComplete(1);
 		}
 	}

@@ -120,20 +120,28 @@ public class MapJobsTests
 	}
 
 	// G14: lives come back by the clock (one per 540 s since the saved LifeTimer start); the map shows
-	// the count and the mm:ss to the next one, then FULL.
+	// the count and the mm:ss to the next one, then FULL. The "lives full" notification is the time left
+	// plus a period per further missing life, after a life comes back in play and after a return.
 	[Fact]
 	public void G14_LivesComeBackByTheClockAndTheMapShowsCountAndTime()
 	{
 		ToMap(() =>
 		{
-			Prefs.SetTotalLives(3);
+			Prefs.SetTotalLives(1);
 			Prefs.SetString(InsaneTimer.FormatKey("LifeTimer"), Ago(540 + 100));
 		});
-		Assert.Equal(4, GameLivesManager.instance.totalLives);
-		Assert.Contains(Play.Screen(), l => l.Contains("text \"4\""));
+		Assert.Equal(2, GameLivesManager.instance.totalLives);
+		Assert.Contains(Play.Screen(), l => l.Contains("text \"2\""));
 		Assert.True(ShowsText("07:"));
 		Assert.Contains(Glossary.Get("notification_lifeRefil"), ELANManager.scheduled[int.Parse(Prefs.GetString("Notification_CascaoLifeRefil"))]);
-		Play.Do("wait 440");
+		Play.Do("wait 440");                                                            // a life comes back in play
+		Assert.Equal(3, GameLivesManager.instance.totalLives);
+		Assert.InRange(NotificationSeconds(), 2 * 540 - 2, 2 * 540);
+		Prefs.SetString(InsaneTimer.FormatKey("LifeTimer"), Ago(540 + 200));            // back after a period and 200 s
+		Play.Do("background");
+		Assert.Equal(4, GameLivesManager.instance.totalLives);
+		Assert.InRange(NotificationSeconds(), 540 - 200 - 2, 540 - 200);
+		Play.Do("wait 341");
 		Assert.Equal(5, GameLivesManager.instance.totalLives);
 		Assert.True(ShowsText(Glossary.Get("cheio")));
 		Assert.Equal(5, Prefs.GetTotalLives());

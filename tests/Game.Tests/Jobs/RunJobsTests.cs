@@ -302,9 +302,13 @@ public class RunJobsTests
 		Assert.True(GameController.instance.gamePaused);
 		Play.Do("wait 1", "key Escape", "wait 0.5");
 		Assert.False(GameController.instance.gamePaused);
-		EngineHost.SendApplicationPause(true);                                          // the app goes to the background
-		EngineHost.SendApplicationPause(false);
+		Play.Do("tap 200 400", "wait 0.1");                                             // touch is back: the left half jumps
+		Assert.True(Cascao.isJumping);
+		Tap("pause_btn");                                                               // and the pause button pauses
+		Assert.True(GameController.instance.gamePaused);
 		Play.Do("wait 1");
+		Tap("paused_resume");
+		Play.Do("background", "wait 1");                                                // the app goes away and comes back
 		Assert.True(GameController.instance.gamePaused && Shows("button \"paused_retry\""));
 		Tap("paused_retry");
 		Assert.True(Play.Until(() => Application.loadedLevelName == "LoadingScene", 2));
@@ -312,6 +316,7 @@ public class RunJobsTests
 		Assert.True(Play.Until(() => Shows("button \"jogar_btn_eng\""), 5));
 		Play.Do("wait 2");
 		Tap("jogar_btn_eng");
+		Play.Do("background");                                                          // on the objective screen: no pause
 		CloseObjective();
 		Play.Do("key Escape", "wait 1");
 		Tap("paused_menu");
@@ -379,10 +384,10 @@ public class RunJobsTests
 		Assert.True(Play.Until(() => CascaoController.tutorialPaused, 5));                 // the tutorial pause
 		Chunk last = ChunksController.instance.chunks.Last();
 		float x = last.transform.position.x;
-		Play.Do("key LeftShift", "wait 1");                                              // not the action it waits for
+		Play.Do("down 800 400", "up", "wait 1");                                         // not the action it waits for: a dash
 		Assert.True(CascaoController.tutorialPaused);
 		Assert.Equal(x, last.transform.position.x);
-		Play.Do("key Space", "wait 0.3");                                                // the jump it waits for
+		Play.Do("tap 200 400", "wait 0.3");                                              // the jump it waits for
 		Assert.False(CascaoController.tutorialPaused);
 		Assert.True(Cascao.isJumping && last.transform.position.x < x);
 		Assert.Empty(EngineHost.Exceptions);
