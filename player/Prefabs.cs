@@ -58,19 +58,19 @@ static class Prefabs
 	}
 
 	#region Chunks
-	// The chunk's coins and big coins in a row, plus the one object its name says it holds.
+	// The chunk's coins and big coins in a row and a clock, plus the one object its name says it holds.
 	static GameObject MakeChunk(ChunkListItemInfo item)
 	{
 		GameObject go = NewPrefab(item.id);
 		Chunk chunk = go.AddComponent<Chunk>();
 		chunk.baseCoins = new Coin[item.maxCoins];
 		chunk.baseBigCoins = new Coin[item.maxBigCoins];
-		chunk.baseClocks = new Clock[0];
 		float x = 0.5f;
 		for (int i = 0; i < item.maxCoins; i++, x += 1f)
 			chunk.baseCoins[i] = MakeCoin(go, "Coin", new Vector3(x, -3f, 0f), false);
 		for (int i = 0; i < item.maxBigCoins; i++, x += 1.5f)
 			chunk.baseBigCoins[i] = MakeCoin(go, "BigCoin", new Vector3(x, -1.5f, 0f), true);
+		chunk.baseClocks = new Clock[] { MakeClock(go, new Vector3(x, -3f, 0f)) };   // Chunk shows it in timed runs only
 		x += 1.5f;
 
 		string id = item.id;
@@ -102,18 +102,40 @@ static class Prefabs
 			platform.canWalkOver = true;
 		}
 		else if (id.StartsWith("TutorialChunkTrigger"))
+			MakeTutorialTrigger(go, id.Substring("TutorialChunkTrigger".Length), TutorialPauseAction.JUMP, TutorialMessageAction.NONE, x);
+		foreach (var t in tutorialTriggers)
 		{
-			string what = id.Substring("TutorialChunkTrigger".Length);   // Jump, JumpHold, Slide, Pause
-			GameObject trigger = SceneBuilders.Child(go, "Tutorial" + what);
-			trigger.tag = "Tutorial" + what;
-			trigger.transform.localPosition = new Vector3(x, -3f, 0f);
-			trigger.transform.localScale = new Vector3(1f, 10f, 1f);
-			trigger.AddComponent<BoxCollider>();
-			TutorialTrigger t = trigger.AddComponent<TutorialTrigger>();
-			t.resumeAction = TutorialPauseAction.JUMP;
-			t.messageAction = TutorialMessageAction.NONE;
+			if (t.chunk != id) continue;
+			MakeTutorialTrigger(go, t.what, t.resume, t.message, x);
+			x += 2f;   // a second one is met in the air, in the jump the first one asks for
 		}
 		return go;
+	}
+
+	// Placeholder data, not the game's: the triggers the tutorial chunks of levels 1-3 hold, in order.
+	static readonly (string chunk, string what, TutorialPauseAction resume, TutorialMessageAction message)[] tutorialTriggers =
+	{
+		("NewTutorialChunk01", "Jump", TutorialPauseAction.JUMP, TutorialMessageAction.NONE),
+		("NewTutorialChunk02", "JumpHold", TutorialPauseAction.JUMP, TutorialMessageAction.NONE),
+		("NewTutorialChunk03", "Slide", TutorialPauseAction.JUMP, TutorialMessageAction.NONE),
+		("NewTutorialChunk05", "Pause", TutorialPauseAction.JUMP, TutorialMessageAction.NONE),
+		("NewTutorialChunk05", "Pause", TutorialPauseAction.HOVER, TutorialMessageAction.HOVER),
+		("NewTutorialChunk06", "Pause", TutorialPauseAction.DASH, TutorialMessageAction.DASH),
+		("NewTutorialChunk07", "Pause", TutorialPauseAction.JUMP, TutorialMessageAction.NONE),
+		("NewTutorialChunk07", "Pause", TutorialPauseAction.DASH, TutorialMessageAction.ROLL),
+	};
+
+	// A trigger tagged Tutorial<what>, Jump, JumpHold, Slide or Pause; a pause waits for resume and shows message.
+	static void MakeTutorialTrigger(GameObject chunk, string what, TutorialPauseAction resume, TutorialMessageAction message, float x)
+	{
+		GameObject trigger = SceneBuilders.Child(chunk, "Tutorial" + what);
+		trigger.tag = "Tutorial" + what;
+		trigger.transform.localPosition = new Vector3(x, -3f, 0f);
+		trigger.transform.localScale = new Vector3(1f, 10f, 1f);
+		trigger.AddComponent<BoxCollider>();
+		TutorialTrigger t = trigger.AddComponent<TutorialTrigger>();
+		t.resumeAction = resume;
+		t.messageAction = message;
 	}
 
 	static Coin MakeCoin(GameObject chunk, string name, Vector3 position, bool big)
@@ -128,6 +150,17 @@ static class Prefabs
 		Coin coin = go.AddComponent<Coin>();
 		coin.bigCoin = big;
 		return coin;
+	}
+
+	static Clock MakeClock(GameObject chunk, Vector3 position)
+	{
+		GameObject go = SceneBuilders.Child(chunk, "Clock");
+		go.tag = "Clock";
+		go.transform.localPosition = position;
+		go.AddComponent<BoxCollider>();
+		go.AddComponent<MeshRenderer>();
+		go.AddComponent<GUIObjectProjection>();
+		return go.AddComponent<Clock>();
 	}
 
 	static Obstacle MakeObstacle(GameObject chunk, string name, string tag, Vector3 position, Vector3 scale)

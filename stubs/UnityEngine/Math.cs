@@ -292,10 +292,10 @@ namespace UnityEngine
 		public static float Clamp01(float value) { return Clamp(value, 0f, 1f); }
 	}
 
-	// One generator for the whole run, seeded with 0 so runs repeat; the host may reseed it.
+	// One generator for the whole run, seeded anew at each launch as in Unity; InitState reseeds it.
 	public static class Random
 	{
-		static System.Random generator = new System.Random(0);
+		static System.Random generator = new System.Random();
 
 		public static void InitState(int seed) { generator = new System.Random(seed); }
 

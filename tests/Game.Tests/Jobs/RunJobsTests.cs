@@ -18,6 +18,7 @@ public class RunJobsTests
 		Play.Start(() =>
 		{
 			PlayerPrefs.SetInt("FirstTimeRunning", 1);
+			UnityEngine.Random.InitState(pLevel);                                       // each level draws the same on every run
 			if (pPrefs != null) pPrefs();
 		});
 		Assert.True(Play.Until(() => Application.loadedLevelName == "MenuScene"));
@@ -62,14 +63,6 @@ public class RunJobsTests
 				Play.Do("key Space");
 			return false;
 		}, pSeconds);
-	}
-
-	// A copy of the named chunk prefab, riding on pChunk at pX.
-	static void Carry(Chunk pChunk, string pName, float pX)
-	{
-		GameObject go = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("Chunks/" + pName));
-		go.transform.parent = pChunk.transform;
-		go.transform.localPosition = new Vector3(pX, 0f, 0f);
 	}
 
 	// The nearest such object ahead of the runner.
@@ -371,25 +364,30 @@ public class RunJobsTests
 	}
 
 	[Fact]
-	public void G27_TutorialTriggersShowTheHandAndThePauseWaitsForTheJump()
+	public void G27_TutorialTriggersShowTheHandAndThePauseWaitsForTheAction()
 	{
-		// No level lists the trigger chunks and the tutorial chunks' placeholders hold none (their
-		// names do not say which), so the run carries them on a chunk ahead, as a tutorial chunk would.
-		RunLevel(1);
-		Chunk ahead = ChunksController.instance.chunks[1];
-		Carry(ahead, "TutorialChunkTriggerJump", 2f);
-		Carry(ahead, "TutorialChunkTriggerPause", 12f);
-		Assert.True(Play.Until(() => Shows("sprite \"mao_game\""), 10));                  // the hand shows how to jump
-		Play.Do("key Space");
-		Assert.True(Play.Until(() => CascaoController.tutorialPaused, 5));                 // the tutorial pause
+		RunLevel(1);                                                                    // level 1's chunks hold the hands
+		Assert.True(Play.Until(() => Shows("sprite \"mao_game\""), 20));                  // the hand shows how to jump
+		RunLevel(2);                                                                    // level 2's hold the pauses
+		Assert.True(Play.Until(() => CascaoController.tutorialPaused, 20));               // it waits for a jump
 		Chunk last = ChunksController.instance.chunks.Last();
 		float x = last.transform.position.x;
 		Play.Do("down 800 400", "up", "wait 1");                                         // not the action it waits for: a dash
 		Assert.True(CascaoController.tutorialPaused);
 		Assert.Equal(x, last.transform.position.x);
-		Play.Do("tap 200 400", "wait 0.3");                                              // the jump it waits for
+		Play.Do("tap 200 400");                                                         // the jump lifts it
+		Assert.True(Cascao.isJumping && !CascaoController.tutorialPaused);
+		Assert.True(Play.Until(() => CascaoController.tutorialPaused, 1));                // in the air: it waits for the umbrella
+		Assert.True(Play.Until(() => ShowsText(Glossary.Get("tutorial_hover")), 1));
+		Tap("black_overlay");                                                           // the message closes
+		Play.Do("down 200 400", "wait 0.3", "up");                                      // held: the umbrella opens and lifts it
 		Assert.False(CascaoController.tutorialPaused);
-		Assert.True(Cascao.isJumping && last.transform.position.x < x);
+		Assert.True(Play.Until(() => CascaoController.tutorialPaused, 20));               // then it waits for a dash
+		Assert.True(Play.Until(() => ShowsText(Glossary.Get("tutorial_dash")), 1));
+		Tap("black_overlay");
+		Play.Do("down 800 400", "up");                                                  // the dash lifts it
+		Assert.False(CascaoController.tutorialPaused);
+		Assert.True(last.transform.position.x < x);
 		Assert.Empty(EngineHost.Exceptions);
 	}
 	#endregion
@@ -437,11 +435,11 @@ public class RunJobsTests
 		Assert.Empty(EngineHost.Exceptions);
 	}
 
-
 	[Fact]
 	public void RandomLevelsDrawTheirChunksObjectiveAndCoinGoalByLevel()
 	{
 		ChunkList.Init();
+		UnityEngine.Random.InitState(0);
 		Dictionary<string, ChunkListItemInfo> all = ChunkList.Easy.Concat(ChunkList.Medium).Concat(ChunkList.Hard).ToDictionary(c => c.id);
 		int[] tier11 = new int[3], tier100 = new int[3];
 		for (int level = 11; level <= 100; level++)
@@ -521,27 +519,22 @@ public class RunJobsTests
 		Assert.Equal(ObjectiveEnum.TIME, ObjectivesController.instance.objectiveType);
 		Assert.Equal("Parque", BackgroundController.backgroundType);
 		Play.Do("key K");                                                               // the game's debug key: no hits
-		// a clock on the way, as a chunk for a timed level holds
-		GameObject go = new GameObject("Clock");
-		go.tag = "Clock";
-		go.transform.parent = ChunksController.instance.chunks[1].transform;
-		go.transform.localPosition = new Vector3(0f, -3f, 0f);
-		go.AddComponent<BoxCollider>();
-		go.AddComponent<MeshRenderer>();
-		go.AddComponent<GUIObjectProjection>();
-		go.AddComponent<Clock>().Init();
+		Collider clock = Next<Clock>(c => true).GetComponent<Collider>();               // each chunk holds one, shown in timed runs
 		float bonus = Mathf.Round(ChunksController.instance.levelLength / GameController.instance.startSpeed / ChunksController.instance.chunkCount);
 		float before = TimeObjective.instance.currentTime, added = 0f;
 		Assert.True(Play.Until(() => { float t = TimeObjective.instance.currentTime; added = t - before; before = t; return added > 0f; }, 20));
 		Assert.True(bonus > 0f);
 		Assert.Equal(bonus, added, 1);
+		Assert.False(clock.enabled);                                                    // taken
+		foreach (Chunk chunk in ChunksInstantiator.buffer.Values) chunk.baseClocks[0].gameObject.tag = "Untagged";   // the others missed
 		Assert.True(Play.Until(() => ObjectivesController.instance.gameEnded, 40));
 		Assert.True(TimeObjective.instance.currentTime <= 0f);
 		Assert.False(GameController.instance.canUseAnjinho);                             // no continue after the time is out
 		Assert.True(Play.Until(() => Shows("\"THE RAIN CAUGHT SMUDGE\""), 10));
 		Assert.False(Shows("continue_box"));
 
-		RunLevel(2);                                                                    // a finish-line level
+		RunLevel(6);                                                                    // a finish-line level
+		Play.Do("key K");
 		Assert.Equal("Campo", BackgroundController.backgroundType);
 		Assert.True(Play.Until(() => Shows("sprite \"bandeira_chegada\""), 60));         // the last chunk has passed
 		Assert.False(ObjectivesController.instance.gameEnded);
