@@ -1,8 +1,5 @@
 using System;
-using System.Globalization;
-using System.IO;
 using System.Linq;
-using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 using static Play;
@@ -122,19 +119,9 @@ public class MenuJobsTests
 	{
 		Play.Start();
 		MenuReached();
-		TextWriter console = Console.Out;
-		StringWriter output = new StringWriter();
-		Console.SetOut(output);
-		try
-		{
-			Tap("balao_us_0024");
-		}
-		finally
-		{
-			Console.SetOut(console);
-		}
+		string printed = Printed(() => Tap("balao_us_0024"));
 		Assert.Equal("GA design event: CrossPromotion:Dorvovel", GA.events.Last());
-		Assert.Contains("OpenURL: https://play.google.com/store/apps/details?id=", output.ToString());
+		Assert.Contains("OpenURL: https://play.google.com/store/apps/details?id=", printed);
 		Assert.Empty(EngineHost.Exceptions);
 	}
 
