@@ -207,6 +207,19 @@ public class BackgroundController : InsaneMonoBehaviour
 		
 		background.RemoveScenario();
 		
+		switch(backgroundType)
+		{
+			case "Campo":
+				field.RemoveScenario();
+				break;
+			case "Parque":
+				park.RemoveScenario();
+				break;
+			case "Cidade":
+				city.RemoveScenario();
+				break;
+		}
+		
 		//remove art
 		Resources.UnloadAsset(GUIManager.instance.sheets[GUISheetsEnum.CENARIO_LAYER2.GetHashCode()].manager.material.mainTexture);
 	}//end of RemoveBackground
