@@ -231,14 +231,16 @@ public class BuyCoinsScreen
 	{
 		string sCoinValue = GameCoinsManager.instance.GetTotalCoins().ToString("000000");
 		
-		coinsText.text = sCoinValue;
+		if(coinsText != null)
+			coinsText.text = sCoinValue;
 	
 
 		// When a coins-changed callback was given, a completed purchase also closes the shop
 		// before notifying it.
 		if(ChangedCoins != null)
 		{
-			RemoveScreen();
+			if(isOpen)
+				RemoveScreen();
 			ChangedCoins();
 		}
 	}	
