@@ -98,6 +98,7 @@ public class CascaoController : InsaneMonoBehaviour
 		
 		usingSkate = false;
 		doingHeadStart = false;
+		zipping = false;
 		
 		jumping = false;
 		dashing = false;
@@ -114,7 +115,8 @@ public class CascaoController : InsaneMonoBehaviour
 		}
 		
 		if(_collider != null){
-			Destroy(_collider);
+			_collider.size = new Vector3(0.4f, 1, 1);
+			_collider.center = Vector3.zero;
 			_collider = null;
 		}
 		

@@ -431,6 +431,23 @@ public class RunJobsTests
 		Assert.False(vase.GetComponent<Collider>().enabled);
 		Assert.True(ScoreController.instance.actualScore >= score + ScoreLibrary.BREAKABLE_OBJECT);
 		Assert.False(ObjectivesController.instance.gameEnded);
+
+		RunLevel(7);                                                                    // left while riding the zipline
+		spring = Next<Obstacle>(o => o.CompareTag("Jumper"));
+		Assert.True(Play.Until(() => spring.position.x - Runner.position.x < 19.7f, 10));
+		Float(2.5f, () => Runner.position.y > 4f);
+		zip = Next<Zipline>(z => true);
+		Assert.True(Play.Until(() => !Cascao.isJumping && zip.position.x - 3f - Runner.position.x < 1f, 10));
+		Play.Do("key Space");
+		Assert.True(Play.Until(() => CascaoController.zipping, 1));
+		Play.Do("key Escape", "wait 1");
+		Tap("paused_retry");
+		Assert.True(Play.Until(() => Shows("button \"jogar_btn_eng\""), 10));
+		Play.Do("wait 2");
+		Tap("jogar_btn_eng");
+		CloseObjective();
+		Play.Do("key Space", "wait 0.1");                                               // the next run jumps
+		Assert.True(Cascao.isJumping);
 		Assert.Empty(EngineHost.Exceptions);
 	}
 
