@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 
 
 public class DateTimeUtils
@@ -19,6 +20,6 @@ public class DateTimeUtils
 
     public static string StringFromDate(DateTime date)
     {
-        return date.ToString("yyyy,MM,dd,HH,mm,ss");
+        return date.ToString("yyyy,MM,dd,HH,mm,ss", CultureInfo.InvariantCulture);
     }
 }

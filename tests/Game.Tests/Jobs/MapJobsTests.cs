@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -453,6 +454,21 @@ public class MapJobsTests
 		Assert.InRange(lives.GetRemainingSeconds(), 539, 540);
 		Play.Do("wait 541");
 		Assert.Equal(5, lives.totalLives);
+
+		// A device whose calendar is not the Gregorian one reads back the start it saved.
+		CultureInfo culture = CultureInfo.CurrentCulture;
+		CultureInfo.CurrentCulture = new CultureInfo("th-TH");
+		try
+		{
+			lives = Lives(5, -1);
+			Assert.True(lives.RemoveLife(1));
+			Play.Start(null, Application.persistentDataPath);
+			Assert.InRange(GameLivesManager.instance.GetRemainingSeconds(), 538, 540);
+		}
+		finally
+		{
+			CultureInfo.CurrentCulture = culture;
+		}
 		Assert.Empty(EngineHost.Exceptions);
 	}
 
