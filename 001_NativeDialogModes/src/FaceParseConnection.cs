@@ -71,8 +71,9 @@ public class FaceParseConnection : MonoBehaviour
 		if(facebook.canLogin)
 		{
 			Debug.Log("Connecting to Facebook...");
-			// Handlers are added on every call; OnFacebookCompleted removes itself,
-			// HandleOnLoginFailed is never removed.
+			// Handlers are removed before being added so each is registered once per call.
+			facebook.OnLoginCompleted -= OnFacebookCompleted;
+			facebook.OnLoginFailed -= HandleOnLoginFailed;
 			facebook.OnLoginCompleted += OnFacebookCompleted;
 			facebook.OnLoginFailed += HandleOnLoginFailed;
 			facebook.Login ();
@@ -108,6 +109,7 @@ public class FaceParseConnection : MonoBehaviour
 		
 		// Parse login starts only after Facebook login, since ParseFlow logs in with the Facebook
 		// user id and token.
+		parse.OnLoginCompleted -= OnParseCompleted;
 		parse.OnLoginCompleted += OnParseCompleted;
 		
 		parse.LogInOrCreateUser ();
@@ -172,11 +174,18 @@ public class FaceParseConnection : MonoBehaviour
 
 	private void StoreFacebookFriendList (FBResult result)
 	{
-		// Expects a body like {"data":[{"id":..,"first_name":..}, ...]}; a missing "data" key or
-		// item field throws here.
+		// Expects a body like {"data":[{"id":..,"first_name":..}, ...]}; a missing item field
+		// throws here.
 		var friendsAsDict = Json.Deserialize (result.Text) as IDictionary;
 		// The casting below may fail at runtime. Make sure you understand the facebook friends list!
-		List<object> friendsAsList = friendsAsDict ["data"] as List<object>;
+		List<object> friendsAsList = friendsAsDict != null ? friendsAsDict ["data"] as List<object> : null;
+		if (friendsAsList == null)
+		{
+			Debug.LogWarning("Facebook friends request failed: " + result.Error);
+			canLoadFriends = true;
+			return;
+		}
+		FriendsProgress.facebookFriends.Clear ();
 
 		Dictionary<string, object> friendDict;
 		List<string> friendIDs = new List<string>();
@@ -191,7 +200,7 @@ public class FaceParseConnection : MonoBehaviour
 			
 			friendIDs.Add(friendDict ["id"].ToString());
 
-			// Friends are appended, never cleared, so the list grows if this runs again.
+			// The list is cleared before each load, so friends are not duplicated.
 			FriendsProgress.facebookFriends.Add (friend);
 
 		}
@@ -223,7 +232,7 @@ public class FaceParseConnection : MonoBehaviour
 							  }
 							  else
 							  {
-								
+								canLoadFriends = true;
 								// On a canceled task without exception, obj.Exception is null.
 								foreach(Exception exp in obj.Exception.InnerExceptions)
 								  {
@@ -243,6 +252,12 @@ public class FaceParseConnection : MonoBehaviour
 		
 		query.FindAsync().ContinueWith<ParseObject>(_arg =>
 		{
+										if (_arg.IsFaulted || _arg.IsCanceled)
+										{
+											Debug.LogWarning("Progress query failed: " + _arg.Exception);
+											canLoadFriends = true;
+											return null;
+										}
 										//Cria uma lista de friends "RESULT"
 										List<FriendData> filteredFriends = new List<FriendData> ();
 										// Level groups are rebuilt from scratch on each load,
