@@ -130,9 +130,15 @@ public sealed class FacebookFlow {
 
 	void OnDataResponse(FBResult result)
 	{
-		var jsonResult = Json.Deserialize (result.Text) as IDictionary;
+		var jsonResult = string.IsNullOrEmpty (result.Error) ? Json.Deserialize (result.Text) as IDictionary : null;
 
-		// A response without these fields throws here and OnLoginCompleted is never raised.
+		// A response without these fields ends the flow with OnLoginFailed.
+		if (jsonResult == null || jsonResult ["first_name"] == null || jsonResult ["id"] == null)
+		{
+			Debug.LogWarning("Profile request failed: " + result.Error);
+			OnLoginFailed();
+			return;
+		}
 		PlayerProgressSync.UserName = jsonResult ["first_name"].ToString ();
 		PlayerProgressSync.FbId = jsonResult ["id"].ToString ();
 		loginCalled = false;
