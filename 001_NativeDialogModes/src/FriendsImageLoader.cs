@@ -66,31 +66,29 @@ public class FriendsImageLoader
     // Metodo publico para o componente carregar imagens
     public void GetImages(string[] fbids)
     {
-        // Counters are not reset here, so a second call on the same instance adds to the old
-        // totals and the completion check can fail.
+        // Counters start from zero on every call, so the completion check sees only this request.
         imageToLoadCount = fbids.Length;
+        loadedImageCount = 0;
+        imageLoadError = 0;
         pictures = new List<UserPictureData>();
+        if (imageToLoadCount == 0)
+        {
+            AllImagesLoaded(pictures);
+            return;
+        }
 
         switch (Application.internetReachability)
         {
             case NetworkReachability.ReachableViaCarrierDataNetwork:
                 LoadInternet(fbids);
                 break;
-            // Only the first id's file is checked; if it exists, every id is read from disk, and
-            // any missing file counts as an error.
+            // Each id's file is checked; cached ids are read from disk and the rest are downloaded.
             case NetworkReachability.ReachableViaLocalAreaNetwork:
-                if (File.Exists(string.Format
-                    ("{0}{1}.png", GetLocalFolderPath(), fbids[0])))
-                    LoadLocal(fbids);
-                else
-                    LoadInternet(fbids);
+                LoadLocal(fbids);
                 break;
-            // Offline with no cache for the first id, nothing starts and AllImagesLoaded never
-            // fires.
+            // Offline, cached ids are read from disk and the rest count as errors.
             case NetworkReachability.NotReachable:
-                if (File.Exists(string.Format
-                    ("{0}{1}.png", GetLocalFolderPath(), fbids[0])))
-                    LoadLocal(fbids);
+                LoadLocal(fbids);
                 break;
         }
     }
@@ -110,14 +108,24 @@ public class FriendsImageLoader
         }
     }
 
-    // Idem, so que de arquivos locais
+    // Idem, de arquivos locais quando existirem, senao da Internet
     private void LoadLocal(string[] fbids)
     {
         string url;
         for (uint i = 0; i < imageToLoadCount; i++)
         {
-            url = string.Format("file://{0}", GetImagePath(fbids[i]));
-            helperInstance.StartCoroutine(LoadImage(fbids[i], url));
+            if (File.Exists(GetImagePath(fbids[i])))
+            {
+                url = string.Format("file://{0}", GetImagePath(fbids[i]));
+                helperInstance.StartCoroutine(LoadImage(fbids[i], url));
+            }
+            else
+            {
+                url = string.Format
+                    ("http://graph.facebook.com/{0}/picture?width=64&height=64",
+                    fbids[i]);
+                helperInstance.StartCoroutine(LoadImage(fbids[i], url, true));
+            }
         }
     }
 
