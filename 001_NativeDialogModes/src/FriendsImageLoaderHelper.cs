@@ -9,6 +9,10 @@ public class FriendsImageLoaderHelper : MonoBehaviour
     // Contrutor
     private FriendsImageLoaderHelper()
     {
+    }
+
+    private void Awake()
+    {
         // Para nao ser destruido no Carregamento de cena
         DontDestroyOnLoad(this);
     }
