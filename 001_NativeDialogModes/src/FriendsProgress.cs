@@ -24,9 +24,9 @@ public class FriendsProgress
 
     public static FriendData GetFriend(GetFriendParam param)
     {
-        // Matches by id or first name, so two friends sharing a first name can return the wrong
-        // one.
-        return facebookFriends.Where(item => item.id == param.id || item.firstName == param.firstName).FirstOrDefault();
+        // Matches by id first, and falls back to first name only when no friend has the id.
+        var byId = facebookFriends.Where(item => item.id == param.id);
+        return byId.Any() ? byId.FirstOrDefault() : facebookFriends.Where(item => item.firstName == param.firstName).FirstOrDefault();
     }
     
     public static List<FriendData> facebookFriends
