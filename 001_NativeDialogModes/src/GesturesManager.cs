@@ -29,6 +29,8 @@ public class GesturesManager
 
 	private bool firstUpdate;
 
+	private bool axisJumpHeld;
+
 	public bool gameLost;
 	private GUIButton btnSkipAnimation;
 
@@ -210,12 +212,13 @@ public class GesturesManager
 		if( !GameController.instance.gamePaused )
 		{
 			bool mAction = false;
-			if( Input.GetKeyDown( KeyCode.Space ) || Input.GetKeyDown( KeyCode.JoystickButton0 ) || Input.GetAxis( "6th axis" ) == -1 )	// A XBOX  6th AXIS jumpe para baixo quando usar nifty store
+			bool mAxisJump = Input.GetAxis( "6th axis" ) == -1;
+			if( Input.GetKeyDown( KeyCode.Space ) || Input.GetKeyDown( KeyCode.JoystickButton0 ) || ( mAxisJump && !axisJumpHeld ) )	// A XBOX  6th AXIS jumpe para baixo quando usar nifty store
 			{
 				mAction = true;
 				cascao.StartJump( false );
 			}
-			else if( Input.GetKey( KeyCode.Space ) || Input.GetKey( KeyCode.JoystickButton0 ) || Input.GetAxis( "6th axis" ) == -1 )
+			else if( Input.GetKey( KeyCode.Space ) || Input.GetKey( KeyCode.JoystickButton0 ) || mAxisJump )
 			{
 				if( !mAction )
 				{
@@ -223,10 +226,11 @@ public class GesturesManager
 					cascao.HoldJump();
 				}
 			}
-			else if( Input.GetKeyUp( KeyCode.Space ) || Input.GetKeyUp( KeyCode.JoystickButton0 ) )
+			else if( Input.GetKeyUp( KeyCode.Space ) || Input.GetKeyUp( KeyCode.JoystickButton0 ) || axisJumpHeld )
 			{
 				cascao.ReleaseJump();
 			}
+			axisJumpHeld = mAxisJump;
 
 			if( Input.GetKeyDown( KeyCode.LeftShift ) || Input.GetKeyDown( KeyCode.RightShift ) || Input.GetKeyDown( KeyCode.JoystickButton2 ) || Input.GetAxis("5th axis") == 1)//x nos storekits e input stick no google, 5th axi up no storekit store
 			{
