@@ -765,14 +765,12 @@ public class FacebookTabView
     }
     void OnSendGiftsSuccess(string pMessage)
     {
-		sendingGift.Destroy();
-        ShowPopup(Glossary.Get("gift_enviado"));
+		MainThread.Call(() => { sendingGift.Destroy(); ShowPopup(Glossary.Get("gift_enviado")); });
     }
     
     void OnSendGiftsError()
     {
-		sendingGift.Destroy();
-        ShowPopup(Glossary.Get("gift_enviado_error"));
+		MainThread.Call(() => { sendingGift.Destroy(); ShowPopup(Glossary.Get("gift_enviado_error")); });
     }
     
     void ShowPopup(string text)

@@ -136,6 +136,12 @@ public class GiftsScreen
 	private void OnGiftDefinitionsReceived()
 	{
 		Debug.Log("Has gift definitionssss");
+		if(GiftConnection.gifts == null)
+		{
+			GiftConnection.OnGiftsLoaded -= OnGiftResponse;
+			GiftConnection.OnGiftsLoaded += OnGiftResponse;
+			return;
+		}
 		int count =  GiftConnection.gifts.Count;
 		Debug.Log("giftCount: "+ count);
 		if(count > 0)
@@ -261,12 +267,12 @@ public class GiftsScreen
 	
 	private void OnSendGiftsSuccess(string pMessage)
 	{
-		ShowPopup(Glossary.Get( "gift_enviado" ));
+		MainThread.Call(() => ShowPopup(Glossary.Get( "gift_enviado" )));
 	}
 	
 	private void OnSendGiftsError()
 	{
-		ShowPopup(Glossary.Get( "gift_enviado_error" ));
+		MainThread.Call(() => ShowPopup(Glossary.Get( "gift_enviado_error" )));
 	}
 	
 	private void ShowPopup(string text)
