@@ -63,7 +63,7 @@ public class Glossary
 			// show up literally.
 			Add("missao_moedas",                 new string[] { "PEGUE {0} MOEDAS", "GRAB {0} COINS" });
 			Add("missao_distancia",              new string[] { "FUJA ATÉ O FINAL DA FASE", "RUN TO THE END OF THE STAGE" });
-			Add("missao_items",                  new string[] { "PEGAR {0} OBJETOS", "FETCH {0} COINS" });
+			Add("missao_items",                  new string[] { "PEGAR {0} OBJETOS", "FETCH {0} ITEMS" });
 			Add("missao_tempo",                  new string[] { "FUJA ATÉ O FINAL DA FASE ANTES DO TEMPO ACABAR", "RUN TO THE END OF THE\nSTAGE BEFORE TIME EXPIRES" });
 			Add("powerup_bullettime",            new string[] { "CAMERA LENTA", "BULLET TIME" });
 			Add("powerup_headstart",             new string[] { "PINOTE", "HEAD START" });
