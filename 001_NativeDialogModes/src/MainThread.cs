@@ -56,8 +56,11 @@ public class MainThread
 
 	public static ThreadCallData Call(ThreadCallData pData, float pDelay)
 	{
-		createdActions.Add( pData );
-		helper.StartCoroutine( DelayedCall( pDelay , pData) );
+		lock (immediateActions)
+		{
+			createdActions.Add( pData );
+		}
+		Call( () => helper.StartCoroutine( DelayedCall( pDelay , pData) ) );
 		return pData;
 	}
 	
@@ -124,18 +127,21 @@ public class MainThread
 	
 	public static void ClearInvokedMethods()
 	{		
-		for (int i = 0; i < toRemoveActions.Count; i++)
+		lock (immediateActions)
 		{
-			if (immediateActions.Contains(toRemoveActions[i]))
+			for (int i = 0; i < toRemoveActions.Count; i++)
 			{
-				immediateActions.Remove(toRemoveActions[i]);
+				if (immediateActions.Contains(toRemoveActions[i]))
+				{
+					immediateActions.Remove(toRemoveActions[i]);
+				}
+				if (createdActions.Contains(toRemoveActions[i]))
+				{
+					createdActions.Remove(toRemoveActions[i]);
+				}
 			}
-			if (createdActions.Contains(toRemoveActions[i]))
-			{
-				createdActions.Remove(toRemoveActions[i]);
-			}
+			toRemoveActions.Clear();
 		}
-		toRemoveActions.Clear();
 	}
 	#endregion
 }
