@@ -445,6 +445,14 @@ public class MapButtons {
 		giftsNumber = null;
 		GUIManager.instance.RemoveButton(btnStore);
 		btnStore = null;
+		GUIManager.instance.RemoveButton(btnKey);
+		btnKey = null;
+		GUIManager.instance.RemoveText(keyText);
+		keyText = null;
+		GUIManager.instance.RemoveSprite(msp);
+		msp = null;
+		GUIManager.instance.RemoveSprite(assinaturaFennotro);
+		assinaturaFennotro = null;
 		lifeCappedPopWindow = null;
 	}
 	
