@@ -142,7 +142,10 @@ public class Obstacle : InsaneMonoBehaviour
 			// Knocked obstacle drifts left and up by the shrinking yVelocity while its sprite
 			// spins 1500 degrees per second.
 			transform.position = Vector3.Lerp (transform.position, new Vector3 (transform.position.x - 10, transform.position.y + yVelocity, transform.position.z), myDeltaTime * 3);
-			projection.guiSprite.rotation += 1500 * myDeltaTime;
+			if (projection != null)
+			{
+				projection.guiSprite.rotation += 1500 * myDeltaTime;
+			}
 			yVelocity -= 0.5f;
 		}
 	}
@@ -242,8 +245,8 @@ public class Obstacle : InsaneMonoBehaviour
 
 	public void CascatedHit ()
 	{
-		// Complement of the layer index, not of a 1<<layer mask, used as the raycast mask.
-		int _layer = ~(LayerMask.NameToLayer("Objetos"));
+		// Complement of the 1<<layer mask, used as the raycast mask.
+		int _layer = ~(1 << LayerMask.NameToLayer("Objetos"));
 		
 		// One upward ray per whole unit of width, each starting 1 unit further right from the left
 		// edge, to find obstacles stacked on top.
