@@ -120,8 +120,14 @@ public sealed class ParseFlow {
     
 	private void CreateCallback(Task t)
 	{
+		MainThread.Call(() => CreateCallbackMain(t));
+	}
+
+	private void CreateCallbackMain(Task t)
+	{
 		if(t.Exception != null)
         {
+            Debug.LogWarning(t.Exception.ToString());
             return;
         }
         EndFlow ();
