@@ -69,9 +69,10 @@ public class PauseBackgroundGUI
 			
 			pauseBoxEnd.Ease(EaseType.EaseOutBack);
 			pauseBoxEnd.OnUpdate(OnUpdateScale);
+			pauseBoxEnd.OnComplete(OnCompleteRemove);
 			
-			// No completion callback is attached here, so OnCompleteRemove is never called from
-			// this method.
+			// A completion callback is attached here, so OnCompleteRemove is called once the box
+			// has shrunk.
 			HOTween.To(backgroundBox,0.3f,pauseBoxEnd);
 		}
 		
