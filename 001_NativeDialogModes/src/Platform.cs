@@ -154,6 +154,10 @@ public class Platform {
 			}
 		}
 		
+		lowerPartType1 = null;
+		lowerPartType2 = null;
+		upperPart = null;
+		
 		initialized = false;
 	}
 	
