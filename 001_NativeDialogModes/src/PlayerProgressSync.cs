@@ -112,6 +112,9 @@ public class PlayerProgressSync {
 	{
 		if (!initialized) {
 			initialized = true;
+			merged = false;
+			downloaded = false;
+			parseRemoteProgress = null;
 			localData  = new UserData();
 			serverData = new UserData();
             _FbId = PlayerPrefsManager.instance.activePlayer;
@@ -249,6 +252,10 @@ public class PlayerProgressSync {
 
             FaceParseConnection.instance.ParseRequest<ParseObject>(query, (response) =>
             {
+                if (response == null)
+                {
+                    return;
+                }
                 ParseObject parseObject = response.Count == 0 ? new ParseObject("Device") : response[0];
 
                 parseObject["Identifier"] = id;
