@@ -441,6 +441,7 @@ public class PowerUpsScreen {
 
 	private void CloseMissionPopUp(GUIButton sender, object parameters = null) {
 		GUIHelpers.instance.RemoveClickFeedbackFromButton(this.btnMissionClose);
+		this.btnMissionClose.RemoveCallback( GUIEnums.CallbackType.CLICK );
 		// The window slot is released at the start of the close animation, not at its end.
 		WindowInfo.RegisterWindowClose(2);
 		// Animation
