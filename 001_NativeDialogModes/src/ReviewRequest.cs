@@ -124,12 +124,12 @@ public class ReviewRequest {
 
 	//Retorna -1 se não estiver rodando em iOS
 	public float iOSVersion{
-		// Only the first character is parsed, so "10.3" gives 1.
+		// Only the major version is parsed, so "10.3" gives 10.
 		get{
 			float value = -1;
 			string stringVersion = SystemInfo.operatingSystem.Replace("iPhone OS ", string.Empty);
 			
-			if (!float.TryParse (stringVersion.Substring (0, 1), out value)) {
+			if (!float.TryParse (stringVersion.Split ('.')[0], out value)) {
 				value = -1;
 			}
 			return value;
