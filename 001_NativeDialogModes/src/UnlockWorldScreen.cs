@@ -191,6 +191,7 @@ public class UnlockWorldScreen {
 		if(KeyController.CanUseKey())
 		{
 			unlockKeyButton.AddCallback((GUIButton sender, object parameters) => {
+				if(willReloadScene) return;
 				KeyController.UseKey ();
 				DoUnlockGate();
 			},GUIEnums.CallbackType.CLICK);
@@ -355,6 +356,7 @@ public class UnlockWorldScreen {
 	void UnlockGateClick(GUIButton pButton, object pParams)
 	{
 		Debug.Log("UnlockGateClick");
+		if(willReloadScene) return;
 		DoUnlockGate();
 	}
 	
