@@ -564,6 +564,7 @@ public class GUIButton : GUIObject
                 else currentState = GUIEnums.ButtonState.NORMAL;
                 UpdateSpritesByState();
                 canceledTouch = pTouch;
+                hasPressDown = false;
                 onCanceled(this, canceledParams);
             break;
             case GUIEnums.CallbackType.ROLL_OVER:
