@@ -229,7 +229,7 @@ public class GUIInputManager : InsaneMonoBehaviour
 		}
 		
 		//---
-		touchScrollObject = null;
+		if (touchScrollObject != null && touchScrollObject.touch.fingerId == pTouch.fingerId) touchScrollObject = null;
 		
 		//Ver se esta soltando sobre é um botao
 		__touchObject = new InsaneTouchObject();       
@@ -296,7 +296,7 @@ public class GUIInputManager : InsaneMonoBehaviour
 		}
 		
 		//---
-		touchScrollObject = null;
+		if (touchScrollObject != null && touchScrollObject.touch.fingerId == pTouch.fingerId) touchScrollObject = null;
 		
 		//Ver se esta soltando sobre é um botao
 		__touchObject = new InsaneTouchObject();       
