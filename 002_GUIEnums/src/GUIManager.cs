@@ -889,9 +889,8 @@ public class GUIManager : MonoBehaviour
         {
             if (pText[l] == '\n')
             {
-                // This reads index l - 1, so a '\n' as the very first character of the string
-                // would index -1.
-                xMax = (int)pCharRect[l - 1].xMax;
+                // An empty line has no previous character on it, so its width is zero.
+                xMax = l != pStartingIndex ? (int)pCharRect[l - 1].xMax : 0;
                 // The running maximum width is raised to this line's width but never beyond
                 // Screen.width.
                 xPeek = Mathf.Clamp(xMax, pMaxWidth, Screen.width);
@@ -946,6 +945,7 @@ public class GUIManager : MonoBehaviour
                 float minXDimension = float.MaxValue;
                 for (int j = l; j > pStartingIndex; j--)
                 {
+                    minXDimension = Mathf.Min(minXDimension, pCharRect[j].width);
                     if (pText[j] == ' ')
                     {
                         xMax = (int)pCharRect[j - 1].xMax;

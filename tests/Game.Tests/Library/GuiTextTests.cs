@@ -15,6 +15,7 @@ public class GuiTextTests
 		GUITextObject left = gui.AddText(Gui.S0, "AV", new GUIValues(0, 100, 0, 200));
 		GUITextObject right = gui.AddText(Gui.S0, "AV", new GUIValues(0, 100, 0, 300), 1, new GUIValues(0, 200, 0, 100), TextAlign.RIGHT);
 		GUITextObject wrapped = gui.AddText(Gui.S0, "AV A", new GUIValues(0, 100, 0, 400), 1, new GUIValues(0, 50, 0, 100), TextAlign.LEFT, 0, true);
+		GUITextObject broken = gui.AddText(Gui.S0, "AVAV", new GUIValues(0, 100, 0, 500), 1, new GUIValues(0, 50, 0, 100), TextAlign.LEFT, 0, true);
 		EngineHost.Step();
 
 		// "A" at pen 0 with x offset 1, y offset 2; "V" at pen 22 pulled back 3 by the "AV" kerning.
@@ -27,6 +28,9 @@ public class GuiTextTests
 		// The space overflows the 50 px field: the last word goes to the next line, and the field takes the text's size.
 		Gui.AssertAt(101, 434, 20, 28, wrapped.sprites[3]);
 		Assert.Equal(39f, wrapped.fieldWidth);
+		// A word wider than the field breaks at the glyph that overflows it.
+		Gui.AssertAt(101, 534, 20, 28, broken.sprites[2]);
+		Gui.AssertAt(119, 532, 20, 28, broken.sprites[3]);
 
 		Sprite[] old = left.sprites;
 		gui.ChangeText(left, "VAVA");
