@@ -98,9 +98,12 @@ public class GUISheet{
 					//chars
 					if(node2.Name == "chars"){
 						
-						// The table has 256 slots, so a glyph id of 256 or more throws
-						// IndexOutOfRange.
-						fontInfos = new CharInfo[256];
+						// The table has at least 256 slots and grows to fit the highest glyph id.
+						int maxId = 255;
+						foreach(XmlNode idNode in node2.ChildNodes){
+							maxId = Mathf.Max(maxId, (int)float.Parse(GetXMLAttribute(idNode, "id")));
+						}
+						fontInfos = new CharInfo[maxId + 1];
 						
 						foreach(XmlNode child in node2.ChildNodes){
 							
@@ -215,9 +218,9 @@ public class GUISheet{
 	}
 	
 	public Dictionary<string, GUISpriteAnimation> GetAnimations(string pObjectName){
-		// Matches "name_" anywhere in the key, not just as a prefix. Frames are grouped by the
+		// Matches keys that start with "name_" and have a '_' after that prefix. Frames are grouped by the
 		// text between that prefix and the last '_'. Example: "hero_walk_01" gives "walk".
-		List<string> animationsForObject = spriteListKeys.FindAll(delegate(string item) {return item.IndexOf(pObjectName + "_") > -1;});
+		List<string> animationsForObject = spriteListKeys.FindAll(delegate(string item) {return item.StartsWith(pObjectName + "_", System.StringComparison.Ordinal) && item.LastIndexOf('_') >= pObjectName.Length + 1;});
 		
 		int framesAmount = animationsForObject.Count;
 		string buffName;
