@@ -63,8 +63,10 @@ public class Insane
 					// Frame 1 is the caller of the frame that built the trace. Only the part after
 					// the last backslash is kept, so "C:\Src\Foo.cs" gives "Foo.cs". A name with
 					// no backslash is kept whole.
-					string fn = value.GetFrame(1).GetFileName();
-					file = fn.Substring(fn.LastIndexOf('\\')+1);
+					StackFrame frame = value.GetFrame(1);
+					string fn = frame != null ? frame.GetFileName() : null;
+					if (fn != null)
+						file = fn.Substring(fn.LastIndexOf('\\')+1);
 					_stackTrace = value;
 				}
 			}
