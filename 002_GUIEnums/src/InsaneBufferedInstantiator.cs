@@ -193,7 +193,7 @@ public class InsaneBufferedInstantiator : InsaneMonoBehaviour
 		
 		if (found)
 		{
-			// Replaces the empty inactive list with bufferStep new objects, created without the
+			// Replaces the empty inactive list with bufferStep new objects, placed under the
 			// pool parent.
 			temporaryArray = new GameObject[bufferedObject.bufferStep];
 			int lengthTemporaryArray = temporaryArray.Length;
@@ -201,6 +201,7 @@ public class InsaneBufferedInstantiator : InsaneMonoBehaviour
 			{
 				temporaryArray[i] = Instantiate(bufferedObject.prefab, Vector3.zero, Quaternion.identity) as GameObject;
 				temporaryArray[i].SetActive(false);
+				temporaryArray[i].transform.parent = myStaticTransform;
 			}
 
 			pBufferItem.inactiveObjects = temporaryArray;
