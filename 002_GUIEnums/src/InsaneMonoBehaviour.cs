@@ -264,8 +264,9 @@ public class InsaneMonoBehaviour : MonoBehaviour {
 	
 	public virtual void Awake() {
 		// A scale of 1 makes the local deltas equal the engine's until myTimeScale is set.
-		// __oldMyTimeScale stays 0 until then.
+		// __oldMyTimeScale starts at 1 too, so ResumeMe restores it until then.
 		__myTimeScale = 1;
+		__oldMyTimeScale = 1;
 		// Holds the cache fields' values as they are in Awake. Writing to this dictionary later
 		// does not change the fields or the myX getters.
 		this.keyReference = new Dictionary<Type, UnityEngine.Object>() {
