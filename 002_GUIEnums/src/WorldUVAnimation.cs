@@ -277,6 +277,8 @@ public class WorldUVAnimation : MonoBehaviour {
 		for(int i = 0; i < __meshColorsLength; i++) {
 			meshColors[i] = pColor;
 		}
+		
+		mesh.colors = meshColors;
 	}
 
 	public void SetupMesh() {
