@@ -5,7 +5,7 @@ using UnityEngine;
 using Xunit;
 using static Play;
 
-// The map and its screens (issue 9): map, gifts, unlock world, keys, shops, lives, upgrades, power-up
+// The map and its screens: map, gifts, unlock world, keys, shops, lives, upgrades, power-up
 // screen, rating prompt; played from the Menu's Play button on a data folder with a run behind it.
 public class MapJobsTests
 {
@@ -306,7 +306,7 @@ public class MapJobsTests
 	}
 
 	// G10: the key button shows the keys left (earned - used); signed out it asks to connect to
-	// Facebook (the signed-in popup is issue 11's G29 key test).
+	// Facebook (the signed-in popup is in the G29 key test).
 	[Fact]
 	public void G10_KeyButtonAsksToConnectWhenSignedOut()
 	{

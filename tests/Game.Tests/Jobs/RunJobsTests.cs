@@ -6,7 +6,7 @@ using UnityEngine;
 using Xunit;
 using static Play;
 
-// The run (issue 10): a level played from the Game scene as the player builds it.
+// The run: a level played from the Game scene as the player builds it.
 public class RunJobsTests
 {
 	#region Helpers
@@ -27,7 +27,7 @@ public class RunJobsTests
 	}
 
 	// The level straight to its objective screen, as the Menu's first run starts one (the
-	// power-up screen before it is issue 9's); the stash goes with it.
+	// power-up screen before it is MapJobsTests'); the stash goes with it.
 	static void RunLevel(int pLevel, Action pPrefs = null)
 	{
 		StartLevel(pLevel, () => { LevelManager.skipPowerUpScreen = true; if (pPrefs != null) pPrefs(); });

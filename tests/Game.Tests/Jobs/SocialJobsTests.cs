@@ -6,7 +6,7 @@ using UnityEngine;
 using Xunit;
 using static Play;
 
-// Facebook, social gifts and cloud progress (issue 11), played from the Map on a data folder with a run
+// Facebook, social gifts and cloud progress, played from the Map on a data folder with a run
 // behind it. The account file (facebook-account.json) is Ana (100) with friends Bia, Caio and Edu, who
 // play (each a _User with a Progress row in parse-store.json), and Duda, who does not.
 public class SocialJobsTests : IDisposable
