@@ -136,12 +136,6 @@ public class GiftsScreen
 	private void OnGiftDefinitionsReceived()
 	{
 		Debug.Log("Has gift definitionssss");
-		if(GiftConnection.gifts == null)
-		{
-			GiftConnection.OnGiftsLoaded -= OnGiftResponse;
-			GiftConnection.OnGiftsLoaded += OnGiftResponse;
-			return;
-		}
 		int count =  GiftConnection.gifts.Count;
 		Debug.Log("giftCount: "+ count);
 		if(count > 0)
