@@ -26,7 +26,7 @@ public class BaseRandomLevel : BaseLevel
 
     float level10To50easyChange = 0 - (80f - 10f) / 40f; //-70 chance em 40 fases pra fechar em 10%
     float level10To50mediumChange = 5 / 40f;
-    float level10To50hardChange = 6.5f / 40f;
+    float level10To50hardChange = 65f / 40f;
 
     float level50easyChance = 10f;
     float level50mediumChance = 20f;
@@ -59,7 +59,7 @@ public class BaseRandomLevel : BaseLevel
         if (pLevel > 10 && pLevel <= 50)
         {
             // Linear interpolation from level 10. For example, level 30 gives easy 80 - 20*1.75 =
-            // 45, medium 15 + 20*0.125 = 17.5 and hard 5 + 20*0.1625 = 8.25.
+            // 45, medium 15 + 20*0.125 = 17.5 and hard 5 + 20*1.625 = 37.5.
             easyChunkChance = level10easyChance + (pLevel - 10) * level10To50easyChange;
             mediumChunkChance = level10mediumChance + (pLevel - 10) * level10To50mediumChange;
             hardChunkChance = level10hardChance + (pLevel - 10) * level10To50hardChange;

@@ -84,9 +84,8 @@ public class ButtonOverHelper
             pGuiButton.RemoveCallback(GUIEnums.CallbackType.BEGAN);
             pGuiButton.RemoveCallback(GUIEnums.CallbackType.ENDED);
 
-            // Restores the saved action without its callback params, unlike the restore in
-            // AddCallback.
-            pGuiButton.AddCallback(storedButton.storedDelegate, GUIEnums.CallbackType.ENDED);
+            // Restores the saved action with its callback params, like the restore in AddCallback.
+            pGuiButton.AddCallback(storedButton.storedDelegate, GUIEnums.CallbackType.ENDED, storedButton.callbackParams);
 
             buttonList.Remove(storedButton);
         }
@@ -189,13 +188,8 @@ public class ButtonOverHelper
 
     private static void DefaultPressMethod(HelpedButton data)
     {
-        // For NONE buttons the stored action runs on press as well as on a release inside the
-        // button, so it can run twice per tap.
-        if (data.storedDelegate != null)
-        {            
-            data.storedDelegate(data.button, data.callbackParams);
-        }
-
+        // The stored action runs only on a release inside the button (DefaultReleaseMethod), as
+        // for EXPAND buttons; a press only sounds.
         if (data.pressSound != EnumSounds.NONE)
         {
             if (_soundObjectBegan == null)

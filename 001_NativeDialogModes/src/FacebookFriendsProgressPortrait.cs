@@ -116,8 +116,8 @@ public class FacebookFriendsProgressPortrait
             _tweenParams.Prop("y", basePosition.y + 54 * GUIHelpers.defaultScale);
             HOTween.To(_facebookFriendsPortraitBorder, 0.3f, _tweenParams);
             _facebookFriendsPortraitImage = portraitsImage[1];
-            _tweenParams.NewProp("x", basePosition.x + 8 * GUIHelpers.defaultScale);
-            _tweenParams.Prop("y", basePosition.y + 62 * GUIHelpers.defaultScale);
+            _tweenParams.NewProp("x", basePosition.x + 11 * GUIHelpers.defaultScale);
+            _tweenParams.Prop("y", basePosition.y + 65 * GUIHelpers.defaultScale);
             HOTween.To(_facebookFriendsPortraitImage, 0.3f, _tweenParams);
         }
         if (portraitsBorder.Length > 2)
@@ -127,8 +127,8 @@ public class FacebookFriendsProgressPortrait
             _tweenParams.Prop("y", basePosition.y);
             HOTween.To(_facebookFriendsPortraitBorder, 0.3f, _tweenParams);
             _facebookFriendsPortraitImage = portraitsImage[2];
-            _tweenParams.NewProp("x", basePosition.x + 62 * GUIHelpers.defaultScale);
-            _tweenParams.Prop("y", basePosition.y + 8 * GUIHelpers.defaultScale);
+            _tweenParams.NewProp("x", basePosition.x + 65 * GUIHelpers.defaultScale);
+            _tweenParams.Prop("y", basePosition.y + 11 * GUIHelpers.defaultScale);
             HOTween.To(_facebookFriendsPortraitImage, 0.3f, _tweenParams);
         }
         if (portraitsBorder.Length > 3)
@@ -138,8 +138,8 @@ public class FacebookFriendsProgressPortrait
             _tweenParams.Prop("y", basePosition.y + 54 * GUIHelpers.defaultScale);
             HOTween.To(_facebookFriendsPortraitBorder, 0.3f, _tweenParams);
             _facebookFriendsPortraitImage = portraitsImage[3];
-            _tweenParams.NewProp("x", basePosition.x + 62 * GUIHelpers.defaultScale);
-            _tweenParams.Prop("y", basePosition.y + 62 * GUIHelpers.defaultScale);
+            _tweenParams.NewProp("x", basePosition.x + 65 * GUIHelpers.defaultScale);
+            _tweenParams.Prop("y", basePosition.y + 65 * GUIHelpers.defaultScale);
             HOTween.To(_facebookFriendsPortraitImage, 0.3f, _tweenParams);
         }
     }
@@ -165,8 +165,8 @@ public class FacebookFriendsProgressPortrait
             _tweenParams.Prop("y", basePosition.y + 3 * GUIHelpers.defaultScale);
             HOTween.To(_facebookFriendsPortraitBorder, 0.3f, _tweenParams);
             _facebookFriendsPortraitImage = portraitsImage[1];
-            _tweenParams.NewProp("x", basePosition.x + 11 * GUIHelpers.defaultScale);
-            _tweenParams.Prop("y", basePosition.y + 11 * GUIHelpers.defaultScale);
+            _tweenParams.NewProp("x", basePosition.x + 14 * GUIHelpers.defaultScale);
+            _tweenParams.Prop("y", basePosition.y + 14 * GUIHelpers.defaultScale);
             HOTween.To(_facebookFriendsPortraitImage, 0.3f, _tweenParams);
         }
         if (portraitsBorder.Length > 2)
@@ -176,8 +176,8 @@ public class FacebookFriendsProgressPortrait
             _tweenParams.Prop("y", basePosition.y + 6 * GUIHelpers.defaultScale);
             HOTween.To(_facebookFriendsPortraitBorder, 0.3f, _tweenParams);
             _facebookFriendsPortraitImage = portraitsImage[2];
-            _tweenParams.NewProp("x", basePosition.x + 14 * GUIHelpers.defaultScale);
-            _tweenParams.Prop("y", basePosition.y + 14 * GUIHelpers.defaultScale);
+            _tweenParams.NewProp("x", basePosition.x + 17 * GUIHelpers.defaultScale);
+            _tweenParams.Prop("y", basePosition.y + 17 * GUIHelpers.defaultScale);
             HOTween.To(_facebookFriendsPortraitImage, 0.3f, _tweenParams);
         }
         if (portraitsBorder.Length > 3)
@@ -187,8 +187,8 @@ public class FacebookFriendsProgressPortrait
             _tweenParams.Prop("y", basePosition.y + 9 * GUIHelpers.defaultScale);
             HOTween.To(_facebookFriendsPortraitBorder, 0.3f, _tweenParams);
             _facebookFriendsPortraitImage = portraitsImage[3];
-            _tweenParams.NewProp("x", basePosition.x + 17 * GUIHelpers.defaultScale);
-            _tweenParams.Prop("y", basePosition.y + 17 * GUIHelpers.defaultScale);
+            _tweenParams.NewProp("x", basePosition.x + 20 * GUIHelpers.defaultScale);
+            _tweenParams.Prop("y", basePosition.y + 20 * GUIHelpers.defaultScale);
             HOTween.To(_facebookFriendsPortraitImage, 0.3f, _tweenParams);
         }
     }

@@ -21,14 +21,38 @@ public class Fan : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Called from OnDisable, so a pooled chunk going inactive stops the fan loop; initialized
-	/// false keeps Update idle until Init runs again.
+	/// Called from OnDisable, so a pooled chunk going inactive stops the fan loop and drops the wind
+	/// sprites that Init added (Init adds new ones); initialized false keeps Update idle until Init
+	/// runs again. A GUIManager already destroyed with its scene took the sprites with it.
 	/// </summary>
 	public void RemoveSprites () {
 		if (fanSound != null)
 		{
 			fanSound.Dispose ();
 		}
+
+		if (GUIManager.instance != null)
+		{
+			// Init may have been stopped part-way, so some sprites may not exist yet.
+			for (int i = 0; fanAnimation != null && i < fanAnimation.Length; i++)
+			{
+				if (fanAnimation [i] != null)
+				{
+					GUIManager.instance.RemoveAnimatedSprite (fanAnimation [i]);
+				}
+			}
+			if (fanAlpha != null)
+			{
+				GUIManager.instance.RemoveSprite (fanAlpha);
+			}
+			if (fanSource != null)
+			{
+				GUIManager.instance.RemoveAnimatedSprite (fanSource);
+			}
+		}
+		fanAnimation = null;
+		fanAlpha = null;
+		fanSource = null;
 
 		fanSpeeds = null;
 		initialized = false;

@@ -179,8 +179,9 @@ public class GiftCard {
         switch(eType)
         { 
             case GiftType.BULLET_TIME:
-            // Each power-up is held at most once, so a gift of one already owned grants nothing.
-            if ( !Stash.powerUps.items.Contains(PowerUpsEnum.BulletTime) )
+            // Each power-up is held at most once and the stash holds at most three, so a gift of one
+            // already owned, or one that doesn't fit, grants nothing.
+            if ( Stash.powerUps.items.Count < 3 && !Stash.powerUps.items.Contains(PowerUpsEnum.BulletTime) )
             {
                 Stash.powerUps.items.Add(PowerUpsEnum.BulletTime);
             }
@@ -193,7 +194,7 @@ public class GiftCard {
                 this.giftScreen.UpdateCoins();
                 break;
             case GiftType.HEADSTART:
-            if ( !Stash.powerUps.items.Contains(PowerUpsEnum.Headstart) )
+            if ( Stash.powerUps.items.Count < 3 && !Stash.powerUps.items.Contains(PowerUpsEnum.Headstart) )
             {
                 Stash.powerUps.items.Add(PowerUpsEnum.Headstart);
             }
@@ -202,13 +203,13 @@ public class GiftCard {
                 GameLivesManager.instance.AddLife(1);
                 break;
             case GiftType.MAGNET:
-            if ( !Stash.powerUps.items.Contains(PowerUpsEnum.Magnet) )
+            if ( Stash.powerUps.items.Count < 3 && !Stash.powerUps.items.Contains(PowerUpsEnum.Magnet) )
             {
                 Stash.powerUps.items.Add(PowerUpsEnum.Magnet);
             }
                 break;
             case GiftType.SKATE:
-            if ( !Stash.powerUps.items.Contains(PowerUpsEnum.Skate) )
+            if ( Stash.powerUps.items.Count < 3 && !Stash.powerUps.items.Contains(PowerUpsEnum.Skate) )
             {
                 Stash.powerUps.items.Add(PowerUpsEnum.Skate);
             }

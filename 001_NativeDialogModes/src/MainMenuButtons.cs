@@ -340,13 +340,15 @@ public class MainMenuButtons
     }
 
     /// <summary>
-    /// Callbacks are removed at once, but the elements stay until the slide-out tween ends.
+    /// Callbacks and the key handler are removed at once, but the elements stay until the
+    /// slide-out tween ends.
     /// </summary>
     public void RemoveExitBox(GUIButton sender, object parameters = null)
     {
         GUIHelpers.instance.RemoveClickFeedbackFromButton(new GUIButton[] { btnExitBoxYes, btnExitBoxNo });
         btnExitBoxYes.RemoveCallback(GUIEnums.CallbackType.CLICK);
         btnExitBoxNo.RemoveCallback(GUIEnums.CallbackType.CLICK);
+        MainThread.helper.OnUpdate -= HandleOnUpdate;
 
         HOTween.To(boxContainer, 0.4f, new TweenParms().Prop("yPercent", 1).Ease(EaseType.EaseInBack).OnComplete(RemoveExitCompleted));
     }

@@ -1,4 +1,5 @@
 using System;
+using System.Security.Cryptography;
 using System.Threading.Tasks;
 using UnityEngine;
 using Parse;
@@ -110,9 +111,12 @@ public sealed class ParseFlow {
         user = new ParseUser();
 
         user.Username = SystemInfo.deviceUniqueIdentifier;
-        // The password is derived from the device id, so the same device always yields the same
-        // credentials.
-        user.Password = HashUtils.Md5Sum(SystemInfo.deviceUniqueIdentifier + "SALT_PLACEHOLDER");
+        // A random password: one derived from the device id, which is the user name, would let
+        // anyone who knows the id sign in. Nothing signs in with it again; logins go through
+        // Facebook (Login).
+        byte[] secret = new byte[16];
+        RandomNumberGenerator.Create().GetBytes(secret);
+        user.Password = Convert.ToBase64String(secret);
         
         user.SignUpAsync().ContinueWith(CreateCallback);
 

@@ -62,10 +62,13 @@ public class GUIContainer : GUIObject
 		}
 		
 		set{
-			for(int i = 0; i < children.Count; i++){
-				// Uses reflection by property name, so every child type must expose a public
-				// "alpha" property. Otherwise GetProperty returns null and this throws.
-				children[i].GetType().GetProperty("alpha").SetValue(children[i], value, null);
+			// Before the first child is added there is no list yet, and only the value is kept.
+			if(children != null){
+				for(int i = 0; i < children.Count; i++){
+					// Uses reflection by property name, so every child type must expose a public
+					// "alpha" property. Otherwise GetProperty returns null and this throws.
+					children[i].GetType().GetProperty("alpha").SetValue(children[i], value, null);
+				}
 			}
 			
 			_alpha = value;
@@ -78,8 +81,10 @@ public class GUIContainer : GUIObject
 		}
 		
 		set{
-			for(int i = 0; i < children.Count; i++){
-				children[i].GetType().GetProperty("color").SetValue(children[i], value, null);
+			if(children != null){
+				for(int i = 0; i < children.Count; i++){
+					children[i].GetType().GetProperty("color").SetValue(children[i], value, null);
+				}
 			}
 			
 			_color = value;
@@ -92,8 +97,10 @@ public class GUIContainer : GUIObject
 		}
 		
 		set{
-			for(int i = 0; i < children.Count; i++){
-				children[i].GetType().GetProperty("tint").SetValue(children[i], value, null);
+			if(children != null){
+				for(int i = 0; i < children.Count; i++){
+					children[i].GetType().GetProperty("tint").SetValue(children[i], value, null);
+				}
 			}
 			
 			_tint = value;
@@ -279,9 +286,10 @@ public class GUIContainer : GUIObject
 			
 		storedMask = shaderScrollArea;
 		
-		// Recreated on each call, so any original shaders recorded before are lost. If a material
-		// already holds the clipped shader, it is saved as its own "original".
-		childrenShaders = new Dictionary<Material, Shader>();
+		// Kept across calls, so the shaders recorded before a reapply stay the originals.
+		if(childrenShaders == null){
+			childrenShaders = new Dictionary<Material, Shader>();
+		}
 		
 		shader = Shader.Find ("Insane/ClippedUnlit");
 		
@@ -307,10 +315,12 @@ public class GUIContainer : GUIObject
 			for(int i = 0; i < children.Count; i++){
 				_guiObject	= children[i];
 				
-				// Looks up the original shader by material, so this throws if a child's material
-				// was never set up through SetupShader.
+				// Looks up the original shader by material; a child's material that was never set
+				// up through SetupShader (a mask on one target object) keeps its shader.
 				_material = GUIManager.instance.sheets[_guiObject.sheet].manager.material;
-				_material.shader = childrenShaders[_material];
+				if(childrenShaders.ContainsKey(_material)){
+					_material.shader = childrenShaders[_material];
+				}
 				
 			}
 		}
@@ -322,8 +332,11 @@ public class GUIContainer : GUIObject
 	protected void SetupShader(GUIObject pObj, Vector4 shaderArea){
 		_material = GUIManager.instance.sheets[pObj.sheet].manager.material;
 		// Several children that share one sheet also share one material, so clipping one clips all
-		// objects drawn from that sheet.
-		childrenShaders[_material] = _material.shader;
+		// objects drawn from that sheet. A material that already holds the clipped shader keeps
+		// the original recorded before.
+		if(_material.shader != shader){
+			childrenShaders[_material] = _material.shader;
+		}
 		_material.shader = shader;
 		
 		_material.SetVector("_rect", shaderArea);

@@ -808,7 +808,7 @@ public class GUIManager : MonoBehaviour
         float pScale = pTextObject.fontScale;
         Vector2 localPxSize = new Vector2(pxSize.x, pxSize.y);
 
-        Vector2 tempResult = CreateTextLine(pTextObject.sheet, pText, 0, 0, pTextObject.fieldDimensions, texturePos, worldPos, 0, pScale, pTextObject.alignment);
+        Vector2 tempResult = CreateTextLine(pSheet, pText, 0, 0, pTextObject.fieldDimensions, texturePos, worldPos, 0, pScale, pTextObject.alignment);
         float xMax = tempResult.x;
         float lines = tempResult.y;
 
@@ -826,9 +826,19 @@ public class GUIManager : MonoBehaviour
         for (i = 0; i < pTextObject.spritesLength; i++)
         {
             GameObject.Destroy(pTextObject.sprites[i].client);
-            sheets[pSheet].manager.RemoveSprite(pTextObject.sprites[i]);
+            sheets[pTextObject.sheet].manager.RemoveSprite(pTextObject.sprites[i]);
         }
         pTextObject.sprites = null;
+        // The old sprites came from the text's own sheet; the text then moves to pSheet, so that
+        // its updates and its removal go through the sheet its new sprites are on.
+        if (pSheet != pTextObject.sheet)
+        {
+            sheets[pTextObject.sheet].textObjects.Remove(pTextObject);
+            sheets[pTextObject.sheet].textObjectsLength--;
+            sheets[pSheet].textObjects.Add(pTextObject);
+            sheets[pSheet].textObjectsLength++;
+            pTextObject.sheet = pSheet;
+        }
 
 
         for (i = 0; i < pText.Length; i++)
@@ -837,9 +847,9 @@ public class GUIManager : MonoBehaviour
             // New sprites follow the object's current visible flag, so hidden text stays hidden
             // after a change.
             if( pTextObject.visible )
-                sheets[pTextObject.sheet].manager.ShowSprite(s[i]);
+                sheets[pSheet].manager.ShowSprite(s[i]);
             else
-                sheets[pTextObject.sheet].manager.HideSprite(s[i]);
+                sheets[pSheet].manager.HideSprite(s[i]);
         }
         pTextObject.client.name = pText;
         pTextObject.sprites = s;

@@ -376,6 +376,8 @@ public class SoundObject {
 	private GUIObject objectGUI;
 	
 	private float pausedTime;
+	// Set by Pause on a playing sound; only such a sound is started again by Resume.
+	private bool paused;
 	
 	internal bool isQueued;
 	private float timeQueued;
@@ -623,6 +625,7 @@ public class SoundObject {
 		if(channel != null) {					
 			
 			if(channel.isPlaying) {
+				paused = true;
 				pausedTime = channel.timeSamples;
 				Insane.Log("STORING TIMESAMPLES: " + channel.timeSamples);
 				
@@ -647,6 +650,12 @@ public class SoundObject {
 	}
 
 	public void Resume (float fade = 0, EaseType ease = EaseType.Linear) {
+		
+		// A sound that finished, was stopped or was not playing when paused stays silent.
+		if(!paused) {
+			return;
+		}
+		paused = false;
 		
 		if(channel != null) {
 			
@@ -686,6 +695,8 @@ public class SoundObject {
 	}
 	
 	private void StopDispose() {
+		paused = false;
+		
 		if(OnStopComplete != null){
 			OnStopComplete();
 		}

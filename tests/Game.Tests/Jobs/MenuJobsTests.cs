@@ -144,7 +144,7 @@ public class MenuJobsTests
 		Assert.Empty(EngineHost.Exceptions);
 	}
 
-	// Escape and No close the box, it opens again, the menu buttons are locked while it is open,
+	// Escape and No close the box (a key while it slides away changes nothing), it opens again, the menu buttons are locked while it is open,
 	// and Return quits.
 	[Fact]
 	public void ExitBoxTogglesAndLocksTheMenu()
@@ -160,7 +160,7 @@ public class MenuJobsTests
 		Play.Do("wait 1");
 		Assert.False(MenuScene.instance.pressedStart);
 		Tap("quit_no_btn");
-		Play.Do("wait 1");
+		Play.Do("key Escape", "wait 1");                                                // a key while it slides out does nothing more
 		Assert.False(Shows("quit_box"));
 		Assert.False(EngineHost.QuitRequested);
 		Play.Do("key Escape", "wait 1", "key Return");

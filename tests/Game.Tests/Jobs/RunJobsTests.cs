@@ -422,6 +422,10 @@ public class RunJobsTests
 		float low = 10f;
 		Float(2f, () => { low = Mathf.Min(low, Runner.position.y); return Runner.position.y > low + 0.5f; });   // it lifts the umbrella
 		Assert.True(Runner.position.y > low + 0.5f);
+		GUISheet wind = GUIManager.instance.sheets[(int)GUISheetsEnum.GAME_VENTO];
+		Assert.True(wind.guiAnimatedSpritesLength > 0);
+		Assert.True(Play.Until(() => !fan.gameObject.activeSelf, 10));                  // its chunk passed: the wind goes with it
+		Assert.Equal(0, wind.guiAnimatedSpritesLength + wind.guiSpritesLength);
 
 		RunLevel(8);                                                                    // a vase in the second chunk
 		Transform vase = Next<Obstacle>(o => o.CompareTag("BreakableObstacle"));
@@ -457,7 +461,7 @@ public class RunJobsTests
 		ChunkList.Init();
 		UnityEngine.Random.InitState(0);
 		Dictionary<string, ChunkListItemInfo> all = ChunkList.Easy.Concat(ChunkList.Medium).Concat(ChunkList.Hard).ToDictionary(c => c.id);
-		int[] tier11 = new int[3], tier100 = new int[3];
+		int[] tier11 = new int[3], tier50 = new int[3], tier100 = new int[3];
 		for (int level = 11; level <= 100; level++)
 		{
 			for (int draw = 0; draw < 10; draw++)
@@ -483,7 +487,7 @@ public class RunJobsTests
 				if (objective == ObjectiveEnum.TIME) Assert.Equal(level <= 50 ? 15 : 20, random.objectiveValue);
 				if (objective == ObjectiveEnum.COLLECT_COINS)                                  // 70% of the coins placed, a big one counting 5
 					Assert.Equal(Mathf.RoundToInt(chunks.Sum(c => c.coinsNumber + 5 * c.bigCoinsNumber) * 0.7f), random.objectiveValue);
-				int[] tiers = level == 11 ? tier11 : level == 100 ? tier100 : null;
+				int[] tiers = level == 11 ? tier11 : level == 50 ? tier50 : level == 100 ? tier100 : null;
 				if (tiers != null)
 					foreach (ChunkInfo c in chunks)
 						tiers[ChunkList.Easy.Any(e => e.id == c.chunkName) ? 0 : ChunkList.Medium.Any(e => e.id == c.chunkName) ? 1 : 2]++;
@@ -495,6 +499,7 @@ public class RunJobsTests
 			for (int level = 14; level <= 98; level += 4) Assert.NotEmpty(new BaseRandomLevel().LoadChunkInfo(level));
 		}
 		Assert.True(tier11[0] > tier11[1] + tier11[2]);                                 // level 11 draws mostly easy chunks (78%)
+		Assert.True(tier50[2] > tier50[0] + tier50[1]);                                 // level 50: mostly hard (70%)
 		Assert.Equal(0, tier100[0]);                                                    // level 100: no easy ones, mostly hard (85%)
 		Assert.True(tier100[2] > tier100[1]);
 	}

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text.Json.Nodes;
@@ -145,6 +146,20 @@ public class SocialJobsTests : IDisposable
 		// Three friends play: the first key tier (G10).
 		Assert.Equal(2, Prefs.GetEarnedKeys());
 		Assert.Equal("2", Play.Screen().Where(l => l.StartsWith("FENNOTRO_KIDS_36_MAP_SCENE_FONT text")).Last().Split('"')[1]);
+
+		// Stage 5's stack fans out with each face centred in its frame, and closes back as it was built.
+		Tap("close_btn");
+		Func<List<string>> faces = () => Play.Screen().Where(l => l.StartsWith("FACEBOOK_MAPSCENE_FACES ")).ToList();
+		List<string> built = faces();
+		Tap("FACEBOOK_MAPSCENE_FACES button \"icon\"", 1);
+		Play.Do("wait 1");
+		List<string> open = faces();
+		Assert.NotEqual(built, open);
+		for (int i = 0; i < open.Count; i += 2)
+			Assert.Equal(new[] { Rect(open[i]).x + 11, Rect(open[i]).y + 11 }, new[] { Rect(open[i + 1]).x, Rect(open[i + 1]).y });
+		Tap("FACEBOOK_MAPSCENE_FACES button \"icon\"", 1);
+		Play.Do("wait 1");
+		Assert.Equal(built, faces());
 		Assert.Empty(EngineHost.Exceptions);
 	}
 
@@ -239,6 +254,26 @@ public class SocialJobsTests : IDisposable
 		var sent = Rows("GiftRelation").Where(r => (string)r.Value["From"]["objectId"] == "me").Select(r => (string)r.Value["To"]["objectId"]).OrderBy(id => id);
 		Assert.Equal(new[] { "bia", "caio", "edu" }, sent);
 		Assert.True(Play.Until(() => Count("POP_UP_WINDOW_FONT_MAP_SCENE text \"Gifts sent!\"") == 1));
+		Assert.Empty(EngineHost.Exceptions);
+	}
+
+	// G30 on a full stash: a claimed power-up gift is used up but doesn't overfill the stash.
+	[Fact]
+	public void G30_APowerUpGiftClaimedOnAFullStashIsNotAdded()
+	{
+		JsonObject server = Server(true);
+		Row(server, "Gift", "g0", new JsonObject { ["Index"] = (int)GiftType.MAGNET });
+		Row(server, "GiftRelation", "r0", new JsonObject { ["From"] = Pointer("_User", "bia"), ["To"] = Pointer("_User", "me"), ["Gift"] = Pointer("Gift", "g0"), ["Used"] = false });
+		int[] full = { (int)PowerUpsEnum.Skate, (int)PowerUpsEnum.BulletTime, (int)PowerUpsEnum.Headstart };
+		ToMapConnected(server, () => Prefs.SetIntArray("PowerUps", full));
+		Tap("stage_gift_box");
+		Assert.True(Play.Until(() => Count("friend_box") == 1));
+		Play.Do("wait 1");
+		Tap("friend_box");
+		Assert.True(Play.Until(() => ShowsText("Send back a gift!")));
+		Assert.True((bool)Rows("GiftRelation")["r0"]["Used"]);
+		Assert.Equal(full, Stash.powerUps.items.Select(p => (int)p));
+		Assert.Equal(full, Prefs.GetStash());
 		Assert.Empty(EngineHost.Exceptions);
 	}
 

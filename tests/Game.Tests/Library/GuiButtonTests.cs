@@ -114,6 +114,31 @@ public class GuiButtonTests
 		Gui.AssertNoErrors();
 	}
 
+	// The game's ButtonOverHelper on a plain (NONE) button: a mouse tap runs the button's action once,
+	// with the helper's parameters; once the helper is removed the action is back with them.
+	[Fact]
+	public void ButtonOverHelperRunsTheActionOnceATapAndGivesItBackWithItsParameters()
+	{
+		EngineHost.Reset();
+		GUIManager gui = MakeScene();
+		GUIButton button = gui.AddButton(Gui.S0, "play", new GUIValues(0, 100, 0, 100));
+		GameObject data = new GameObject("data");
+		button.AddCallback((sender, p) => calls.Add("action " + ReferenceEquals(p, data)), CallbackType.ENDED);
+		ButtonOverHelper.AddCallback(button, data, ButtonOverType.NONE);
+		EngineHost.Step();
+		for (int i = 0; i < 2; i++)
+		{
+			EngineHost.SetMouse(150, 640, true);
+			EngineHost.Step();
+			EngineHost.SetMouse(150, 640, false);
+			EngineHost.Step();
+			Assert.Equal(new[] { "action True" }, calls);
+			calls.Clear();
+			ButtonOverHelper.RemoveCallback(button);
+		}
+		Gui.AssertNoErrors();
+	}
+
 	// A hidden visibility group hides its buttons' images; showing it again brings back only the current state's image.
 	[Fact]
 	public void VisibilityGroupHidesAndShowsItsButtons()

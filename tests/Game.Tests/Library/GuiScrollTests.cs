@@ -68,4 +68,41 @@ public class GuiScrollTests
 		Assert.True(inBox.sprite.hidden);
 		Gui.AssertNoErrors();
 	}
+
+	// A container's mask clips its children's sheets and gives them back their own shaders: two
+	// children on one sheet, one added with the mask on, a mask on one target among children of
+	// other sheets; alpha set before any child is kept.
+	[Fact]
+	public void AMaskClipsTheChildrensSheetsAndRemovingItGivesBackTheirShaders()
+	{
+		EngineHost.Reset();
+		GUIManager gui = Gui.Make(Gui.Atlas("row 0 0 100 200"), Gui.Atlas("row 0 0 100 200"));
+		Shader plain = Shader.Find("Unlit/Transparent"), clipped = Shader.Find("Insane/ClippedUnlit");
+		Material first = gui.sheets[0].manager.material, second = gui.sheets[1].manager.material;
+		first.shader = second.shader = plain;
+
+		GUIContainer box = gui.AddContainer("box", new GUIValues(0, 0, 0, 0));
+		box.alpha = 0.5f;
+		Assert.Equal(0.5f, box.alpha);
+		box.AddChild(gui.AddSprite(Gui.S0, "row"));
+		box.AddChild(gui.AddSprite(Gui.S0, "row"));
+		box.AddMask(new Rect(0, 0, 300, 200));
+		box.AddChild(gui.AddSprite(Gui.S1, "row"));
+		Assert.Same(clipped, first.shader);
+		Assert.Same(clipped, second.shader);
+		box.RemoveMask();
+		Assert.Same(plain, first.shader);
+		Assert.Same(plain, second.shader);
+
+		GUIContainer pair = gui.AddContainer("pair", new GUIValues(0, 0, 0, 0));
+		GUISprite target = gui.AddSprite(Gui.S0, "row");
+		pair.AddChild(target);
+		pair.AddChild(gui.AddSprite(Gui.S1, "row"));
+		pair.AddMask(new Rect(0, 0, 300, 200), target);
+		Assert.Same(clipped, first.shader);
+		Assert.Same(plain, second.shader);
+		pair.RemoveMask();
+		Assert.Same(plain, first.shader);
+		Gui.AssertNoErrors();
+	}
 }

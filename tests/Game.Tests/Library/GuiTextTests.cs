@@ -41,4 +41,23 @@ public class GuiTextTests
 		Gui.AssertAt(139, 200, 20, 28, left.sprites[2]);
 		Gui.AssertNoErrors();
 	}
+
+	// ChangeText onto another font sheet lays the text out in that font, and the text then belongs to
+	// that sheet: clearing it removes the text.
+	[Fact]
+	public void ChangeTextOntoAnotherSheetUsesItsFontAndMovesTheText()
+	{
+		EngineHost.Reset();
+		GUIManager gui = Gui.Make(Gui.Font, Gui.Font.Replace("xadvance=\"22\"", "xadvance=\"40\""));
+		GUITextObject text = gui.AddText(Gui.S0, "AV", new GUIValues(0, 100, 0, 200));
+		EngineHost.Step();
+		gui.ChangeText(text, "AV", 1);
+		EngineHost.Step();
+		Gui.AssertAt(137, 200, 20, 28, text.sprites[1]);   // pen 40, kerned by -3
+		Assert.All(text.sprites, s => Assert.Same(gui.sheets[1].manager, s.manager));
+		gui.ClearSheet(1);
+		EngineHost.Step();
+		Assert.All(text.sprites, s => Assert.True(s.hidden));
+		Gui.AssertNoErrors();
+	}
 }

@@ -67,6 +67,17 @@ public class SoundManagerTests
 		EngineHost.Step();
 		Assert.Equal(new[] { "wind" }, Playing(sounds));
 
+		// Pausing and resuming all: wind1 (stopped) and a sound that has ended stay silent.
+		SoundObject once = sounds.CreateSound((EnumSounds)1);
+		once.Play();
+		EngineHost.Run(0.6f);
+		sounds.PauseAll();
+		EngineHost.Step();
+		Assert.Empty(Playing(sounds));
+		sounds.ResumeAll();
+		EngineHost.Step();
+		Assert.Equal(new[] { "wind" }, Playing(sounds));
+
 		sounds.soundsEnabled = false;
 		EngineHost.Run(0.3f);
 		Assert.Empty(Playing(sounds));
