@@ -144,8 +144,8 @@ public class MenuJobsTests
 		Assert.Empty(EngineHost.Exceptions);
 	}
 
-	// Escape and No close the box (a key while it slides away changes nothing), it opens again, the menu buttons are locked while it is open,
-	// and Return quits.
+	// Escape and No close the box (a key while it slides away changes nothing), it opens again, the
+	// menu buttons are locked while it is open, and Return quits.
 	[Fact]
 	public void ExitBoxTogglesAndLocksTheMenu()
 	{

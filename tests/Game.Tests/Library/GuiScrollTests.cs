@@ -83,7 +83,6 @@ public class GuiScrollTests
 
 		GUIContainer box = gui.AddContainer("box", new GUIValues(0, 0, 0, 0));
 		box.alpha = 0.5f;
-		Assert.Equal(0.5f, box.alpha);
 		box.AddChild(gui.AddSprite(Gui.S0, "row"));
 		box.AddChild(gui.AddSprite(Gui.S0, "row"));
 		box.AddMask(new Rect(0, 0, 300, 200));

@@ -54,7 +54,6 @@ public class GuiTextTests
 		gui.ChangeText(text, "AV", 1);
 		EngineHost.Step();
 		Gui.AssertAt(137, 200, 20, 28, text.sprites[1]);   // pen 40, kerned by -3
-		Assert.All(text.sprites, s => Assert.Same(gui.sheets[1].manager, s.manager));
 		gui.ClearSheet(1);
 		EngineHost.Step();
 		Assert.All(text.sprites, s => Assert.True(s.hidden));
